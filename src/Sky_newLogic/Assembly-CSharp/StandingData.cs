@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class StandingData
+{
+	public Vector2 Position;
+	public int Order;
+}
