@@ -278,14 +278,14 @@ public class HButton : HObject {
 		m_cbOnTouchUp = a_cbOnTouchUp;
 	}
 
-	public void SetCallbackFunc(CallbackFunc a_cbTouchDown, CallbackFunc a_cbTouch, CallbackFunc a_cbTouchUpInside, CallbackFunc a_cbOnLongTouch) {
+	public void SetCallbackFunc(CallbackFunc a_cbTouchDown, CallbackFunc a_cbTouch, CallbackFunc a_cbTouchUpInside, CallbackFunc a_cbOnLongTouch = null) {
 		m_cbOnTouchDown = a_cbTouchDown;
 		m_cbOnTouch = a_cbTouch;
 		m_cbOnTouchUpInside = a_cbTouchUpInside;
 		m_cbOnLongTouch = a_cbOnLongTouch;
 	}
 
-	public void SetCallbackFunc(CallbackFuncArg a_cbTouchDown, CallbackFuncArg a_cbTouch, CallbackFuncArg a_cbTouchUpInside, CallbackFuncArg a_cbOnLongTouch) {
+	public void SetCallbackFunc(CallbackFuncArg a_cbTouchDown, CallbackFuncArg a_cbTouch, CallbackFuncArg a_cbTouchUpInside, CallbackFuncArg a_cbOnLongTouch = null) {
 		m_cbOnTouchDownArg = a_cbTouchDown;
 		m_cbOnTouchArg = a_cbTouch;
 		m_cbOnTouchUpInsideArg = a_cbTouchUpInside;

@@ -312,7 +312,6 @@ public class ResManager : MonoBehaviour {
 
 	private static ResManager m_instance = null;
 	private static GameObject m_container = null;
-	private HAsyncDownloader m_asyncDownloader = null;
 	// -----------------------------------------------
     // initialize manager
     // -----------------------------------------------
@@ -580,7 +579,7 @@ public class ResManager : MonoBehaviour {
 		return nInsertIndex >= 0;
 	}
 	
-	public LoadSpriteItem PrepareSprite(string a_strResourceName, CallbackFuncSprite a_cb, object a_objArg = null, int a_nIntArg = 0, int a_nUseLine = 0)
+	public LoadSpriteItem PrepareSprite(string a_strResourceName, CallbackFuncSprite a_cb = null, object a_objArg = null, int a_nIntArg = 0, int a_nUseLine = 0)
 	{
 		if (m_appData.appValue.lSpriteCacheSize < 1 && a_nUseLine != 0)
 		{

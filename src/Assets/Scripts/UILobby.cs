@@ -2,7 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 using UnityEngine.UI;
 using System;
-using MiniJSON;
 
 public class UILobby : HView {
     public static UILobby current = null;

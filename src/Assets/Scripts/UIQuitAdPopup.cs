@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using DG.Tweening;
 using UnityEngine.UI;
 using UnityEngine.Events;
 
@@ -84,8 +83,8 @@ public class UIQuitAdPopup : HPopup {
 	private void SetAd()
 	{
 
-		qad = GameObject.Find("galdaNiaManager").GetComponent<Common2catManager>().qad;
-		m_qadFileSprite = GameObject.Find("galdaNiaManager").GetComponent<Common2catManager>().m_qadFileSprite;
+		qad = GameObject.Find("2CatsManager").GetComponent<Common2catManager>().qad;
+		m_qadFileSprite = GameObject.Find("2CatsManager").GetComponent<Common2catManager>().m_qadFileSprite;
 	}
 
 	public void ClosePopup()
@@ -104,7 +103,7 @@ public class UIQuitAdPopup : HPopup {
 		{
 			Application.OpenURL(qad[i].LinkUrl);
 
-			DataManager.ReportRenletoStatistics("QAD_LINK", 1, qad[i].No.ToString());
+			DataManager.ReportBcatsStatistics("QAD_LINK", 1, qad[i].No.ToString());
 		}
 	}
 }

@@ -33,6 +33,8 @@ public class AppManager : MonoBehaviour
 	public delegate void CallbackFuncBool(bool a_bBool);
 	public delegate void CallbackFuncInt(int a_nResult);
 	public delegate void CallbackFuncString(string a_strData);
+	// 구매 재화 (ci, E_CURRENCY_INFO와 같은 값)
+	public enum BuyItemType { GOLD = (int)E_CURRENCY_INFO.GOLD }
 	private CallbackFuncInt m_cbInAppBilling = null;
 	private string m_strInAppBillingIdCur = string.Empty;
 	private ServerData.CallbackFuncResponse m_cbEventReward = null;
@@ -314,7 +316,7 @@ public class AppManager : MonoBehaviour
 		return false;
 	}
 
-	public void AddIllust(int a_nResNo, ServerData.CallbackFuncResponse a_cb)
+	public void AddIllust(int a_nResNo, ServerData.CallbackFuncResponse a_cb = null)
 	{
 		DataManager.SetBool("ILLUST_" + a_nResNo, true);
 

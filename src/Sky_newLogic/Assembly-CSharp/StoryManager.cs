@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections.Generic;
 
-using P31RestKit;
 
 public class StoryManager
 {

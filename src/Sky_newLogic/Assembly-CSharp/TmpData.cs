@@ -2,7 +2,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using P31RestKit;
 
 public class TmpData
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 
 using UnityEngine;
 
-using P31RestKit;
 
 public class UserData
 {

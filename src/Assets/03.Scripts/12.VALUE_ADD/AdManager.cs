@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using GoogleMobileAds.Api;
 using UnityEngine.Advertisements;
 

@@ -1,4 +1,3 @@
-using Com.P31.OTree.Net;
 using UnityEngine;
 using System;
 

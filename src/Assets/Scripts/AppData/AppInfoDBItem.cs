@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using System.Data;
-using Mono.Data.SqliteClient;
 
 /// <summary>
 /// 앱정보 DB 클래스

@@ -1,5 +1,4 @@
 using System;
-using Com.P31.OTree.Net;
 using UnityEngine;
 
 /// <summary>

@@ -2,7 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections.Generic;
 using System.Data;
-using Mono.Data.SqliteClient;
 
 /// <summary>
 /// 데이터베이스 클래스

@@ -103,7 +103,7 @@ public class Common2catManager : MonoBehaviour {
 
         try
         {
-            string strURL = this.m_appData.appValue.strBCatsApiHJURL;
+            string strURL = this.m_appData.appValue.strRenleToApiHJURL;
             HURLRequest request = new HURLRequest(strURL);
 
 			// 2CATS API (getfad, getquad)
@@ -215,7 +215,7 @@ public class Common2catManager : MonoBehaviour {
 
         try
         {
-			string strURL = this.m_appData.appValue.strBCatsApiHJURL;
+			string strURL = this.m_appData.appValue.strRenleToApiHJURL;
             HURLRequest request = new HURLRequest(strURL);
 
 			// 2CATS API (getfad, getquad)

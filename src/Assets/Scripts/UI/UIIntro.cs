@@ -105,11 +105,11 @@ public class UIIntro : HView
 	{
         Debug.Log("Sprite Cache Size = " + m_appData.resManager.GetSpriteCacheSize());
         
-        GameObject obj = GameObject.Find("galdaNiaManager");
+        GameObject obj = GameObject.Find("2CatsManager");
 		if(obj)
 		{
-			GameObject.Find("galdaNiaManager").SendMessage("GetStartFad");
-			GameObject.Find("galdaNiaManager").SendMessage("GetStartQad");
+			GameObject.Find("2CatsManager").SendMessage("GetStartFad");
+			GameObject.Find("2CatsManager").SendMessage("GetStartQad");
 		}
 		SoundManager.current.PlayMainBGM ();
         SuperView.current.PushLoginView();

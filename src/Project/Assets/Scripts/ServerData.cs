@@ -12,6 +12,9 @@ public class ServerData
 	public delegate void CallbackFuncIntString(int a_nResult, string a_strData);
 	public delegate void CallbackFuncResponse(int a_nRcode, string a_strResponse);
 
+	// 서버 응답코드 (rc)
+	public enum Rcode { STATUS_OK = 1, STATUS_OK_NOT_DISPLAY_MESSAGE = 102 }
+
 	public class UploadFileItem
 	{
 		public string strFileName = string.Empty;

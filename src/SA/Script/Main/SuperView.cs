@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using HDataController;
-using DataManager;
 using UnityEngine.UI;
 
 
@@ -55,13 +53,13 @@ public class SuperView : HSuperView
 	
 	public Transform m_tranTouchParticleParent = null;
 	
-	private AppData m_appData;
+	private DataManager.AppData m_appData;
 	
 	public static SuperView current = null;
 	
 	void Awake()
 	{
-		m_appData = DataManager.DataManager.shared().appData;
+		m_appData = DataManager.shared().appData;
 		
 		current = this;
 		

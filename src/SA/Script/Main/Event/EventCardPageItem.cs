@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UnityEngine.UI;
-using DataManager;
 
 public class EventCardPageItem : HScrollListItem
 {
@@ -9,11 +8,11 @@ public class EventCardPageItem : HScrollListItem
 	
 	private string m_strCardUrl;
 	
-	private AppData m_appData;
+	private DataManager.AppData m_appData;
 	
 	void Awake()
 	{
-		m_appData = DataManager.DataManager.shared().appData;
+		m_appData = DataManager.shared().appData;
 	}
 
 	public override void OnUpdateItem(object a_item)

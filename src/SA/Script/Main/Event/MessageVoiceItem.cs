@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using HDataController;
-using DataManager;
 using UnityEngine.UI;
 
 public class MessageVoiceItem : MonoBehaviour

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 using UnityEngine.UI;
-using DataManager;
 
 public class MainPageViewItem : HScrollListItem
 {

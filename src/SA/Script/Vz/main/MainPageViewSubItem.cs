@@ -1,8 +1,6 @@
 using UnityEngine;
 
-using DataManager;
 using UnityEngine.UI;
-using HDataController;
 
 public class MainPageViewSubItem : MonoBehaviour
 {
@@ -19,11 +17,11 @@ public class MainPageViewSubItem : MonoBehaviour
 		
 		TextScene.text = NovelSerialItem.nSerialSeqNo + "화"; 
 		
-		if (DataManager.DataManager.shared().appData.user.HasScene(NovelSerialItem.nSerialSeqNo) == true)
+		if (DataManager.shared().appData.user.HasScene(NovelSerialItem.nSerialSeqNo) == true)
 		{
 			SprBtn.SetSprite(0);
 			
-			if(DataManager.DataManager.shared().appData.game.nSceneNo == NovelSerialItem.nSerialSeqNo)
+			if(DataManager.shared().appData.game.nSceneNo == NovelSerialItem.nSerialSeqNo)
 			{
 				SprCheck.SetActive(true);
 			}
@@ -44,7 +42,7 @@ public class MainPageViewSubItem : MonoBehaviour
 
 	public void OnBtnItem()
 	{
-		if(DataManager.DataManager.shared().appData.user.HasScene(NovelSerialItem.nSerialSeqNo) == true)
+		if(DataManager.shared().appData.user.HasScene(NovelSerialItem.nSerialSeqNo) == true)
 		{
 			SuperView.current.ShowPopupLoading(true);
 			NovelSerialItem.InitStoryData(1, OnStartNovelSerialResult);

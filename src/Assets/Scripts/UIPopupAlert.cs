@@ -1,0 +1,61 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+public class UIPopupAlert : HPopup {
+	public delegate void CallbackFunc(int a_nButtonIndex, object a_objArg);
+
+	public string AlertMessage = string.Empty;
+	public string ButtonTextOK = "확인";
+	public string ButtonTextCancel = string.Empty;
+	public CallbackFunc Callback;
+	public object ObjArg;
+
+	public Text m_textMessage;
+	public Text m_textOK;
+	public Text m_textCancel;
+	public Button m_btnOK;
+	public Button m_btnCancel;
+
+	private void Awake()
+	{
+		InitCanvas();
+
+		m_btnOK.onClick.AddListener(OnBtnOK);
+		m_btnCancel.onClick.AddListener(OnBtnCancel);
+	}
+
+	void Start()
+	{
+		OnInit();
+	}
+
+	private void OnInit()
+	{
+		m_textMessage.text = AlertMessage;
+		m_textOK.text = ButtonTextOK;
+		m_textCancel.text = ButtonTextCancel;
+
+		// 취소 버튼 텍스트가 없으면 확인 버튼만
+		m_btnCancel.gameObject.SetActive(ButtonTextCancel.Length > 0);
+	}
+
+	public void OnBtnOK()
+	{
+		OnClose(0);
+	}
+
+	public void OnBtnCancel()
+	{
+		OnClose(1);
+	}
+
+	private void OnClose(int a_nButtonIndex)
+	{
+		SuperView.current.PopPopup(this);
+
+		if (Callback != null)
+		{
+			Callback(a_nButtonIndex, ObjArg);
+		}
+	}
+}

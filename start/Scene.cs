@@ -1,0 +1,91 @@
+// The start: builds what the game's Unity scene held (scenes and prefabs are not written),
+// then hands it to the player loop of the engine stand-in.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using UnityEngine;
+
+public static class Scene
+{
+	// prefabs whose names the code looks up as "<name>(Clone)"
+	private static readonly Dictionary<Type, string> s_dicPrefabNames = new Dictionary<Type, string>
+	{
+		{ typeof(UIAttendancePopup), "UIPopupAttendance" },
+		{ typeof(UIGiftPopup), "UIPopupGift" },
+	};
+
+	public static GameObject Build()
+	{
+		new GameObject("Main Camera").AddComponent<Camera>();
+		new GameObject("Canvas").AddComponent<Canvas>();
+		new GameObject("SoundManager").AddComponent<SoundManager>();
+		new GameObject("AdManager").AddComponent<AdManager>();
+		new GameObject("2CatsManager").AddComponent<Common2catManager>();
+
+		SuperView superView = EngineHost.CreatePrefab("SuperView").AddComponent<SuperView>();
+		foreach (FieldInfo field in typeof(SuperView).GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			if (typeof(MonoBehaviour).IsAssignableFrom(field.FieldType))
+				field.SetValue(superView, MakePrefab(field.FieldType));
+		}
+
+		GameObject objApp = new GameObject("AppManager");
+		objApp.SetActive(false);
+		objApp.AddComponent<AppManager>().m_objSuperView = superView;
+		objApp.SetActive(true);
+
+		EngineHost.ScreenHeader = Header;
+		EngineHost.ScreenObjects = Shown;
+		return objApp;
+	}
+
+	private static Component MakePrefab(Type a_type)
+	{
+		string strName;
+		if (!s_dicPrefabNames.TryGetValue(a_type, out strName))
+			strName = a_type.Name;
+		Component component = EngineHost.CreatePrefab(strName).AddComponent(a_type);
+		AddParts(component);
+		return component;
+	}
+
+	// the game's own components that a prefab's fields point at, each on a child named as the field
+	private static void AddParts(Component a_component)
+	{
+		for (Type type = a_component.GetType(); type != typeof(MonoBehaviour); type = type.BaseType)
+		{
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+			{
+				bool bSerialized = field.IsPublic ? !field.IsNotSerialized : field.IsDefined(typeof(SerializeField), false);
+				if (!bSerialized || field.FieldType.Assembly != typeof(AppManager).Assembly || !typeof(MonoBehaviour).IsAssignableFrom(field.FieldType)
+					|| typeof(HView).IsAssignableFrom(field.FieldType) || (UnityEngine.Object)field.GetValue(a_component) != null)
+					continue;
+				GameObject objPart = new GameObject(field.Name);
+				objPart.transform.SetParent(a_component.transform);
+				Component part = objPart.AddComponent(field.FieldType);
+				field.SetValue(a_component, part);
+				AddParts(part);
+			}
+		}
+	}
+
+	private static List<T> Stack<T>(string a_strField)
+	{
+		if (SuperView.current == null)
+			return new List<T>();
+		return (List<T>)typeof(HSuperView).GetField(a_strField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(SuperView.current);
+	}
+
+	private static string Header()
+	{
+		return "views: " + string.Join(", ", Stack<HView>("m_ltViews").ConvertAll(v => v.GetType().Name))
+			+ "\npopups: " + string.Join(", ", Stack<HPopup>("m_ltPopups").ConvertAll(v => v.GetType().Name));
+	}
+
+	private static List<GameObject> Shown()
+	{
+		List<GameObject> ltShown = Stack<HPopup>("m_ltPopups").ConvertAll(v => v.gameObject);
+		ltShown.AddRange(Stack<HView>("m_ltViews").FindAll(v => v.IsVisible()).ConvertAll(v => v.gameObject));
+		return ltShown;
+	}
+}
