@@ -4,8 +4,10 @@ using System;
 using System.Collections.Generic;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
-public static class Scene
+public static partial class Scene
 {
 	// prefabs whose names the code looks up as "<name>(Clone)"
 	private static readonly Dictionary<Type, string> s_dicPrefabNames = new Dictionary<Type, string>
@@ -18,6 +20,7 @@ public static class Scene
 	{
 		new GameObject("Main Camera").AddComponent<Camera>();
 		new GameObject("Canvas").AddComponent<Canvas>();
+		new GameObject("EventSystem").AddComponent<EventSystem>();
 		new GameObject("SoundManager").AddComponent<SoundManager>();
 		new GameObject("AdManager").AddComponent<AdManager>();
 		new GameObject("2CatsManager").AddComponent<Common2catManager>();
@@ -29,6 +32,12 @@ public static class Scene
 				field.SetValue(superView, MakePrefab(field.FieldType));
 		}
 
+		WireMain(superView);
+		WireVzGame(superView);
+		WireLobby(superView);
+		WireGame(superView);
+		WireShop(superView);
+
 		GameObject objApp = new GameObject("AppManager");
 		objApp.SetActive(false);
 		objApp.AddComponent<AppManager>().m_objSuperView = superView;
@@ -38,6 +47,13 @@ public static class Scene
 		EngineHost.ScreenObjects = Shown;
 		return objApp;
 	}
+
+	// what the scene held beyond what the fields name, by area (start/Scene.<area>.cs)
+	static partial void WireMain(SuperView a_superView);
+	static partial void WireVzGame(SuperView a_superView);
+	static partial void WireLobby(SuperView a_superView);
+	static partial void WireGame(SuperView a_superView);
+	static partial void WireShop(SuperView a_superView);
 
 	private static Component MakePrefab(Type a_type)
 	{
@@ -60,12 +76,31 @@ public static class Scene
 				if (!bSerialized || field.FieldType.Assembly != typeof(AppManager).Assembly || !typeof(MonoBehaviour).IsAssignableFrom(field.FieldType)
 					|| typeof(HView).IsAssignableFrom(field.FieldType) || (UnityEngine.Object)field.GetValue(a_component) != null)
 					continue;
-				GameObject objPart = new GameObject(field.Name);
-				objPart.transform.SetParent(a_component.transform);
-				Component part = objPart.AddComponent(field.FieldType);
+				bool bPage = field.FieldType == typeof(HScrollListItem) && type == typeof(HPageView);
+				GameObject objPart = bPage ? EngineHost.CreatePrefab("MainPageViewItem") : new GameObject(field.Name);
+				if (!bPage)
+					objPart.transform.SetParent(a_component.transform);
+				Component part = objPart.AddComponent(bPage ? typeof(MainPageViewItem) : field.FieldType);
 				field.SetValue(a_component, part);
 				AddParts(part);
+				if (part is MainPageViewItem)
+					AddSceneCells((MainPageViewItem)part);
 			}
+		}
+	}
+
+	// the main view's page: 21 scene cells, each a button that calls its OnBtnItem, with the owned and locked sprites
+	private static void AddSceneCells(MainPageViewItem a_page)
+	{
+		a_page.SubItems = new MainPageViewSubItem[21];
+		for (int i = 0; i < a_page.SubItems.Length; ++i)
+		{
+			GameObject objCell = new GameObject("Scene" + (i + 1));
+			objCell.transform.SetParent(a_page.transform);
+			a_page.SubItems[i] = objCell.AddComponent<MainPageViewSubItem>();
+			AddParts(a_page.SubItems[i]);
+			a_page.SubItems[i].SprBtn.SpriteImages = new Sprite[2];
+			objCell.AddComponent<Button>().onClick.AddPersistentListener(a_page.SubItems[i].OnBtnItem);
 		}
 	}
 

@@ -1,6 +1,9 @@
 // Test helper: the stand-in server in this process, and for each test a fresh game built by the start,
 // driven by the player's typed commands.
 using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Runtime.CompilerServices;
 using System.IO;
 using System.Reflection;
 using System.Threading;
@@ -12,6 +15,7 @@ using Xunit;
 public static class Game
 {
 	public static readonly GameServer.Server Server;
+	private static readonly Dictionary<FieldInfo, object> s_dicStatics = new Dictionary<FieldInfo, object>();
 
 	static Game()
 	{
@@ -19,21 +23,31 @@ public static class Game
 		string strProxy = "http://127.0.0.1:" + Server.Port;
 		Environment.SetEnvironmentVariable("http_proxy", strProxy);
 		Environment.SetEnvironmentVariable("no_proxy", "127.0.0.1,localhost");
+		foreach (Type type in typeof(AppManager).Assembly.GetTypes())
+		{
+			if (type.ContainsGenericParameters)
+				continue;
+			RuntimeHelpers.RunClassConstructor(type.TypeHandle);
+			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+			{
+				if (!field.IsLiteral && !field.IsInitOnly)
+					s_dicStatics[field] = field.GetValue(null);
+			}
+		}
 	}
 
 	// a fresh game, as ./run starts it; a_strDataDir keeps the device's data of an earlier run
 	public static string Start(string a_strDataDir = null)
 	{
 		EngineHost.Reset();
-		foreach (Type type in typeof(AppManager).Assembly.GetTypes())
+		// the game's static state as a fresh process has it
+		foreach (KeyValuePair<FieldInfo, object> pair in s_dicStatics)
 		{
-			foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-			{
-				if (!field.IsLiteral && !field.IsInitOnly && !type.ContainsGenericParameters)
-					field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
-			}
-			if (type.TypeInitializer != null && !type.ContainsGenericParameters)
-				type.TypeInitializer.Invoke(null, null);
+			pair.Key.SetValue(null, pair.Value);
+			if (pair.Value is IList)
+				((IList)pair.Value).Clear();
+			if (pair.Value is IDictionary)
+				((IDictionary)pair.Value).Clear();
 		}
 		if (a_strDataDir == null)
 			a_strDataDir = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
@@ -69,6 +83,7 @@ public static class Game
 	{
 		Start();
 		WaitFor(() => UILogin.current != null);
+		Do("wait 3");
 		Do("tap UILogin.OnBtnLoginGuest");
 		WaitForScreen("popups: UIPopupAlert");
 		Do("tap UIPopupAlert.OnBtnOK");
@@ -79,7 +94,9 @@ public static class Game
 			WaitForScreen("popups: UIPopupAlert", 60f);
 			Do("tap UIPopupAlert.OnBtnOK");
 		}
-		WaitFor(() => UIMain.current != null && SuperView.current.GetPopupCount() == 0);
+		WaitForScreen("m_textGold");
+		if (Do("look").Contains("popups: UIFADManager"))
+			Do("tap UIFADManager.OnBtnClose");
 	}
 
 	private static bool UIPopupDownloadShown()

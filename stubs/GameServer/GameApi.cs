@@ -60,7 +60,7 @@ namespace GameServer
 		}
 
 		// 화보 묶음: 상품번호, 시작 화, 끝 화, 가격(골드)
-		private static readonly int[,] SCENE_PACKS = { { 1001, 1, 3, 0 }, { 1002, 4, 10, 300 }, { 1003, 11, 20, 500 } };
+		private static readonly int[,] SCENE_PACKS = { { 1001, 1, 2, 0 }, { 1002, 3, 4, 300 } };
 		// 주인공별 힌트 묶음 (50000 + 주인공 번호)
 		private const int HINT_PACK_BASE = 50000;
 		private const int HINT_PACK_PRICE = 200;

@@ -799,6 +799,11 @@ namespace UnityEngine
 				r = copy;
 				return true;
 			}
+			if (v is Events.UnityEventBase)
+			{
+				r = ((Events.UnityEventBase)v).CopyPersistent(o => { object m; return map.TryGetValue(o, out m) ? m : o; });
+				return true;
+			}
 			if (IsSerializableClass(ft))
 			{
 				if (v == null)

@@ -1,4 +1,5 @@
 // Stand-in for the Unity engine: UnityEngine.UI, UnityEngine.EventSystems, UnityEngine.Events and TMPro (values kept, nothing drawn).
+using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.Events;
@@ -11,10 +12,20 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
-		// 씬에 연결된 리스너는 없다
+		// 씬(프리팹)에 연결된 리스너: 시작 코드가 연결하고, Instantiate 가 사본으로 옮긴다
+		internal List<Delegate> m_ltPersistent = new List<Delegate>();
+
 		public int GetPersistentEventCount()
 		{
-			return 0;
+			return m_ltPersistent.Count;
+		}
+
+		internal UnityEventBase CopyPersistent(Func<object, object> remap)
+		{
+			UnityEventBase copy = (UnityEventBase)Activator.CreateInstance(GetType(), true);
+			foreach (Delegate d in m_ltPersistent)
+				copy.m_ltPersistent.Add(d.Target == null ? d : Delegate.CreateDelegate(d.GetType(), remap(d.Target), d.Method));
+			return copy;
 		}
 	}
 
@@ -27,6 +38,12 @@ namespace UnityEngine.Events
 			m_ltCalls.Add(call);
 		}
 
+		// what the scene's inspector wiring held
+		public void AddPersistentListener(UnityAction call)
+		{
+			m_ltPersistent.Add(call);
+		}
+
 		public void RemoveAllListeners()
 		{
 			m_ltCalls.Clear();
@@ -34,6 +51,8 @@ namespace UnityEngine.Events
 
 		public void Invoke()
 		{
+			foreach (UnityAction call in m_ltPersistent.ToArray())
+				call();
 			foreach (UnityAction call in m_ltCalls.ToArray())
 				call();
 		}
