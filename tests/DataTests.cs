@@ -1,0 +1,38 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// the rules the jobs rest on: the launch log the launch report sends, the user block of every answer
+public class DataTests
+{
+	[Fact]
+	public void LaunchLogCountsTodaysLaunchesUntilReported()
+	{
+		EngineHost.PersistentDataPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N"));
+		string strToday = DateTime.Now.ToString("yyyyMMdd");
+
+		new DBItem().AppLaunch();
+		DBItem dbItem = new DBItem();
+		dbItem.AppLaunch();
+
+		Assert.Equal(strToday + "`2`1", dbItem.GetNotReportedLaunchData());
+		dbItem.ReportLaunchDataSuccess();
+		Assert.Equal(string.Empty, dbItem.GetNotReportedLaunchData());
+	}
+
+	[Fact]
+	public void UserBlockReadsEachCurrencyByItsOwnTag()
+	{
+		UserData user = new UserData();
+
+		user.FromUserDataString("<rc>1</rc><usdt><ug3>1500</ug3><ug2>7</ug2><ug>30</ug><bo>x</bo><uis>30001`31002</uis></usdt>");
+
+		Assert.Equal(1500, user.nUserGold);
+		Assert.Equal(7, user.nUserCur2);
+		Assert.Equal(30, user.nUserLemon);
+		Assert.False(user.bBannerOff);
+		Assert.True(user.HasItem(31002));
+		Assert.False(user.HasItem(31001));
+	}
+}
