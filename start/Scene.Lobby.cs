@@ -1,0 +1,247 @@
+// The start, lobby area: what the lobby's scene and its rooms' prefabs held beyond what the fields name
+// (UILobby, UIAttendancePopup, UILovePoint, UISelectHero, UIDate, UIHero, and the share popup after a purchase).
+using System;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class Scene
+{
+	static partial void WireLobby(SuperView a_superView)
+	{
+		WireLobbyView(a_superView.m_objViewLobby);
+		WireAttendance(a_superView.m_obgAttPopup);
+		WireLovePoint(a_superView.m_objViewLovePoint);
+		WireSelectHero(a_superView.m_objViewSelectHero);
+		WireDate(a_superView.m_objViewDate);
+		WireHero(a_superView.m_objViewHero);
+		WireShareEventItem(a_superView.m_objViewPopupShareEventItem);
+	}
+
+	private static void WireLobbyView(UILobby a_lobby)
+	{
+		Transform root = a_lobby.transform;
+		a_lobby.StandingObj = MakeActor(root, "StandingObj");
+		a_lobby.MissionIcon = Child(root, "MissionIcon");
+		Child(a_lobby.MissionIcon.transform, "Count").AddComponent<Text>();
+		a_lobby.BuyBtn = LobbyButton(root, "BuyBtn", a_lobby.BuyDeress);
+		Child(a_lobby.BuyBtn.transform, "Price").AddComponent<Text>();
+		a_lobby.WearBtn = LobbyButton(root, "WearBtn", a_lobby.UseDress);
+		a_lobby.StartBtn = LobbyButton(root, "StartBtn", a_lobby.OnStart);
+		a_lobby.DateBtn = LobbyButton(root, "DateBtn", a_lobby.OnDateBtn);
+		LobbyButton(root, "HeroBtn", a_lobby.OnHeroBtn);
+		LobbyButton(root, "LovePointBtn", a_lobby.ShowLovePointView);
+		LobbyButton(root, "MissionBtn", a_lobby.ShowMissionPopup);
+		LobbyButton(root, "GiftBtn", a_lobby.ShowGiftPopup);
+		LobbyButton(root, "PackageBtn", a_lobby.ShowPackageAdPopup);
+		LobbyButton(root, "GoldBtn", a_lobby.OnGoldBtn);
+		LobbyButton(root, "BackBtn", a_lobby.OnBackBtn);
+		a_lobby.BalloonOpened = Child(root, "BalloonOpened");
+		a_lobby.BalloonClosed = Child(root, "BalloonClosed");
+		LobbyButton(a_lobby.BalloonOpened.transform, "CloseBalloonBtn", a_lobby.OnCloseBalloonBtn);
+		LobbyButton(a_lobby.BalloonClosed.transform, "OpenBalloonBtn", a_lobby.OnOpenBalloonBtn);
+		a_lobby.BaloonText = Child(a_lobby.BalloonOpened.transform, "BaloonText").AddComponent<Text>();
+		GameObject objFolderClosed = Child(root, "ObjFolder0");
+		GameObject objFolderOpened = Child(root, "ObjFolder1");
+		a_lobby.ObjFolder = new GameObject[] { objFolderClosed, objFolderOpened };
+		LobbyButton(objFolderClosed.transform, "ShowFolderBtn", a_lobby.OnBtnShowFolder);
+		LobbyButton(objFolderOpened.transform, "HideFolderBtn", a_lobby.OnBtnHideFolder);
+	}
+
+	// the attendance board: 10 days (stamp, icon, amount), the reward icons and the toast that tells the reward
+	private static void WireAttendance(UIAttendancePopup a_popup)
+	{
+		a_popup.Rewards = new GameObject[10];
+		for (int i = 0; i < a_popup.Rewards.Length; i++)
+		{
+			a_popup.Rewards[i] = Child(a_popup.transform, "Day" + (i + 1));
+			Child(a_popup.Rewards[i].transform, "Mark").AddComponent<HScaleAnimation>();
+		}
+		a_popup.RewardIcons = new Sprite[4];
+		GameObject objToast = EngineHost.CreatePrefab("ImgToastItem");
+		objToast.AddComponent<ToastItemManager>().RewardIcons = new Sprite[4];
+		Child(objToast.transform, "Text").AddComponent<Text>();
+		a_popup.ImgToastItem = objToast;
+		Child(a_popup.transform, "OkBtn").AddComponent<Button>().onClick.AddPersistentListener(a_popup.OkBtn);
+	}
+
+	// five hearts of five fills each, with the percent text beside each
+	private static void WireLovePoint(UILovePoint a_popup)
+	{
+		a_popup.LovePointBar = new GameObject[5];
+		for (int i = 0; i < a_popup.LovePointBar.Length; i++)
+		{
+			Transform hero = Child(a_popup.transform, "Hero" + (i + 1)).transform;
+			a_popup.LovePointBar[i] = Child(hero, "Bar");
+			Child(hero, "Text").AddComponent<Text>();
+		}
+		Child(a_popup.transform, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_popup.OnBackBtn);
+	}
+
+	// five hero buttons; the ending, date and event panels are hidden until the start button shows one
+	private static void WireSelectHero(UISelectHero a_view)
+	{
+		Transform root = a_view.transform;
+		a_view.Btns = new Button[5];
+		for (int i = 0; i < a_view.Btns.Length; i++)
+		{
+			a_view.Btns[i] = Child(root, "Hero" + (i + 1)).AddComponent<Button>();
+			int nHero = i;
+			a_view.Btns[i].onClick.AddPersistentListener(Bind(a_view, nHero, a_view.SelectHero));
+		}
+		a_view.HiddenSprites = new Sprite[2];
+		Child(root, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnStartBtn);
+		Child(root, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnBackBtn);
+		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
+
+		a_view.EndingPopup = Panel(root, "EndingPopup");
+		Child(a_view.EndingPopup.transform, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.StarGame);
+		a_view.DatePopup = Panel(root, "DatePopup");
+		Transform avatar = Child(Child(a_view.DatePopup.transform, "Avatar").transform, "Actor").transform;
+		Child(avatar, "Body");
+		Child(avatar, "Face").AddComponent<HFrameAnimation>();
+		Child(a_view.DatePopup.transform, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.StarGame);
+		a_view.EventPopup = Panel(root, "EventPopup");
+		Child(a_view.EventPopup.transform, "CoupleBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.UseCoupleItem);
+		Child(a_view.EventPopup.transform, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.StarGame);
+	}
+
+	// the player and the chosen hero, five hero buttons, the couple look's buy/wear/take off, three date replays
+	private static void WireDate(UIDate a_view)
+	{
+		Transform root = a_view.transform;
+		a_view.Actor1 = MakeActor(root, "Actor1");
+		a_view.Actor2 = MakeActor(root, "Actor2");
+		a_view.SelectBtns = new Button[5];
+		for (int i = 0; i < a_view.SelectBtns.Length; i++)
+		{
+			a_view.SelectBtns[i] = Child(root, "Hero" + (i + 1)).AddComponent<Button>();
+			a_view.SelectBtns[i].onClick.AddPersistentListener(Bind(a_view, i, a_view.SetHero));
+		}
+		a_view.SelectBtnSprites = new Sprite[10];
+		a_view.CoupleSprites = new Sprite[5];
+		a_view.DateSprites = new Sprite[18];
+		a_view.BuyBtn = Child(root, "BuyBtn");
+		a_view.BuyBtn.AddComponent<Button>().onClick.AddPersistentListener(a_view.BuyDeress);
+		Child(a_view.BuyBtn.transform, "Price").AddComponent<Text>();
+		a_view.WearBtn = Child(root, "WearBtn");
+		a_view.WearBtn.AddComponent<Button>().onClick.AddPersistentListener(a_view.UseDress);
+		a_view.UnWearBtn = Child(root, "UnWearBtn");
+		a_view.UnWearBtn.AddComponent<Button>().onClick.AddPersistentListener(a_view.UnUseDress);
+		a_view.DateBtns = new Button[3];
+		UnityAction[] arDates = { a_view.OnDate1Btn, a_view.OnDate2Btn, a_view.OnDate3Btn };
+		for (int i = 0; i < a_view.DateBtns.Length; i++)
+		{
+			a_view.DateBtns[i] = Child(root, "Date" + (i + 1)).AddComponent<Button>();
+			a_view.DateBtns[i].onClick.AddPersistentListener(arDates[i]);
+		}
+		Child(root, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnbackBtn);
+		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
+	}
+
+	// the hero, five hero buttons, two hero items (buy/wear/take off) and the two side stories they open
+	private static void WireHero(UIHero a_view)
+	{
+		Transform root = a_view.transform;
+		a_view.Actor = MakeActor(root, "Actor");
+		a_view.Actor.AddComponent<Button>().onClick.AddPersistentListener(a_view.TouchHero);
+		a_view.SelectBtns = new Button[5];
+		for (int i = 0; i < a_view.SelectBtns.Length; i++)
+		{
+			a_view.SelectBtns[i] = Child(root, "Hero" + (i + 1)).AddComponent<Button>();
+			a_view.SelectBtns[i].onClick.AddPersistentListener(Bind(a_view, i, a_view.SetHero));
+		}
+		a_view.SelectBtnSprites = new Sprite[10];
+		a_view.ItemBtnSprites = new Sprite[10];
+		a_view.StoryBtnSprites = new Sprite[20];
+		a_view.ItemBtns = new Button[2];
+		a_view.BuyBtns = new Button[2];
+		a_view.WearBtns = new Button[2];
+		a_view.UnWearBtns = new Button[2];
+		a_view.StoryBtns = new Button[2];
+		for (int k = 0; k < 2; k++)
+		{
+			a_view.ItemBtns[k] = Child(root, "Item_" + (k + 1)).AddComponent<Button>();
+			a_view.BuyBtns[k] = Child(root, "BuyBtn" + (k + 1)).AddComponent<Button>();
+			a_view.BuyBtns[k].onClick.AddPersistentListener(Bind(a_view, k, a_view.BuyDeress));
+			Child(a_view.BuyBtns[k].transform, "Price").AddComponent<Text>();
+			a_view.WearBtns[k] = Child(root, "WearBtn" + (k + 1)).AddComponent<Button>();
+			a_view.WearBtns[k].onClick.AddPersistentListener(Bind(a_view, k, a_view.UseDress));
+			a_view.UnWearBtns[k] = Child(root, "UnWearBtn" + (k + 1)).AddComponent<Button>();
+			a_view.UnWearBtns[k].onClick.AddPersistentListener(Bind(a_view, k, a_view.UnUseDress));
+			a_view.StoryBtns[k] = Child(root, "StoryBtn" + (k + 1)).AddComponent<Button>();
+		}
+		a_view.StoryBtns[0].onClick.AddPersistentListener(a_view.OnStory1Btn);
+		a_view.StoryBtns[1].onClick.AddPersistentListener(a_view.OnStory2Btn);
+		Child(root, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnbackBtn);
+		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
+	}
+
+	// the share popup after a purchase: the player and the hero
+	private static void WireShareEventItem(UIPopupShareEventItem a_popup)
+	{
+		if (a_popup.Actors != null && a_popup.Actors.Length > 0)
+			return;
+		a_popup.Actors = new GameObject[] { MakeActor(a_popup.transform, "Actor1"), MakeActor(a_popup.transform, "Actor2") };
+	}
+
+	// an avatar (PreviewActor): its layers, the face blinking through a frame animation
+	private static GameObject MakeActor(Transform a_parent, string a_strName)
+	{
+		GameObject objActor = Child(a_parent, a_strName);
+		foreach (string strLayer in new string[] { "Front", "Item1", "Item2", "Body" })
+			Child(objActor.transform, strLayer).AddComponent<SpriteRenderer>();
+		Child(objActor.transform, "Face").AddComponent<SpriteRenderer>().gameObject.AddComponent<HFrameAnimation>();
+		objActor.AddComponent<PreviewActor>();
+		return objActor;
+	}
+
+	private static GameObject LobbyButton(Transform a_parent, string a_strName, UnityAction a_handler)
+	{
+		GameObject objButton = Child(a_parent, a_strName);
+		objButton.AddComponent<Button>().onClick.AddPersistentListener(a_handler);
+		return objButton;
+	}
+
+	private static GameObject Panel(Transform a_parent, string a_strName)
+	{
+		GameObject objPanel = Child(a_parent, a_strName);
+		objPanel.SetActive(false);
+		return objPanel;
+	}
+
+	private static GameObject Child(Transform a_parent, string a_strName)
+	{
+		for (int i = 0; i < a_parent.childCount; i++)
+		{
+			if (a_parent.GetChild(i).name == a_strName)
+				return a_parent.GetChild(i).gameObject;
+		}
+		GameObject objChild = new GameObject(a_strName);
+		objChild.transform.SetParent(a_parent);
+		return objChild;
+	}
+
+	// a button's handler with a constant int argument, as the inspector sets it
+	private static UnityAction Bind(MonoBehaviour a_target, int a_nArg, Action<int> a_handler)
+	{
+		ButtonIntArg call = a_target.gameObject.AddComponent<ButtonIntArg>();
+		call.Target = a_target;
+		call.Arg = a_nArg;
+		call.Method = a_handler.Method.Name;
+		return call.Call;
+	}
+}
+
+// stands in for a button's inspector call with an int argument: a serialized target, method and argument (copied by Instantiate)
+public class ButtonIntArg : MonoBehaviour
+{
+	public MonoBehaviour Target;
+	public string Method;
+	public int Arg;
+
+	public void Call()
+	{
+		Target.GetType().GetMethod(Method, new Type[] { typeof(int) }).Invoke(Target, new object[] { Arg });
+	}
+}
