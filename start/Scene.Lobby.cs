@@ -23,7 +23,6 @@ public static partial class Scene
 		Transform root = a_lobby.transform;
 		a_lobby.StandingObj = MakeActor(root, "StandingObj");
 		a_lobby.MissionIcon = Child(root, "MissionIcon");
-		Child(a_lobby.MissionIcon.transform, "Count").AddComponent<Text>();
 		a_lobby.BuyBtn = LobbyButton(root, "BuyBtn", a_lobby.BuyDeress);
 		Child(a_lobby.BuyBtn.transform, "Price").AddComponent<Text>();
 		a_lobby.WearBtn = LobbyButton(root, "WearBtn", a_lobby.UseDress);
@@ -94,16 +93,16 @@ public static partial class Scene
 		Child(root, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnBackBtn);
 		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
 
-		a_view.EndingPopup = Panel(root, "EndingPopup");
-		Child(a_view.EndingPopup.transform, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.StarGame);
-		a_view.DatePopup = Panel(root, "DatePopup");
+		a_view.EndingPopup = Panel(root, "EndingPopup", "Ending");
+		PanelButton(a_view.EndingPopup, "EndingStartBtn", a_view.StarGame);
+		a_view.DatePopup = Panel(root, "DatePopup", "Date");
 		Transform avatar = Child(Child(a_view.DatePopup.transform, "Avatar").transform, "Actor").transform;
 		Child(avatar, "Body");
 		Child(avatar, "Face").AddComponent<HFrameAnimation>();
-		Child(a_view.DatePopup.transform, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.StarGame);
-		a_view.EventPopup = Panel(root, "EventPopup");
-		Child(a_view.EventPopup.transform, "CoupleBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.UseCoupleItem);
-		Child(a_view.EventPopup.transform, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.StarGame);
+		PanelButton(a_view.DatePopup, "DateStartBtn", a_view.StarGame);
+		a_view.EventPopup = Panel(root, "EventPopup", "Event");
+		PanelButton(a_view.EventPopup, "CoupleLookBtn", a_view.UseCoupleItem);
+		PanelButton(a_view.EventPopup, "EventStartBtn", a_view.StarGame);
 	}
 
 	// the player and the chosen hero, five hero buttons, the couple look's buy/wear/take off, three date replays
@@ -203,11 +202,20 @@ public static partial class Scene
 		return objButton;
 	}
 
-	private static GameObject Panel(Transform a_parent, string a_strName)
+	// a panel hidden until the code shows it, with a close button (the inspector's SetActive(false))
+	private static GameObject Panel(Transform a_parent, string a_strName, string a_strClose)
 	{
 		GameObject objPanel = Child(a_parent, a_strName);
 		objPanel.SetActive(false);
+		ButtonHide hide = objPanel.AddComponent<ButtonHide>();
+		hide.Target = objPanel;
+		Child(objPanel.transform, a_strClose + "CloseBtn").AddComponent<Button>().onClick.AddPersistentListener(hide.Call);
 		return objPanel;
+	}
+
+	private static void PanelButton(GameObject a_panel, string a_strName, UnityAction a_handler)
+	{
+		Child(a_panel.transform, a_strName).AddComponent<Button>().onClick.AddPersistentListener(a_handler);
 	}
 
 	private static GameObject Child(Transform a_parent, string a_strName)
@@ -243,5 +251,16 @@ public class ButtonIntArg : MonoBehaviour
 	public void Call()
 	{
 		Target.GetType().GetMethod(Method, new Type[] { typeof(int) }).Invoke(Target, new object[] { Arg });
+	}
+}
+
+// stands in for a button's inspector call GameObject.SetActive(false) on a panel
+public class ButtonHide : MonoBehaviour
+{
+	public GameObject Target;
+
+	public void Call()
+	{
+		Target.SetActive(false);
 	}
 }
