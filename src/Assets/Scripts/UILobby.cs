@@ -304,7 +304,7 @@ public class UILobby : HView {
 
 
     public void OnStart() {
-        if (m_appData.game.nHeroIndex != 0 && m_appData.game.HeroInfos[0].nScene >
+        if (m_appData.game.nHeroIndex != 0 && m_appData.game.HeroInfos[m_appData.game.nHeroIndex - 1].nScene >
             m_appData.resManager.HeroInfoItems[m_appData.game.nHeroIndex - 1].nLastScene)
         {
             SuperView.current.PushPopupAlert(Language.GetString("START_POPUP_MESSAGE"), ResetStart,
