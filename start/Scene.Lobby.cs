@@ -18,6 +18,7 @@ public static partial class Scene
 		WireShareEventItem(a_superView.m_objViewPopupShareEventItem);
 	}
 
+	// the lobby: the player's avatar, the dress shop's buy/wear buttons, the room buttons, the balloon and the folder
 	private static void WireLobbyView(UILobby a_lobby)
 	{
 		Transform root = a_lobby.transform;
