@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): ads load and show at once; events are raised in the calling thread.
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): ads load and show at once; events are raised in the calling thread (a banner's load ends in the next frame).
 using System;
 
 namespace GoogleMobileAds.Api
@@ -53,23 +53,40 @@ namespace GoogleMobileAds.Api
 	{
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<EventArgs> OnAdClosed;
+		private bool m_bDestroyed = false;
+		private bool m_bShown = false;
+
+		private string m_strPlace;
 
 		public BannerView(string adUnitId, AdSize adSize, AdPosition position)
 		{
+			m_strPlace = position.ToString().ToLower() + " " + adSize.Width + "x" + adSize.Height;
 		}
 
+		// 배너는 SDK 처럼 다음 프레임에 로드가 끝난다 (LoadAd 뒤에 건 OnAdLoaded 도 불린다)
 		public void LoadAd(AdRequest request)
 		{
-			if (OnAdLoaded != null)
-				OnAdLoaded(this, EventArgs.Empty);
+			UnityEngine.EngineHost.Post(delegate
+			{
+				if (m_bDestroyed)
+					return;
+				m_bShown = true;
+				UnityEngine.EngineHost.Print("[banner] shown (" + m_strPlace + ")");
+				if (OnAdLoaded != null)
+					OnAdLoaded(this, EventArgs.Empty);
+			});
 		}
 
 		public void Hide()
 		{
+			if (m_bShown)
+				UnityEngine.EngineHost.Print("[banner] hidden");
+			m_bShown = false;
 		}
 
 		public void Destroy()
 		{
+			m_bDestroyed = true;
 		}
 	}
 

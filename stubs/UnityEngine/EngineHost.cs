@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop (frames, object life, coroutines, Invoke, Destroy, Instantiate,
-// placeholder prefab content) and the typed commands of the console (look, tap, click, type, key, wait, quit).
+// placeholder prefab content) and the typed commands of the console (look, tap, click, type, key, touch, wait, quit).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -38,6 +38,7 @@ namespace UnityEngine
 		static int s_nStamp;
 		static int s_nFrame;
 		static bool s_bEscapePending;
+		static bool s_bTouchPending;
 		static TextWriter s_out = Console.Out;
 		static TextWriter s_capture;
 		static string s_strPersistentDataPath;
@@ -94,6 +95,9 @@ namespace UnityEngine
 			Time.s_fTime += Time.s_fDeltaTime;
 			Input.s_bEscapeDown = s_bEscapePending;
 			s_bEscapePending = false;
+			Input.s_bMouseUp = Input.s_bMouseDown;
+			Input.s_bMouseDown = s_bTouchPending;
+			s_bTouchPending = false;
 
 			List<MonoBehaviour> lt = LiveBehaviours();
 			foreach (MonoBehaviour mb in lt)
@@ -221,6 +225,9 @@ namespace UnityEngine
 			s_ltDestroys.Clear();
 			s_bEscapePending = false;
 			Input.s_bEscapeDown = false;
+			s_bTouchPending = false;
+			Input.s_bMouseDown = false;
+			Input.s_bMouseUp = false;
 			IsQuit = false;
 			ScreenObjects = null;
 			ScreenHeader = null;
@@ -912,6 +919,17 @@ namespace UnityEngine
 					}
 					else
 						Print("error: unknown key " + strRest);
+					break;
+				case "touch":
+					// 화면을 한 번 누른다: 한 프레임 눌림(down), 다음 프레임 뗌(up); 위치는 x y (기본: 화면 가운데)
+					string[] arPos = strRest.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+					float fX, fY;
+					if (arPos.Length == 2 && float.TryParse(arPos[0], NumberStyles.Float, CultureInfo.InvariantCulture, out fX) && float.TryParse(arPos[1], NumberStyles.Float, CultureInfo.InvariantCulture, out fY))
+						Input.s_vtMousePosition = new Vector3(fX, fY, 0f);
+					else
+						Input.s_vtMousePosition = new Vector3(Screen.width / 2f, Screen.height / 2f, 0f);
+					s_bTouchPending = true;
+					Print("ok");
 					break;
 				case "wait":
 					float f;

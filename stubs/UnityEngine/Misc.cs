@@ -53,14 +53,17 @@ namespace UnityEngine
 		public TouchPhase phase { get; set; }
 	}
 
-	// 입력은 입력한 명령(key escape)으로만 들어온다; 터치/마우스는 없다
+	// 입력은 입력한 명령(key escape, touch)으로만 들어온다; 터치는 마우스 왼쪽 버튼으로 온다
 	public static class Input
 	{
 		internal static bool s_bEscapeDown;
+		internal static bool s_bMouseDown;
+		internal static bool s_bMouseUp;
+		internal static Vector3 s_vtMousePosition;
 
 		public static bool multiTouchEnabled { get; set; }
 		public static int touchCount { get { return 0; } }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static Vector3 mousePosition { get { return s_vtMousePosition; } }
 
 		public static bool GetKeyDown(KeyCode key)
 		{
@@ -69,17 +72,17 @@ namespace UnityEngine
 
 		public static bool GetMouseButton(int button)
 		{
-			return false;
+			return button == 0 && s_bMouseDown;
 		}
 
 		public static bool GetMouseButtonDown(int button)
 		{
-			return false;
+			return button == 0 && s_bMouseDown;
 		}
 
 		public static bool GetMouseButtonUp(int button)
 		{
-			return false;
+			return button == 0 && s_bMouseUp;
 		}
 
 		public static Touch GetTouch(int index)
