@@ -49,6 +49,7 @@ namespace com.common.appdata
 					break;
 				case "CallNAS": case "CallAdPOPcorn": case "CallTapjoy": case "CallTNK":
 					// 오퍼월에서 아무것도 받지 않고 돌아온다
+					EngineHost.Print("[offerwall] " + a_strName.Substring(4) + ": closed, nothing earned");
 					Answer("OnResume", string.Empty);
 					break;
 				case "CallToast":
