@@ -90,6 +90,7 @@ public static partial class Scene
 	}
 
 	// the main view's page: 21 scene cells, each a button that calls its OnBtnItem, with the owned and locked sprites
+	// and the check mark ("V") of the current scene
 	private static void AddSceneCells(MainPageViewItem a_page)
 	{
 		a_page.SubItems = new MainPageViewSubItem[21];
@@ -100,6 +101,9 @@ public static partial class Scene
 			a_page.SubItems[i] = objCell.AddComponent<MainPageViewSubItem>();
 			AddParts(a_page.SubItems[i]);
 			a_page.SubItems[i].SprBtn.SpriteImages = new Sprite[2];
+			a_page.SubItems[i].SprCheck = new GameObject("SprCheck");
+			a_page.SubItems[i].SprCheck.transform.SetParent(objCell.transform);
+			a_page.SubItems[i].SprCheck.AddComponent<Text>().text = "V";
 			objCell.AddComponent<Button>().onClick.AddPersistentListener(a_page.SubItems[i].OnBtnItem);
 		}
 	}

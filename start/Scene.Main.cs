@@ -1,0 +1,97 @@
+// The start: what the Unity scene held for the main view and the serial-novel player (VzUIGame)
+// beyond what the fields name.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class Scene
+{
+	// the main view: its buttons call UIMain's handlers; the gift and event badges show "NEW"
+	static partial void WireMain(SuperView a_superView)
+	{
+		UIMain main = a_superView.m_objViewMain;
+		main.m_objCouponBtn = Child(main.transform, "m_objCouponBtn");
+		AddButton(main.m_objCouponBtn, main.OnCodeBtn);
+		main.m_objAdBtn = Child(main.transform, "m_objAdBtn");
+		AddButton(main.m_objAdBtn, main.OnAdsBtn);
+		AddButton(Child(main.transform, "StartBtn"), main.OnStartBtn);
+		AddButton(Child(main.transform, "ContinueBtn"), main.OnContinueBtn);
+		AddButton(Child(main.transform, "OptionBtn"), main.OnOptionBtn);
+		AddButton(Child(main.transform, "GiftBtn"), main.OnGiftBtn);
+		AddButton(Child(main.transform, "ChargeGoldBtn"), main.OnChargeGoldBtn);
+		AddButton(Child(main.transform, "AlbumBtn"), main.ShowAlbumView);
+		AddButton(Child(main.transform, "SubStoryBtn"), main.ShowSubStoryPopup);
+		main.m_objGiftNew = Child(main.transform, "m_objGiftNew");
+		main.m_objGiftNew.AddComponent<Text>().text = "NEW";
+		main.m_objEventNew = Child(main.transform, "m_objEventNew");
+		main.m_objEventNew.AddComponent<Text>().text = "NEW";
+	}
+
+	// the serial-novel player: the actor prefab with its animations, the sprite buttons (two sprites each,
+	// touched with a click) and the four answer bars
+	static partial void WireVzGame(SuperView a_superView)
+	{
+		VzUIGame game = a_superView.m_objViewVzUIGame;
+		game.m_objVzActor.gameObject.SetActive(false);
+		GameObject objActor = EngineHost.CreatePrefab("VzActor");
+		objActor.AddComponent<HAlphaAnimation>();
+		objActor.AddComponent<HScaleAnimation>();
+		objActor.AddComponent<HTranslateAnimation>();
+		game.m_objVzActor = objActor.AddComponent<VzActor>();
+
+		WireHButton(game.m_btnMessageBarNext);
+		WireHButton(game.m_btnShowMessageBar);
+		WireHButton(game.m_btnCaptureBG);
+		WireHButton(game.m_btnLeave);
+		WireHButton(game.m_btnBack);
+
+		game.m_objSelectBar = Child(game.transform, "m_objSelectBar");
+		game.m_objSelectBarItems = new GameObject[VzStoryData.MAX_ANSWER_COUNT];
+		game.m_btnSelectBar = new HButton[VzStoryData.MAX_ANSWER_COUNT];
+		game.m_textSelectBarMessage = new TMPro.TextMeshProUGUI[VzStoryData.MAX_ANSWER_COUNT];
+		for (int i = 0; i < VzStoryData.MAX_ANSWER_COUNT; i++)
+		{
+			game.m_objSelectBarItems[i] = Child(game.m_objSelectBar.transform, "Select" + (i + 1));
+			game.m_btnSelectBar[i] = game.m_objSelectBarItems[i].AddComponent<HButton>();
+			WireHButton(game.m_btnSelectBar[i]);
+			game.m_textSelectBarMessage[i] = Child(game.m_objSelectBarItems[i].transform, "Text").AddComponent<TMPro.TextMeshProUGUI>();
+		}
+	}
+
+	private static GameObject Child(Transform a_parent, string a_strName)
+	{
+		GameObject obj = new GameObject(a_strName);
+		obj.transform.SetParent(a_parent);
+		return obj;
+	}
+
+	private static void AddButton(GameObject a_obj, UnityAction a_handler)
+	{
+		a_obj.AddComponent<Button>().onClick.AddPersistentListener(a_handler);
+	}
+
+	// an HButton reads touches by position; the console has none, so a click on it is a touch down and up inside
+	private static void WireHButton(HButton a_button)
+	{
+		a_button.SpriteImages = new Sprite[2];
+		MethodInfo method = typeof(Scene).GetMethod("TouchHButton", BindingFlags.NonPublic | BindingFlags.Static);
+		AddButton(a_button.gameObject, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), a_button, method));
+	}
+
+	private static void TouchHButton(HButton a_button)
+	{
+		if (!(bool)typeof(HObject).GetField("m_bActive", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_button))
+			return;
+		object objArg = a_button.GetArgument();
+		foreach (string strField in new string[] { "m_cbOnTouchDown", "m_cbOnTouchDownArg", "m_cbOnTouchUpInside", "m_cbOnTouchUpInsideArg" })
+		{
+			Delegate cb = (Delegate)typeof(HButton).GetField(strField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_button);
+			if (cb is HObject.CallbackFunc)
+				((HObject.CallbackFunc)cb)();
+			else if (cb is HObject.CallbackFuncArg)
+				((HObject.CallbackFuncArg)cb)(objArg);
+		}
+	}
+}
