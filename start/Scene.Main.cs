@@ -27,6 +27,23 @@ public static partial class Scene
 		main.m_objGiftNew.AddComponent<Text>().text = "NEW";
 		main.m_objEventNew = Child(main.transform, "m_objEventNew");
 		main.m_objEventNew.AddComponent<Text>().text = "NEW";
+
+		// the album: the hero page (hidden until a hero is picked), five CG buttons with the open and locked thumbnails of five heroes, the hidden hero's two sprites
+		UIAlbum album = a_superView.m_objViewAlbum;
+		album.CGBtns = new Button[5];
+		album.AlbumSumnail = new Sprite[25];
+		album.AlbumSumnailLock = new Sprite[25];
+		album.HiddenSprites = new Sprite[2];
+		album.CharaImage = Child(album.transform, "CharaImage");
+		album.CharaImage.SetActive(false);
+
+		// the side-story room: the confirm panel (hidden), the wand and five heroes' buttons (open and locked sprites), their icons
+		UISubStoryPopup subStory = a_superView.m_objViewpopupSubStory;
+		subStory.SubStoryBtns = new Button[6];
+		subStory.SubStorySprites = new Sprite[12];
+		subStory.Icons = new Sprite[6];
+		subStory.Popup = Child(subStory.transform, "Popup");
+		subStory.Popup.SetActive(false);
 	}
 
 	// the serial-novel player: the actor prefab with its animations, the sprite buttons (two sprites each,
