@@ -1,0 +1,114 @@
+// The start: what the Unity scene held for the main view and the serial-novel player (VzUIGame)
+// beyond what the fields name.
+using System;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.Events;
+using UnityEngine.UI;
+
+public static partial class Scene
+{
+	// the main view: its buttons call UIMain's handlers; the gift and event badges show "NEW"
+	static partial void WireMain(SuperView a_superView)
+	{
+		UIMain main = a_superView.m_objViewMain;
+		main.m_objCouponBtn = MainChild(main.transform, "m_objCouponBtn");
+		AddMainButton(main.m_objCouponBtn, main.OnCodeBtn);
+		main.m_objAdBtn = MainChild(main.transform, "m_objAdBtn");
+		AddMainButton(main.m_objAdBtn, main.OnAdsBtn);
+		AddMainButton(MainChild(main.transform, "StartBtn"), main.OnStartBtn);
+		AddMainButton(MainChild(main.transform, "ContinueBtn"), main.OnContinueBtn);
+		AddMainButton(MainChild(main.transform, "OptionBtn"), main.OnOptionBtn);
+		AddMainButton(MainChild(main.transform, "GiftBtn"), main.OnGiftBtn);
+		AddMainButton(MainChild(main.transform, "ChargeGoldBtn"), main.OnChargeGoldBtn);
+		AddMainButton(MainChild(main.transform, "AlbumBtn"), main.ShowAlbumView);
+		AddMainButton(MainChild(main.transform, "SubStoryBtn"), main.ShowSubStoryPopup);
+		main.m_objGiftNew = MainChild(main.transform, "m_objGiftNew");
+		main.m_objGiftNew.AddComponent<Text>().text = "NEW";
+		main.m_objEventNew = MainChild(main.transform, "m_objEventNew");
+		main.m_objEventNew.AddComponent<Text>().text = "NEW";
+
+		// the album: the hero page (hidden until a hero is picked), five CG buttons with the open and locked thumbnails of five heroes, the hidden hero's two sprites
+		UIAlbum album = a_superView.m_objViewAlbum;
+		album.CGBtns = new Button[5];
+		album.AlbumSumnail = new Sprite[25];
+		album.AlbumSumnailLock = new Sprite[25];
+		album.HiddenSprites = new Sprite[2];
+		album.CharaImage = MainChild(album.transform, "CharaImage");
+		album.CharaImage.SetActive(false);
+
+		// the side-story room: the confirm panel (hidden), the wand and five heroes' buttons (open and locked sprites), their icons
+		UISubStoryPopup subStory = a_superView.m_objViewpopupSubStory;
+		subStory.SubStoryBtns = new Button[6];
+		subStory.SubStorySprites = new Sprite[12];
+		subStory.Icons = new Sprite[6];
+		subStory.Popup = MainChild(subStory.transform, "Popup");
+		subStory.Popup.SetActive(false);
+	}
+
+	// the serial-novel player: the actor prefab with its animations, the sprite buttons (two sprites each,
+	// touched with a click) and the four answer bars
+	static partial void WireVzGame(SuperView a_superView)
+	{
+		VzUIGame game = a_superView.m_objViewVzUIGame;
+		game.m_objVzActor.gameObject.SetActive(false);
+		GameObject objActor = EngineHost.CreatePrefab("VzActor");
+		objActor.AddComponent<HAlphaAnimation>();
+		objActor.AddComponent<HScaleAnimation>();
+		objActor.AddComponent<HTranslateAnimation>();
+		game.m_objVzActor = objActor.AddComponent<VzActor>();
+
+		WireVzButton(game.m_btnMessageBarNext);
+		WireVzButton(game.m_btnShowMessageBar);
+		WireVzButton(game.m_btnCaptureBG);
+		WireVzButton(game.m_btnLeave);
+		WireVzButton(game.m_btnBack);
+
+		game.m_objSelectBar = MainChild(game.transform, "m_objSelectBar");
+		game.m_objSelectBarItems = new GameObject[VzStoryData.MAX_ANSWER_COUNT];
+		game.m_btnSelectBar = new HButton[VzStoryData.MAX_ANSWER_COUNT];
+		game.m_textSelectBarMessage = new TMPro.TextMeshProUGUI[VzStoryData.MAX_ANSWER_COUNT];
+		for (int i = 0; i < VzStoryData.MAX_ANSWER_COUNT; i++)
+		{
+			game.m_objSelectBarItems[i] = MainChild(game.m_objSelectBar.transform, "Select" + (i + 1));
+			game.m_btnSelectBar[i] = game.m_objSelectBarItems[i].AddComponent<HButton>();
+			WireVzButton(game.m_btnSelectBar[i]);
+			game.m_textSelectBarMessage[i] = MainChild(game.m_objSelectBarItems[i].transform, "Text").AddComponent<TMPro.TextMeshProUGUI>();
+		}
+	}
+
+	private static GameObject MainChild(Transform a_parent, string a_strName)
+	{
+		GameObject obj = new GameObject(a_strName);
+		obj.transform.SetParent(a_parent);
+		return obj;
+	}
+
+	private static void AddMainButton(GameObject a_obj, UnityAction a_handler)
+	{
+		a_obj.AddComponent<Button>().onClick.AddPersistentListener(a_handler);
+	}
+
+	// an HButton reads touches by position; the console has none, so a click on it is a touch down and up inside
+	private static void WireVzButton(HButton a_button)
+	{
+		a_button.SpriteImages = new Sprite[2];
+		MethodInfo method = typeof(Scene).GetMethod("TouchVzButton", BindingFlags.NonPublic | BindingFlags.Static);
+		AddMainButton(a_button.gameObject, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), a_button, method));
+	}
+
+	private static void TouchVzButton(HButton a_button)
+	{
+		if (!(bool)typeof(HObject).GetField("m_bActive", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_button))
+			return;
+		object objArg = a_button.GetArgument();
+		foreach (string strField in new string[] { "m_cbOnTouchDown", "m_cbOnTouchDownArg", "m_cbOnTouchUpInside", "m_cbOnTouchUpInsideArg" })
+		{
+			Delegate cb = (Delegate)typeof(HButton).GetField(strField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_button);
+			if (cb is HObject.CallbackFunc)
+				((HObject.CallbackFunc)cb)();
+			else if (cb is HObject.CallbackFuncArg)
+				((HObject.CallbackFuncArg)cb)(objArg);
+		}
+	}
+}
