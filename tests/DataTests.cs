@@ -35,4 +35,19 @@ public class DataTests
 		Assert.True(user.HasItem(31002));
 		Assert.False(user.HasItem(31001));
 	}
+
+	// J09 J15: a save keeps the hero whose route is being played
+	[Fact]
+	public void SaveKeepsTheCurrentHero()
+	{
+		SaveDataItem game = new SaveDataItem();
+		game.nHeroIndex = 3;
+		game.nSceneNo = 5;
+
+		SaveDataItem loaded = new SaveDataItem();
+		loaded.FromDataString(game.ToDataString());
+
+		Assert.Equal(3, loaded.nHeroIndex);
+		Assert.Equal(5, loaded.nSceneNo);
+	}
 }

@@ -261,7 +261,7 @@ public class SaveDataItem
 	{
 		nItemIndex = HString.ParsingXml(a_strData, "idx", 0).ToAtoi();
 		strPlayerName = HString.ParsingXml(a_strData, "pnm", 0).ToString();
-		nHeroIndex = Mathf.Min(1, HString.ParsingXml(a_strData, "hidx", 0).ToAtoi());
+		nHeroIndex = Mathf.Max(1, HString.ParsingXml(a_strData, "hidx", 0).ToAtoi());
 		nSceneNo = HString.ParsingXml(a_strData, "scidx", 0).ToAtoi(1);
 		nAttractionPoint = HString.ParsingXml(a_strData, "apt", 0).ToAtoi();
 		nMovieAdsSceneCountCur = HString.ParsingXml(a_strData, "macc", 0).ToAtoi();
