@@ -1,0 +1,159 @@
+// The start, story player area: what UIGame's prefab held beyond its fields' placeholders
+// (the game's own components on its parts, array lengths, template prefabs, buttons wired to handlers).
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scene
+{
+	static partial void WireGame(SuperView a_superView)
+	{
+		UIGame game = a_superView.m_objViewGame;
+		Transform root = game.transform;
+
+		// parts that carry the game's own components
+		game.View = Part(root, "View", typeof(HTranslateAnimation));
+		game.SceneInfo = Part(root, "SceneInfo", typeof(Animator), typeof(SceneInfoManager));
+		SceneInfoManager sceneInfo = game.SceneInfo.GetComponent<SceneInfoManager>();
+		sceneInfo.TitleImgs = new Sprite[5];
+		game.BG = Part(root, "BG", typeof(SpriteRenderer), typeof(HAlphaAnimation)).GetComponent<SpriteRenderer>();
+		game.Iillust = Part(root, "Iillust", typeof(SpriteRenderer), typeof(HAlphaAnimation)).GetComponent<SpriteRenderer>();
+		game.StadingObj = Part(root, "StadingObj", typeof(HAlphaAnimation), typeof(HScaleAnimation));
+		Actor(game.StadingObj.transform, "Left");
+		Actor(game.StadingObj.transform, "Right");
+		Part(game.StadingObj.transform, "Shadow");
+		game.PlayerStanding = Part(root, "PlayerStanding", typeof(HAlphaAnimation));
+		ActorParts(game.PlayerStanding.transform);
+		game.PlayerStanding.AddComponent<PreviewActor>();
+		game.NextBtn = Part(root, "NextBtn", typeof(Image), typeof(HUAlphaAnimation)).GetComponent<Image>();
+		game.Topbar = Part(root, "Topbar", typeof(TopViewManager));
+		game.Topbar.GetComponent<TopViewManager>().GoldText = Part(game.Topbar.transform, "GoldText", typeof(Text)).GetComponent<Text>();
+
+		// sprite sets (on, off / time modes / name boxes / voice icons / speed buttons / skip)
+		game.AutoPlaySprites = new Sprite[2];
+		game.AutoPlayTimeSprites = new Sprite[4];
+		game.NameBoxImgs = new Sprite[4];
+		game.Icons = new Sprite[2];
+		game.SpeedSprites = new Sprite[10];
+		game.SkipSprites = new Sprite[2];
+		game.MsgImages = new Sprite[2];
+		game.Calleffects = new Sprite[3];
+
+		// effects: templates, except the past-scene overlay (10) that is a part of the view
+		game.Effects = new GameObject[11];
+		for (int i = 0; i < 10; ++i)
+			game.Effects[i] = EngineHost.CreatePrefab("Effect" + i);
+		game.Effects[6].AddComponent<PrologProfileManager>();
+		game.Effects[10] = Part(root, "PastEffect");
+		game.Effects[10].SetActive(false);
+
+		// templates that UIGame instantiates
+		game.SelectItem = EngineHost.CreatePrefab("SelectItem");
+		game.SelectItem.AddComponent<Button>();
+		game.IllustObj = EngineHost.CreatePrefab("IllustObj");
+		game.RivalObj = EngineHost.CreatePrefab("RivalObj");
+		game.PlusEffect = EngineHost.CreatePrefab("PlusEffect");
+		game.KatalkObj = EngineHost.CreatePrefab("KatalkObj");
+		game.BackLogPopup = EngineHost.CreatePrefab("BacklogPopup");
+		game.BackLogItem = EngineHost.CreatePrefab("BackLogItem");
+		game.BackLogSelectItem = EngineHost.CreatePrefab("BackLogSelectItem");
+
+		// what the parts hold, and the buttons wired in the scene
+		game.SceneNameText = Part(game.SceneInfo.transform, "SceneNameText", typeof(Text)).GetComponent<Text>();
+		game.SceneNumText = Part(game.SceneInfo.transform, "SceneNumText", typeof(Text)).GetComponent<Text>();
+		game.Dialog = Part(root, "Dialog");
+		game.NameText = Part(game.Dialog.transform, "NameText", typeof(Text)).GetComponent<Text>();
+		game.DialogText = Part(game.Dialog.transform, "DialogText", typeof(Text)).GetComponent<Text>();
+		game.NameBoxImg = Part(game.Dialog.transform, "NameBoxImg", typeof(Image)).GetComponent<Image>();
+		game.NextBtn.transform.SetParent(game.Dialog.transform);
+		game.ShowNextButtons = new Button[] { Part(root, "ShowNextBtn", typeof(Button)).GetComponent<Button>() };
+		game.ShowNextButtons[0].onClick.AddPersistentListener(game.OnNextBtn);
+
+		game.NamePopup = Part(root, "NamePopup");
+		game.NameBox = Part(game.NamePopup.transform, "NameBox", typeof(InputField)).GetComponent<InputField>();
+		Button(game.NamePopup.transform, "NameOKBtn", game.SetName);
+		game.NamePopup.SetActive(false);
+
+		game.SelectObj = Part(root, "SelectObj", typeof(VerticalLayoutGroup));
+		game.SelectObj.SetActive(false);
+		game.HintBtn = Part(root, "HintBtn");
+		Part(game.HintBtn.transform, "Btn", typeof(Image), typeof(Button));
+		game.HintBtn.SetActive(false);
+		game.HintPopup = Part(root, "HintPopup");
+		Part(game.HintPopup.transform, "Message", typeof(Text));
+		Part(game.HintPopup.transform, "HintBtn", typeof(Button));
+		Part(game.HintPopup.transform, "HintsBtn", typeof(Button));
+		Button(game.HintPopup.transform, "CloseBtn", game.UnShowHintPopup);
+		game.HintPopup.SetActive(false);
+
+		game.Btns = Part(root, "Btns", typeof(Animator));
+		game.AutoPlayBtn = Button(game.Btns.transform, "AutoPlayBtn", game.OnBtnAutoPlay);
+		game.AutoPlayTimeBtn = Button(game.Btns.transform, "AutoPlayTimeBtn", game.OnBtnAutoPlayTime);
+		game.SkipBtn = Button(game.Btns.transform, "SkipBtn", game.SetSkip).gameObject;
+		Button(game.Btns.transform, "BacklogBtn", game.ShowBacklog);
+		Button(game.Btns.transform, "OptionBtn", game.ShowOptionPopup);
+		Button(game.Btns.transform, "FullScreenBtn", game.ShowFullScreen);
+		Button(game.Btns.transform, "BackBtn", game.OnBackBtn);
+		Button(root, "TrayBtn", game.ShowBtns);
+		Button(game.Topbar.transform, "PlusBtn", game.OnPlusBtn);
+		game.FullBtn = Button(root, "FullBtn", game.UnShowFullScreen).gameObject;
+		game.FullBtn.SetActive(false);
+
+		game.OptionPopup = Part(root, "OptionPopup");
+		game.TypingLevelBtns = new GameObject[5];
+		for (int i = 0; i < game.TypingLevelBtns.Length; ++i)
+		{
+			int nLevel = i + 1;
+			game.TypingLevelBtns[i] = Button(game.OptionPopup.transform, "TypingLevelBtn" + nLevel, () => UIGame.current.SetTypingLevel(nLevel)).gameObject;
+		}
+		game.BGMBar = Part(game.OptionPopup.transform, "BGMBar", typeof(Slider)).GetComponent<Slider>();
+		game.VoiceBar = Part(game.OptionPopup.transform, "VoiceBar", typeof(Slider)).GetComponent<Slider>();
+		game.FXBar = Part(game.OptionPopup.transform, "FXBar", typeof(Slider)).GetComponent<Slider>();
+		game.TestText = Part(game.OptionPopup.transform, "TestText", typeof(Text)).GetComponent<Text>();
+		Button(game.OptionPopup.transform, "VoiceSampleBtn", game.OnVoiceSample);
+		Button(game.OptionPopup.transform, "CloseBtn", game.UnShowOptionPopup);
+		game.OptionPopup.SetActive(false);
+
+		game.MiniIllu = Part(root, "MiniIllu");
+		Part(game.MiniIllu.transform, "Image", typeof(Image), typeof(Button), typeof(Animator));
+		game.MiniIllu.SetActive(false);
+		game.UpDialog = Part(root, "UpDialog");
+		Part(game.UpDialog.transform, "Line1", typeof(Image), typeof(Text));
+		Part(game.UpDialog.transform, "Line2", typeof(Image), typeof(Text));
+		Part(game.UpDialog.transform, "Line3", typeof(Image), typeof(Text));
+		game.UpDialog.SetActive(false);
+	}
+
+	private static Button Button(Transform a_parent, string a_strName, UnityEngine.Events.UnityAction a_action)
+	{
+		Button button = Part(a_parent, a_strName, typeof(Button)).GetComponent<Button>();
+		button.onClick.AddPersistentListener(a_action);
+		return button;
+	}
+
+	private static GameObject Part(Transform a_parent, string a_strName, params Type[] a_types)
+	{
+		GameObject obj = new GameObject(a_strName);
+		obj.transform.SetParent(a_parent);
+		foreach (Type type in a_types)
+			obj.AddComponent(type);
+		return obj;
+	}
+
+	// a standing actor: PreviewActor with its sprite parts
+	private static GameObject Actor(Transform a_parent, string a_strName)
+	{
+		GameObject obj = Part(a_parent, a_strName);
+		ActorParts(obj.transform);
+		obj.AddComponent<PreviewActor>();
+		return obj;
+	}
+
+	private static void ActorParts(Transform a_actor)
+	{
+		foreach (string strPart in new string[] { "Body", "Face", "Front", "Item1", "Item2" })
+			Part(a_actor, strPart, typeof(SpriteRenderer));
+		a_actor.Find("Face").gameObject.AddComponent<HFrameAnimation>();
+	}
+}
