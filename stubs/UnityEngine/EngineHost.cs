@@ -1083,6 +1083,17 @@ namespace UnityEngine
 		static void Click(string strName)
 		{
 			Button btn = Topmost<Button>(b => b.interactable && b.enabled && NameMatches(b, strName));
+			// Name#n: the n-th of buttons that share a name (clones of one prefab), in screen order
+			int nHash = strName.LastIndexOf('#');
+			int nIndex;
+			if (btn == null && nHash > 0 && int.TryParse(strName.Substring(nHash + 1), out nIndex))
+			{
+				List<Button> lt = new List<Button>();
+				foreach (Transform t in s_ltRoots.ToArray())
+					Collect(t.m_gameObject, false, false, lt);
+				lt = lt.FindAll(b => b.interactable && b.enabled && NameMatches(b, strName.Substring(0, nHash)));
+				btn = nIndex >= 1 && nIndex <= lt.Count ? lt[nIndex - 1] : null;
+			}
 			if (btn == null)
 			{
 				Print("error: no active button " + strName);

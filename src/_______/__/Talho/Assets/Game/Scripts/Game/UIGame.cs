@@ -390,6 +390,7 @@ public class UIGame : HView
             heroInfo = m_appData.game.HeroInfos[m_appData.game.nHeroIndex - 1];
             heroInfo.nLine = 1;
         }
+        heroInfo.nHeroNo = m_appData.game.nHeroIndex;
 
         bool bStartScene = false;
         if (gameData.subStoryItem == null)
@@ -1733,7 +1734,7 @@ public class UIGame : HView
         {
             HintItem oItem = ResManager.shared().GetHintItem(gameData.nHeroIndex, (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene), m_curLineItem.nLineNum);
 
-            AppManager.current.BuyItem(oItem.nResNo, (int)AppManager.BuyItemType.GOLD, ShowHint, false, false);
+            AppManager.current.BuyItem(oItem.nResNo, (int)AppManager.BuyItemType.GOLD, (rc, data) => ShowHint(rc), false, false);
         }
         else
         {
@@ -2929,7 +2930,7 @@ public class UIGame : HView
         HintPopup.transform.FindChild("HintBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         HintPopup.transform.FindChild("HintsBtn").GetComponent<Button>().onClick.AddListener(() =>
         {
-            AppManager.current.BuyItem(50000 + heroInfo.nHeroNo, (int)AppManager.BuyItemType.GOLD, ShowHint, false, false);
+            AppManager.current.BuyItem(50000 + heroInfo.nHeroNo, (int)AppManager.BuyItemType.GOLD, (rc, data) => ShowHint(rc), false, false);
         });
 
         HintPopup.transform.FindChild("HintBtn").GetComponent<Button>().onClick.AddListener(() =>
