@@ -123,6 +123,23 @@ public static partial class Scene
 		Part(game.UpDialog.transform, "Line2", typeof(Image), typeof(Text));
 		Part(game.UpDialog.transform, "Line3", typeof(Image), typeof(Text));
 		game.UpDialog.SetActive(false);
+
+		// UIGame puts its overlays (rival battle, backlog, prologue profiles) on the scene's "Canvas": shown with the story
+		EngineHost.Post(() =>
+		{
+			Func<List<GameObject>> shown = EngineHost.ScreenObjects;
+			EngineHost.ScreenObjects = () =>
+			{
+				List<GameObject> ltShown = shown();
+				GameObject objCanvas = GameObject.Find("Canvas");
+				if (UIGame.current != null && objCanvas != null)
+				{
+					for (int i = 0; i < objCanvas.transform.childCount; ++i)
+						ltShown.Insert(0, objCanvas.transform.GetChild(i).gameObject);
+				}
+				return ltShown;
+			};
+		});
 	}
 
 	private static Button Button(Transform a_parent, string a_strName, UnityEngine.Events.UnityAction a_action)

@@ -77,4 +77,160 @@ public class GameTests
 		Assert.All(App.game.HeroInfos, hero => Assert.Equal(2, hero.nScene));
 		Assert.Equal("지우", App.game.strPlayerName);
 	}
+
+	private static string Screen()
+	{
+		return Game.Do("look");
+	}
+
+	private static Button Answer(int a_nIndex)
+	{
+		return UIGame.current.SelectObj.transform.GetChild(a_nIndex).GetComponent<Button>();
+	}
+
+	private static string Click(string a_strName)
+	{
+		string strOut = Game.Do("click " + a_strName);
+		Assert.Equal("ok", strOut.Trim());
+		Game.Do("wait 0.3");
+		return Screen();
+	}
+
+	[Fact]
+	public void NameEntryRefusesAnInvalidNameAndGivesTheDefaultForAnEmptyOne()
+	{
+		ToPrologue();
+		Game.Do("type NameBox 지우!!");
+		Game.Do("tap UIGame.SetName");
+		string strScreen = Screen();
+		Assert.Contains("8자까지 지을 수 있어요", strScreen);
+		Assert.Contains("NamePopup/NameBox", strScreen);
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+
+		Game.Do("type NameBox ");
+		Game.Do("tap UIGame.SetName");
+		Assert.Equal("이설", App.game.strPlayerName);
+		Assert.DoesNotContain("NamePopup", NextUntil("나, 이설! 오늘부터 마법학교 1학년이야!"));
+	}
+
+	[Fact]
+	public void AChoiceJumpsToItsLineAndItsLovePointsCountAtTheSceneEnd()
+	{
+		ToScene(1, 2);
+		App.game.nAttractionPoint = 40;
+		NextUntil("SelectItem(Clone)/Text: \"연습 끝나고 떡볶이 사 주시면요.\"");
+		Click("SelectItem(Clone)#3");
+		Game.WaitForScreen("DialogText: \"떡볶이? …그 정도는 얼마든지.\"", 5f);
+		Assert.Equal("3,6", DataManager.GetString("HERO1_2SELECT"));
+		Assert.Equal(0, App.game.HeroInfos[0].nLovePoint);
+
+		NextUntil("StartBtn");
+		Click("StartBtn");
+		NextUntil("views: UIMain");
+		Assert.Equal(5, App.game.HeroInfos[0].nLovePoint);
+		Assert.Equal(3, App.game.HeroInfos[0].nScene);
+	}
+
+	[Fact]
+	public void AHintAndAllHintsAreBoughtWithGoldAndMarkTheBestAnswer()
+	{
+		ToScene(1, 2);
+		NextUntil("SelectObj/HintBtn/Btn");
+		string strScreen = Click("HintBtn/Btn");
+		Assert.Contains("근우가 원하는 답변이 무엇인지", strScreen);
+		Click("HintPopup/HintBtn");
+		Game.WaitFor(() => App.user.HasItem(51001));
+		Assert.Equal(1000, App.user.nUserGold);
+		Assert.Same(UIGame.current.HintSprite, Answer(0).image.sprite);
+		Assert.NotSame(UIGame.current.HintSprite, Answer(1).image.sprite);
+		Assert.DoesNotContain("HintPopup/HintsBtn", Screen());
+
+		ToScene(2, 2);
+		NextUntil("SelectObj/HintBtn/Btn");
+		Click("HintBtn/Btn");
+		Click("HintPopup/HintsBtn");
+		Game.WaitFor(() => App.user.HasItem(50002));
+		Assert.Equal(600, App.user.nUserGold);
+		Assert.Same(UIGame.current.HintSprite, Answer(0).image.sprite);
+		Assert.Contains("UIGame(Clone)/Topbar/GoldText: \"600\"", Screen());
+	}
+
+	[Fact]
+	public void TheGuaranteedAnswerIsBoughtWithGoldAndTakesTheBestAnswer()
+	{
+		ToScene(1, 2);
+		NextUntil("SelectItem(Clone)/Text: \"네! 선배 옆이라면 어디든 좋아요.\"");
+		string strScreen = Click("SelectItem(Clone)#1");
+		Assert.Contains("정말 구매하시겠습니까?", strScreen);
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		Game.WaitForScreen("DialogText: \"…그래. 그럼 내일 아침 여섯 시에 보자.\"", 5f);
+		Assert.True(App.user.HasItem(52001));
+		Assert.Equal(800, App.user.nUserGold);
+	}
+
+	[Fact]
+	public void ARivalBattleIsLostBelowTheRivalsAttractionAndTheShopButtonAsksToLeave()
+	{
+		ToScene(1, 2);
+		NextUntil("SelectItem(Clone)/Text: \"음… 다른 사람이랑 할까 봐요.\"");
+		Click("SelectItem(Clone)#2");
+		string strScreen = NextUntil("Canvas/RivalObj(Clone)/StartBtn");
+		Assert.Contains("StatusBar/Player: \"내 매력지수: 0 %\"", strScreen);
+		Assert.Contains("StatusBar/Rivel: \" 매력지수: 30 %\"", strScreen);
+		Click("StartBtn");
+		Game.WaitForScreen("DialogText: \"한아름의 화려한 매력에 밀리고 말았다….\"", 5f);
+		Assert.False(DataManager.GetBool("RIVAL_2"));
+		Assert.DoesNotContain("RivalObj", Screen());
+	}
+
+	[Fact]
+	public void AWonRivalBattleAndTheLovePointsOpenTheHappyEndWithItsCG()
+	{
+		ToScene(1, 2, 30);
+		App.game.nAttractionPoint = 40;
+		NextUntil("SelectItem(Clone)/Text: \"음… 다른 사람이랑 할까 봐요.\"");
+		Click("SelectItem(Clone)#2");
+		NextUntil("Canvas/RivalObj(Clone)/StartBtn");
+		Click("StartBtn");
+		Game.WaitForScreen("DialogText: \"내 파트너는 처음부터 너였어.\"", 5f);
+		Assert.True(DataManager.GetBool("RIVAL_2"));
+		NextUntil("DialogText: \"…좋아해. 처음 본 그날부터.\"");
+		Game.WaitFor(() => App.user.HasItem(11002));
+		Assert.True(DataManager.GetBool("ILLUST_11002"));
+		Assert.Equal("illust2", UIGame.current.Iillust.sprite.name);
+		NextUntil("popups: UIPopupEnding");
+	}
+
+	[Fact]
+	public void TheFinalSceneEndsWithTheEndingPopupAndTheEndingReward()
+	{
+		ToScene(1, 20, 170);
+		NextUntil("SelectItem(Clone)/Text: \"…응.\"");
+		Click("SelectItem(Clone)#1");
+		NextUntil("DialogText: \"…좋아해. 처음 본 그날부터.\"");
+		string strScreen = NextUntil("UIEndingReward");
+		Assert.Contains("UIPopupEnding", strScreen);
+		Assert.True(DataManager.GetBool("SKIP_SCENE_1_20"));
+		Assert.Equal(2, App.game.HeroInfos[0].nScene);
+		Assert.Equal(0, App.game.HeroInfos[0].nLovePoint);
+		Assert.Null(UIGame.current);
+	}
+
+	[Fact]
+	public void LeavingTheStoryAsksFirstThenSavesTheLineAndPops()
+	{
+		ToScene(1, 3);
+		NextUntil("DialogText: \"어제 일은… 우리 둘만의 비밀이야.\"");
+		Game.Do("key escape");
+		Game.Do("wait 0.2");
+		Assert.Contains("popups: UIPopupAlert", Screen());
+		Game.Do("tap UIPopupAlert.OnBtnCancel");
+		Assert.NotNull(UIGame.current);
+		Game.Do("tap UIGame.OnBackBtn");
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		Game.WaitFor(() => UIGame.current == null);
+		Assert.Equal(2, App.game.HeroInfos[0].nLine);
+		Assert.Contains("<nLine>2</nLine>", DataManager.GetString("SAVE_GAME_DATA"));
+		Assert.StartsWith("views: UIMain", Screen());
+	}
 }

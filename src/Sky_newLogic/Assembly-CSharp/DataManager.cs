@@ -33,7 +33,7 @@ public class DataManager
 	public static float realtimeSinceStartup = 0.0f;
 
 	// 대사 배우 번호 (주인공 0, 동료 1~5, 6 이상 특수캐릭터)
-	public enum VoiceHeroinIndex { GEUNWOO_OR_JEWUN = 1, YOONSUNG_OR_SUMMER = 2, JAIE_OR_KEYWARD = 3, SEJUN_OR_TEACHER = 4, HANBIT_OR_ADMINSTRATER = 5, LOXANNE = 6 }
+	public enum VoiceHeroinIndex { GEUNWOO_OR_JEWUN = 1, YOONSUNG_OR_SUMMER = 2, JAIE_OR_KEYWARD = 3, SEJUN_OR_TEACHER = 4, HANBIT_OR_ADMINSTRATER = 5, LOXANNE = 11 }
 	// 캐릭터별 보이스 팩 아이템 번호 (14001 = 전체 보이스 팩)
 	public enum VoicePackageIndex { GEUNWOO = 14002, YOONSUNG = 14003, JAIE = 14004, SEJUN = 14005, HANBIT = 14006 }
 
