@@ -78,6 +78,15 @@ public class GameTests
 		Assert.Equal("지우", App.game.strPlayerName);
 	}
 
+	// the choice line, typed out, with its answers
+	private static string Question(string a_strQuestion)
+	{
+		NextUntil("SelectObj/HintBtn/Btn");
+		Game.WaitForScreen("DialogText: \"" + a_strQuestion + "\"", 5f);
+		Game.Do("wait 0.3");
+		return Screen();
+	}
+
 	private static string Screen()
 	{
 		return Game.Do("look");
@@ -102,8 +111,8 @@ public class GameTests
 		ToPrologue();
 		Game.Do("type NameBox 지우!!");
 		Game.Do("tap UIGame.SetName");
+		Game.WaitForScreen("8자까지 지을 수 있어요", 2f);
 		string strScreen = Screen();
-		Assert.Contains("8자까지 지을 수 있어요", strScreen);
 		Assert.Contains("NamePopup/NameBox", strScreen);
 		Game.Do("tap UIPopupAlert.OnBtnOK");
 
@@ -118,7 +127,7 @@ public class GameTests
 	{
 		ToScene(1, 2);
 		App.game.nAttractionPoint = 40;
-		NextUntil("SelectItem(Clone)/Text: \"연습 끝나고 떡볶이 사 주시면요.\"");
+		Question("검술 대회 파트너, 나랑 해 줄래?");
 		Click("SelectItem(Clone)#3");
 		Game.WaitForScreen("DialogText: \"떡볶이? …그 정도는 얼마든지.\"", 5f);
 		Assert.Equal("3,6", DataManager.GetString("HERO1_2SELECT"));
@@ -136,8 +145,8 @@ public class GameTests
 	{
 		ToScene(1, 2);
 		NextUntil("SelectObj/HintBtn/Btn");
-		string strScreen = Click("HintBtn/Btn");
-		Assert.Contains("근우가 원하는 답변이 무엇인지", strScreen);
+		Click("HintBtn/Btn");
+		Game.WaitForScreen("근우가 원하는 답변이 무엇인지", 2f);
 		Click("HintPopup/HintBtn");
 		Game.WaitFor(() => App.user.HasItem(51001));
 		Assert.Equal(1000, App.user.nUserGold);
@@ -159,9 +168,9 @@ public class GameTests
 	public void TheGuaranteedAnswerIsBoughtWithGoldAndTakesTheBestAnswer()
 	{
 		ToScene(1, 2);
-		NextUntil("SelectItem(Clone)/Text: \"네! 선배 옆이라면 어디든 좋아요.\"");
-		string strScreen = Click("SelectItem(Clone)#1");
-		Assert.Contains("정말 구매하시겠습니까?", strScreen);
+		Question("검술 대회 파트너, 나랑 해 줄래?");
+		Click("SelectItem(Clone)#1");
+		Game.WaitForScreen("정말 구매하시겠습니까?", 2f);
 		Game.Do("tap UIPopupAlert.OnBtnOK");
 		Game.WaitForScreen("DialogText: \"…그래. 그럼 내일 아침 여섯 시에 보자.\"", 5f);
 		Assert.True(App.user.HasItem(52001));
@@ -172,7 +181,7 @@ public class GameTests
 	public void ARivalBattleIsLostBelowTheRivalsAttractionAndTheShopButtonAsksToLeave()
 	{
 		ToScene(1, 2);
-		NextUntil("SelectItem(Clone)/Text: \"음… 다른 사람이랑 할까 봐요.\"");
+		Question("검술 대회 파트너, 나랑 해 줄래?");
 		Click("SelectItem(Clone)#2");
 		string strScreen = NextUntil("Canvas/RivalObj(Clone)/StartBtn");
 		Assert.Contains("StatusBar/Player: \"내 매력지수: 0 %\"", strScreen);
@@ -188,7 +197,7 @@ public class GameTests
 	{
 		ToScene(1, 2, 30);
 		App.game.nAttractionPoint = 40;
-		NextUntil("SelectItem(Clone)/Text: \"음… 다른 사람이랑 할까 봐요.\"");
+		Question("검술 대회 파트너, 나랑 해 줄래?");
 		Click("SelectItem(Clone)#2");
 		NextUntil("Canvas/RivalObj(Clone)/StartBtn");
 		Click("StartBtn");
@@ -205,7 +214,7 @@ public class GameTests
 	public void TheFinalSceneEndsWithTheEndingPopupAndTheEndingReward()
 	{
 		ToScene(1, 20, 170);
-		NextUntil("SelectItem(Clone)/Text: \"…응.\"");
+		Question("(뭐라고 대답하지?)");
 		Click("SelectItem(Clone)#1");
 		NextUntil("DialogText: \"…좋아해. 처음 본 그날부터.\"");
 		string strScreen = NextUntil("UIEndingReward");
@@ -222,8 +231,7 @@ public class GameTests
 		ToScene(1, 3);
 		NextUntil("DialogText: \"어제 일은… 우리 둘만의 비밀이야.\"");
 		Game.Do("key escape");
-		Game.Do("wait 0.2");
-		Assert.Contains("popups: UIPopupAlert", Screen());
+		Game.WaitForScreen("이야기를 멈추고 로비로 돌아가시겠습니까?", 2f);
 		Game.Do("tap UIPopupAlert.OnBtnCancel");
 		Assert.NotNull(UIGame.current);
 		Game.Do("tap UIGame.OnBackBtn");

@@ -2111,6 +2111,7 @@ public class UIGame : HView
                 PlayEffect(Effects[2], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
@@ -2125,6 +2126,7 @@ public class UIGame : HView
                 PlayEffect(Effects[3], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
@@ -2146,6 +2148,7 @@ public class UIGame : HView
                 PlayEffect(Effects[2], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
@@ -2160,6 +2163,7 @@ public class UIGame : HView
                 PlayEffect(Effects[3], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
