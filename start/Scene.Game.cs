@@ -56,8 +56,12 @@ public static partial class Scene
 		game.PlusEffect = EngineHost.CreatePrefab("PlusEffect");
 		game.KatalkObj = EngineHost.CreatePrefab("KatalkObj");
 		game.BackLogPopup = EngineHost.CreatePrefab("BacklogPopup");
-		game.BackLogItem = EngineHost.CreatePrefab("BackLogItem");
-		game.BackLogSelectItem = EngineHost.CreatePrefab("BackLogSelectItem");
+		Part(game.BackLogPopup.transform, "Button", typeof(Button));
+		Part(Part(Part(game.BackLogPopup.transform, "Scroll View", typeof(ScrollRect)).transform, "Viewport").transform, "Content", typeof(VerticalLayoutGroup));
+		game.BackLogItem = BacklogLine("BackLogItem");
+		Part(game.BackLogItem.transform, "Message", typeof(Text));
+		game.BackLogSelectItem = BacklogLine("BackLogSelectItem");
+		Part(Part(game.BackLogSelectItem.transform, "GameObject", typeof(VerticalLayoutGroup), typeof(ContentSizeFitter)).transform, "Message", typeof(Text), typeof(ContentSizeFitter));
 
 		// what the parts hold, and the buttons wired in the scene
 		game.SceneNameText = Part(game.SceneInfo.transform, "SceneNameText", typeof(Text)).GetComponent<Text>();
@@ -147,6 +151,16 @@ public static partial class Scene
 		Button button = Part(a_parent, a_strName, typeof(Button)).GetComponent<Button>();
 		button.onClick.AddPersistentListener(a_action);
 		return button;
+	}
+
+	// a backlog line: its name box (name, voice replay button)
+	private static GameObject BacklogLine(string a_strName)
+	{
+		GameObject obj = EngineHost.CreatePrefab(a_strName);
+		GameObject objName = Part(obj.transform, "Name", typeof(HorizontalLayoutGroup));
+		Part(objName.transform, "Label", typeof(Text));
+		Part(objName.transform, "Voice", typeof(Image), typeof(Button));
+		return obj;
 	}
 
 	private static GameObject Part(Transform a_parent, string a_strName, params Type[] a_types)

@@ -241,4 +241,97 @@ public class GameTests
 		Assert.Contains("<nLine>2</nLine>", DataManager.GetString("SAVE_GAME_DATA"));
 		Assert.StartsWith("views: UIMain", Screen());
 	}
+
+	[Fact]
+	public void AutoPlayGoesOnByItselfAndSkipFastForwardsOnlyAFinishedScene()
+	{
+		ToScene(1, 3);
+		Assert.Contains("Btns/SkipBtn (disabled)", Screen());
+		Game.Do("tap UIGame.OnBtnAutoPlay");
+		for (int i = 0; i < 3; ++i)
+			Game.Do("tap UIGame.OnBtnAutoPlayTime");
+		Game.WaitForScreen("DialogText: \"어제 일은… 우리 둘만의 비밀이야.\"", 6f);
+		Game.WaitFor(() => UIGame.current == null, 15f);
+		Assert.True(DataManager.GetBool("SKIP_SCENE_1_3"));
+
+		App.game.HeroInfos[0].nScene = 3;
+		SuperView.current.PushGameView();
+		Game.WaitForScreen("Dialog/DialogText", 10f);
+		Click("Btns/SkipBtn");
+		Game.WaitFor(() => UIGame.current == null, 3f);
+		Assert.Equal(4, App.game.HeroInfos[0].nScene);
+	}
+
+	[Fact]
+	public void TheScenesFinishPromotionOpensTheLovePointView()
+	{
+		ToScene(1, 3);
+		NextUntil("popups: UILovePoint");
+		Assert.Equal(4, App.game.HeroInfos[0].nScene);
+	}
+
+	[Fact]
+	public void TheBacklogReplaysAFreeVoiceAndAsksForTheVoicePackLater()
+	{
+		ToScene(1, 3);
+		NextUntil("DialogText: \"…응. 약속.\"");
+		Game.Do("tap UIGame.ShowBacklog");
+		string strScreen = NextUntilBacklog();
+		Assert.Contains("Content/BackLogItem(Clone)/Message: \"어제 일은… 우리 둘만의 비밀이야.\"", strScreen);
+		Assert.Contains("Content/BackLogItem(Clone)/Name/Label: \"근우\"", strScreen);
+		SoundManager.current.StopVoice();
+		Click("Voice");
+		Assert.Equal("va3_02", SoundManager.current.Voice.clip.name);
+		Click("BacklogPopup(Clone)/Button");
+		Assert.DoesNotContain("BacklogPopup", Screen());
+
+		ToScene(1, 20);
+		NextUntil("DialogText: \"마지막 춤, 나랑 춰 줄래?\"");
+		Game.Do("tap UIGame.ShowBacklog");
+		NextUntilBacklog();
+		Click("Voice");
+		Game.WaitForScreen("근우의 보이스 팩을 구매해야합니다", 2f);
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		Game.WaitForScreen("popups: UIPackagePopup", 2f);
+	}
+
+	private static string NextUntilBacklog()
+	{
+		Game.WaitForScreen("Canvas/BacklogPopup(Clone)/Button", 2f);
+		Game.Do("wait 0.3");
+		return Screen();
+	}
+
+	[Fact]
+	public void TheOptionsSetTheVolumesAndTheTypingSpeed()
+	{
+		ToScene(1, 3);
+		Game.Do("tap UIGame.ShowOptionPopup");
+		Game.Do("click TypingLevelBtn1");
+		Game.WaitForScreen("OptionPopup/TestText: \"출력 속도 테스트 텍스트 입니다.\"", 2f);
+		Assert.Equal(1, DataManager.GetInt("TYTPING_SPEED", 2));
+		UIGame.current.BGMBar.value = 0.25f;
+		Game.Do("tap UIGame.SetBGMVolume");
+		UIGame.current.VoiceBar.value = 0.5f;
+		Game.Do("tap UIGame.SetVoiceVolume");
+		Assert.Equal(0.25f, SoundManager.current.BGM.volume);
+		Assert.Equal(0.5f, DataManager.GetFloat("VOICE_VALUE", 1f));
+		Game.Do("click OptionPopup/CloseBtn");
+		Assert.DoesNotContain("OptionPopup", Screen());
+	}
+
+	[Fact]
+	public void FullScreenHidesTheDialogAndTheButtonsUntilTapped()
+	{
+		ToScene(1, 3);
+		Game.Do("click Btns/FullScreenBtn");
+		string strScreen = Screen();
+		Assert.DoesNotContain("DialogText", strScreen);
+		Assert.DoesNotContain("Btns/", strScreen);
+		Click("FullBtn");
+		strScreen = Screen();
+		Assert.Contains("Dialog/DialogText", strScreen);
+		Assert.Contains("Btns/BacklogBtn", strScreen);
+		Assert.Equal("ok", Game.Do("click TrayBtn").Trim());
+	}
 }
