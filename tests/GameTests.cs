@@ -334,4 +334,19 @@ public class GameTests
 		Assert.Contains("Btns/BacklogBtn", strScreen);
 		Assert.Equal("ok", Game.Do("click TrayBtn").Trim());
 	}
+
+	[Fact]
+	public void ASideStoryPlaysWithItsVoicesAndLeavesTheRouteAsItWas()
+	{
+		Game.ToMain();
+		SaveDataItem data = new SaveDataItem();
+		data.subStoryItem = ResManager.shared().SubStoryInfoItems.First(item => item.nResNo == 20001);
+		SuperView.current.PushGameView(data);
+		Game.WaitForScreen("SceneNameText", 5f);
+		NextUntil("DialogText: \"이 목검… 내가 처음 검을 잡았을 때 쓰던 거야.\"");
+		Assert.Equal("vs20001_02", SoundManager.current.Voice.clip.name);
+		NextUntil("views: UIMain");
+		Assert.Equal(1, App.game.HeroInfos[0].nScene);
+		Assert.Equal(string.Empty, DataManager.GetString("SAVE_GAME_DATA"));
+	}
 }
