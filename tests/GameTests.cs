@@ -349,4 +349,22 @@ public class GameTests
 		Assert.Equal(1, App.game.HeroInfos[0].nScene);
 		Assert.Equal(string.Empty, DataManager.GetString("SAVE_GAME_DATA"));
 	}
+
+	[Fact]
+	public void ADateReplayTakesTheFirstAnswerAndKeepsTheRoute()
+	{
+		Game.ToMain();
+		App.game.HeroInfos[0].nScene = 5;
+		App.game.nHeroIndex = 1;
+		App.game.isReplay = true;
+		App.game.nReplay = 4;
+		SuperView.current.PushGameView(null);
+		Game.WaitForScreen("Dialog/DialogText", 10f);
+		NextUntil("DialogText: \"달다. …너처럼.\"");
+		NextUntil("views: UIMain");
+		Assert.False(App.game.isReplay);
+		Assert.Equal(5, App.game.HeroInfos[0].nScene);
+		Assert.Equal(0, App.game.HeroInfos[0].nLovePoint);
+		Assert.False(DataManager.GetBool("SKIP_SCENE_1_5"));
+	}
 }

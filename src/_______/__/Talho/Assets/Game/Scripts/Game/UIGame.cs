@@ -1468,7 +1468,7 @@ public class UIGame : HView
         }
         else
         {
-            DataManager.SetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + heroInfo.nScene, true);
+            DataManager.SetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene), true);
         }
 
         for( int i = 0; i < m_nTmpAddLovePoint.Length; ++i) {
@@ -2271,7 +2271,7 @@ public class UIGame : HView
         }
         else
         {
-            bRet = DataManager.GetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + heroInfo.nScene);
+            bRet = DataManager.GetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene));
         }
         return bRet;
     }
