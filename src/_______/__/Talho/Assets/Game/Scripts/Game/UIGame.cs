@@ -390,6 +390,7 @@ public class UIGame : HView
             heroInfo = m_appData.game.HeroInfos[m_appData.game.nHeroIndex - 1];
             heroInfo.nLine = 1;
         }
+        heroInfo.nHeroNo = m_appData.game.nHeroIndex;
 
         bool bStartScene = false;
         if (gameData.subStoryItem == null)
@@ -1467,7 +1468,7 @@ public class UIGame : HView
         }
         else
         {
-            DataManager.SetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + heroInfo.nScene, true);
+            DataManager.SetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene), true);
         }
 
         for( int i = 0; i < m_nTmpAddLovePoint.Length; ++i) {
@@ -1733,7 +1734,7 @@ public class UIGame : HView
         {
             HintItem oItem = ResManager.shared().GetHintItem(gameData.nHeroIndex, (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene), m_curLineItem.nLineNum);
 
-            AppManager.current.BuyItem(oItem.nResNo, (int)AppManager.BuyItemType.GOLD, ShowHint, false, false);
+            AppManager.current.BuyItem(oItem.nResNo, (int)AppManager.BuyItemType.GOLD, (rc, data) => ShowHint(rc), false, false);
         }
         else
         {
@@ -2110,6 +2111,7 @@ public class UIGame : HView
                 PlayEffect(Effects[2], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
@@ -2124,6 +2126,7 @@ public class UIGame : HView
                 PlayEffect(Effects[3], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
@@ -2145,6 +2148,7 @@ public class UIGame : HView
                 PlayEffect(Effects[2], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
@@ -2159,6 +2163,7 @@ public class UIGame : HView
                 PlayEffect(Effects[3], 5);
 
                 yield return new WaitForSeconds(2f);
+                isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
                 StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
@@ -2266,7 +2271,7 @@ public class UIGame : HView
         }
         else
         {
-            bRet = DataManager.GetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + heroInfo.nScene);
+            bRet = DataManager.GetBool("SKIP_SCENE_" + gameData.nHeroIndex + "_" + (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene));
         }
         return bRet;
     }
@@ -2929,7 +2934,7 @@ public class UIGame : HView
         HintPopup.transform.FindChild("HintBtn").GetComponent<Button>().onClick.RemoveAllListeners();
         HintPopup.transform.FindChild("HintsBtn").GetComponent<Button>().onClick.AddListener(() =>
         {
-            AppManager.current.BuyItem(50000 + heroInfo.nHeroNo, (int)AppManager.BuyItemType.GOLD, ShowHint, false, false);
+            AppManager.current.BuyItem(50000 + heroInfo.nHeroNo, (int)AppManager.BuyItemType.GOLD, (rc, data) => ShowHint(rc), false, false);
         });
 
         HintPopup.transform.FindChild("HintBtn").GetComponent<Button>().onClick.AddListener(() =>
