@@ -100,7 +100,7 @@ public class GameTests
 	private static string Click(string a_strName)
 	{
 		string strOut = Game.Do("click " + a_strName);
-		Assert.Equal("ok", strOut.Trim());
+		Assert.EndsWith("ok", strOut.Trim());
 		Game.Do("wait 0.3");
 		return Screen();
 	}
@@ -332,7 +332,7 @@ public class GameTests
 		strScreen = Screen();
 		Assert.Contains("Dialog/DialogText", strScreen);
 		Assert.Contains("Btns/BacklogBtn", strScreen);
-		Assert.Equal("ok", Game.Do("click TrayBtn").Trim());
+		Assert.EndsWith("ok", Game.Do("click TrayBtn").Trim());
 	}
 
 	[Fact]

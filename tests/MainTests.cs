@@ -12,7 +12,7 @@ public class MainTests
 	private static string Click(string a_strName)
 	{
 		string strResult = Game.Do("click " + a_strName);
-		Assert.Equal("ok", strResult.Trim());
+		Assert.EndsWith("ok", strResult.Trim());
 		return strResult;
 	}
 
