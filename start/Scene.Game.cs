@@ -20,12 +20,11 @@ public static partial class Scene
 		game.BG = Part(root, "BG", typeof(SpriteRenderer), typeof(HAlphaAnimation)).GetComponent<SpriteRenderer>();
 		game.Iillust = Part(root, "Iillust", typeof(SpriteRenderer), typeof(HAlphaAnimation)).GetComponent<SpriteRenderer>();
 		game.StadingObj = Part(root, "StadingObj", typeof(HAlphaAnimation), typeof(HScaleAnimation));
-		Actor(game.StadingObj.transform, "Left");
-		Actor(game.StadingObj.transform, "Right");
+		MakeActor(game.StadingObj.transform, "Left");
+		MakeActor(game.StadingObj.transform, "Right");
 		Part(game.StadingObj.transform, "Shadow");
-		game.PlayerStanding = Part(root, "PlayerStanding", typeof(HAlphaAnimation));
-		ActorParts(game.PlayerStanding.transform);
-		game.PlayerStanding.AddComponent<PreviewActor>();
+		game.PlayerStanding = MakeActor(root, "PlayerStanding");
+		game.PlayerStanding.AddComponent<HAlphaAnimation>();
 		game.NextBtn = Part(root, "NextBtn", typeof(Image), typeof(HUAlphaAnimation)).GetComponent<Image>();
 		game.Topbar = Part(root, "Topbar", typeof(TopViewManager));
 		game.Topbar.GetComponent<TopViewManager>().GoldText = Part(game.Topbar.transform, "GoldText", typeof(Text)).GetComponent<Text>();
@@ -76,7 +75,7 @@ public static partial class Scene
 
 		game.NamePopup = Part(root, "NamePopup");
 		game.NameBox = Part(game.NamePopup.transform, "NameBox", typeof(InputField)).GetComponent<InputField>();
-		Button(game.NamePopup.transform, "NameOKBtn", game.SetName);
+		WiredButton(game.NamePopup.transform, "NameOKBtn", game.SetName);
 		game.NamePopup.SetActive(false);
 
 		game.SelectObj = Part(root, "SelectObj", typeof(VerticalLayoutGroup));
@@ -88,20 +87,20 @@ public static partial class Scene
 		Part(game.HintPopup.transform, "Message", typeof(Text));
 		Part(game.HintPopup.transform, "HintBtn", typeof(Button));
 		Part(game.HintPopup.transform, "HintsBtn", typeof(Button));
-		Button(game.HintPopup.transform, "CloseBtn", game.UnShowHintPopup);
+		WiredButton(game.HintPopup.transform, "CloseBtn", game.UnShowHintPopup);
 		game.HintPopup.SetActive(false);
 
 		game.Btns = Part(root, "Btns", typeof(Animator));
-		game.AutoPlayBtn = Button(game.Btns.transform, "AutoPlayBtn", game.OnBtnAutoPlay);
-		game.AutoPlayTimeBtn = Button(game.Btns.transform, "AutoPlayTimeBtn", game.OnBtnAutoPlayTime);
-		game.SkipBtn = Button(game.Btns.transform, "SkipBtn", game.SetSkip).gameObject;
-		Button(game.Btns.transform, "BacklogBtn", game.ShowBacklog);
-		Button(game.Btns.transform, "OptionBtn", game.ShowOptionPopup);
-		Button(game.Btns.transform, "FullScreenBtn", game.ShowFullScreen);
-		Button(game.Btns.transform, "BackBtn", game.OnBackBtn);
-		Button(root, "TrayBtn", game.ShowBtns);
-		Button(game.Topbar.transform, "PlusBtn", game.OnPlusBtn);
-		game.FullBtn = Button(root, "FullBtn", game.UnShowFullScreen).gameObject;
+		game.AutoPlayBtn = WiredButton(game.Btns.transform, "AutoPlayBtn", game.OnBtnAutoPlay);
+		game.AutoPlayTimeBtn = WiredButton(game.Btns.transform, "AutoPlayTimeBtn", game.OnBtnAutoPlayTime);
+		game.SkipBtn = WiredButton(game.Btns.transform, "SkipBtn", game.SetSkip).gameObject;
+		WiredButton(game.Btns.transform, "BacklogBtn", game.ShowBacklog);
+		WiredButton(game.Btns.transform, "OptionBtn", game.ShowOptionPopup);
+		WiredButton(game.Btns.transform, "FullScreenBtn", game.ShowFullScreen);
+		WiredButton(game.Btns.transform, "BackBtn", game.OnBackBtn);
+		WiredButton(root, "TrayBtn", game.ShowBtns);
+		WiredButton(game.Topbar.transform, "PlusBtn", game.OnPlusBtn);
+		game.FullBtn = WiredButton(root, "FullBtn", game.UnShowFullScreen).gameObject;
 		game.FullBtn.SetActive(false);
 
 		game.OptionPopup = Part(root, "OptionPopup");
@@ -109,14 +108,14 @@ public static partial class Scene
 		for (int i = 0; i < game.TypingLevelBtns.Length; ++i)
 		{
 			int nLevel = i + 1;
-			game.TypingLevelBtns[i] = Button(game.OptionPopup.transform, "TypingLevelBtn" + nLevel, () => UIGame.current.SetTypingLevel(nLevel)).gameObject;
+			game.TypingLevelBtns[i] = WiredButton(game.OptionPopup.transform, "TypingLevelBtn" + nLevel, () => UIGame.current.SetTypingLevel(nLevel)).gameObject;
 		}
 		game.BGMBar = Part(game.OptionPopup.transform, "BGMBar", typeof(Slider)).GetComponent<Slider>();
 		game.VoiceBar = Part(game.OptionPopup.transform, "VoiceBar", typeof(Slider)).GetComponent<Slider>();
 		game.FXBar = Part(game.OptionPopup.transform, "FXBar", typeof(Slider)).GetComponent<Slider>();
 		game.TestText = Part(game.OptionPopup.transform, "TestText", typeof(Text)).GetComponent<Text>();
-		Button(game.OptionPopup.transform, "VoiceSampleBtn", game.OnVoiceSample);
-		Button(game.OptionPopup.transform, "CloseBtn", game.UnShowOptionPopup);
+		WiredButton(game.OptionPopup.transform, "VoiceSampleBtn", game.OnVoiceSample);
+		WiredButton(game.OptionPopup.transform, "CloseBtn", game.UnShowOptionPopup);
 		game.OptionPopup.SetActive(false);
 
 		game.MiniIllu = Part(root, "MiniIllu");
@@ -146,13 +145,6 @@ public static partial class Scene
 		});
 	}
 
-	private static Button Button(Transform a_parent, string a_strName, UnityEngine.Events.UnityAction a_action)
-	{
-		Button button = Part(a_parent, a_strName, typeof(Button)).GetComponent<Button>();
-		button.onClick.AddPersistentListener(a_action);
-		return button;
-	}
-
 	// a backlog line: its name box (name, voice replay button)
 	private static GameObject BacklogLine(string a_strName)
 	{
@@ -170,21 +162,5 @@ public static partial class Scene
 		foreach (Type type in a_types)
 			obj.AddComponent(type);
 		return obj;
-	}
-
-	// a standing actor: PreviewActor with its sprite parts
-	private static GameObject Actor(Transform a_parent, string a_strName)
-	{
-		GameObject obj = Part(a_parent, a_strName);
-		ActorParts(obj.transform);
-		obj.AddComponent<PreviewActor>();
-		return obj;
-	}
-
-	private static void ActorParts(Transform a_actor)
-	{
-		foreach (string strPart in new string[] { "Body", "Face", "Front", "Item1", "Item2" })
-			Part(a_actor, strPart, typeof(SpriteRenderer));
-		a_actor.Find("Face").gameObject.AddComponent<HFrameAnimation>();
 	}
 }

@@ -24,28 +24,28 @@ public static partial class Scene
 		Transform root = a_lobby.transform;
 		a_lobby.StandingObj = MakeActor(root, "StandingObj");
 		a_lobby.MissionIcon = Child(root, "MissionIcon");
-		a_lobby.BuyBtn = LobbyButton(root, "BuyBtn", a_lobby.BuyDeress);
+		a_lobby.BuyBtn = WiredButton(root, "BuyBtn", a_lobby.BuyDeress).gameObject;
 		Child(a_lobby.BuyBtn.transform, "Price").AddComponent<Text>();
-		a_lobby.WearBtn = LobbyButton(root, "WearBtn", a_lobby.UseDress);
-		a_lobby.StartBtn = LobbyButton(root, "StartBtn", a_lobby.OnStart);
-		a_lobby.DateBtn = LobbyButton(root, "DateBtn", a_lobby.OnDateBtn);
-		LobbyButton(root, "HeroBtn", a_lobby.OnHeroBtn);
-		LobbyButton(root, "LovePointBtn", a_lobby.ShowLovePointView);
-		LobbyButton(root, "MissionBtn", a_lobby.ShowMissionPopup);
-		LobbyButton(root, "GiftBtn", a_lobby.ShowGiftPopup);
-		LobbyButton(root, "PackageBtn", a_lobby.ShowPackageAdPopup);
-		LobbyButton(root, "GoldBtn", a_lobby.OnGoldBtn);
-		LobbyButton(root, "BackBtn", a_lobby.OnBackBtn);
+		a_lobby.WearBtn = WiredButton(root, "WearBtn", a_lobby.UseDress).gameObject;
+		a_lobby.StartBtn = WiredButton(root, "StartBtn", a_lobby.OnStart).gameObject;
+		a_lobby.DateBtn = WiredButton(root, "DateBtn", a_lobby.OnDateBtn).gameObject;
+		WiredButton(root, "HeroBtn", a_lobby.OnHeroBtn);
+		WiredButton(root, "LovePointBtn", a_lobby.ShowLovePointView);
+		WiredButton(root, "MissionBtn", a_lobby.ShowMissionPopup);
+		WiredButton(root, "GiftBtn", a_lobby.ShowGiftPopup);
+		WiredButton(root, "PackageBtn", a_lobby.ShowPackageAdPopup);
+		WiredButton(root, "GoldBtn", a_lobby.OnGoldBtn);
+		WiredButton(root, "BackBtn", a_lobby.OnBackBtn);
 		a_lobby.BalloonOpened = Child(root, "BalloonOpened");
 		a_lobby.BalloonClosed = Child(root, "BalloonClosed");
-		LobbyButton(a_lobby.BalloonOpened.transform, "CloseBalloonBtn", a_lobby.OnCloseBalloonBtn);
-		LobbyButton(a_lobby.BalloonClosed.transform, "OpenBalloonBtn", a_lobby.OnOpenBalloonBtn);
+		WiredButton(a_lobby.BalloonOpened.transform, "CloseBalloonBtn", a_lobby.OnCloseBalloonBtn);
+		WiredButton(a_lobby.BalloonClosed.transform, "OpenBalloonBtn", a_lobby.OnOpenBalloonBtn);
 		a_lobby.BaloonText = Child(a_lobby.BalloonOpened.transform, "BaloonText").AddComponent<Text>();
 		GameObject objFolderClosed = Child(root, "ObjFolder0");
 		GameObject objFolderOpened = Child(root, "ObjFolder1");
 		a_lobby.ObjFolder = new GameObject[] { objFolderClosed, objFolderOpened };
-		LobbyButton(objFolderClosed.transform, "ShowFolderBtn", a_lobby.OnBtnShowFolder);
-		LobbyButton(objFolderOpened.transform, "HideFolderBtn", a_lobby.OnBtnHideFolder);
+		WiredButton(objFolderClosed.transform, "ShowFolderBtn", a_lobby.OnBtnShowFolder);
+		WiredButton(objFolderOpened.transform, "HideFolderBtn", a_lobby.OnBtnHideFolder);
 	}
 
 	// the attendance board: 10 days (stamp, icon, amount), the reward icons and the toast that tells the reward
@@ -95,15 +95,15 @@ public static partial class Scene
 		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
 
 		a_view.EndingPopup = Panel(root, "EndingPopup", "Ending");
-		PanelButton(a_view.EndingPopup, "EndingStartBtn", a_view.StarGame);
+		WiredButton(a_view.EndingPopup.transform, "EndingStartBtn", a_view.StarGame);
 		a_view.DatePopup = Panel(root, "DatePopup", "Date");
 		Transform avatar = Child(Child(a_view.DatePopup.transform, "Avatar").transform, "Actor").transform;
 		Child(avatar, "Body");
 		Child(avatar, "Face").AddComponent<HFrameAnimation>();
-		PanelButton(a_view.DatePopup, "DateStartBtn", a_view.StarGame);
+		WiredButton(a_view.DatePopup.transform, "DateStartBtn", a_view.StarGame);
 		a_view.EventPopup = Panel(root, "EventPopup", "Event");
-		PanelButton(a_view.EventPopup, "CoupleLookBtn", a_view.UseCoupleItem);
-		PanelButton(a_view.EventPopup, "EventStartBtn", a_view.StarGame);
+		WiredButton(a_view.EventPopup.transform, "CoupleLookBtn", a_view.UseCoupleItem);
+		WiredButton(a_view.EventPopup.transform, "EventStartBtn", a_view.StarGame);
 	}
 
 	// the player and the chosen hero, five hero buttons, the couple look's buy/wear/take off, three date replays
@@ -180,27 +180,7 @@ public static partial class Scene
 	// the share popup after a purchase: the player and the hero
 	private static void WireShareEventItem(UIPopupShareEventItem a_popup)
 	{
-		if (a_popup.Actors != null && a_popup.Actors.Length > 0)
-			return;
 		a_popup.Actors = new GameObject[] { MakeActor(a_popup.transform, "Actor1"), MakeActor(a_popup.transform, "Actor2") };
-	}
-
-	// an avatar (PreviewActor): its layers, the face blinking through a frame animation
-	private static GameObject MakeActor(Transform a_parent, string a_strName)
-	{
-		GameObject objActor = Child(a_parent, a_strName);
-		foreach (string strLayer in new string[] { "Front", "Item1", "Item2", "Body" })
-			Child(objActor.transform, strLayer).AddComponent<SpriteRenderer>();
-		Child(objActor.transform, "Face").AddComponent<SpriteRenderer>().gameObject.AddComponent<HFrameAnimation>();
-		objActor.AddComponent<PreviewActor>();
-		return objActor;
-	}
-
-	private static GameObject LobbyButton(Transform a_parent, string a_strName, UnityAction a_handler)
-	{
-		GameObject objButton = Child(a_parent, a_strName);
-		objButton.AddComponent<Button>().onClick.AddPersistentListener(a_handler);
-		return objButton;
 	}
 
 	// a panel hidden until the code shows it, with a close button (the inspector's SetActive(false))
@@ -212,23 +192,6 @@ public static partial class Scene
 		hide.Target = objPanel;
 		Child(objPanel.transform, a_strClose + "CloseBtn").AddComponent<Button>().onClick.AddPersistentListener(hide.Call);
 		return objPanel;
-	}
-
-	private static void PanelButton(GameObject a_panel, string a_strName, UnityAction a_handler)
-	{
-		Child(a_panel.transform, a_strName).AddComponent<Button>().onClick.AddPersistentListener(a_handler);
-	}
-
-	private static GameObject Child(Transform a_parent, string a_strName)
-	{
-		for (int i = 0; i < a_parent.childCount; i++)
-		{
-			if (a_parent.GetChild(i).name == a_strName)
-				return a_parent.GetChild(i).gameObject;
-		}
-		GameObject objChild = new GameObject(a_strName);
-		objChild.transform.SetParent(a_parent);
-		return objChild;
 	}
 
 	// a button's handler with a constant int argument, as the inspector sets it

@@ -12,20 +12,18 @@ public static partial class Scene
 	static partial void WireMain(SuperView a_superView)
 	{
 		UIMain main = a_superView.m_objViewMain;
-		main.m_objCouponBtn = MainChild(main.transform, "m_objCouponBtn");
-		AddMainButton(main.m_objCouponBtn, main.OnCodeBtn);
-		main.m_objAdBtn = MainChild(main.transform, "m_objAdBtn");
-		AddMainButton(main.m_objAdBtn, main.OnAdsBtn);
-		AddMainButton(MainChild(main.transform, "StartBtn"), main.OnStartBtn);
-		AddMainButton(MainChild(main.transform, "ContinueBtn"), main.OnContinueBtn);
-		AddMainButton(MainChild(main.transform, "OptionBtn"), main.OnOptionBtn);
-		AddMainButton(MainChild(main.transform, "GiftBtn"), main.OnGiftBtn);
-		AddMainButton(MainChild(main.transform, "ChargeGoldBtn"), main.OnChargeGoldBtn);
-		AddMainButton(MainChild(main.transform, "AlbumBtn"), main.ShowAlbumView);
-		AddMainButton(MainChild(main.transform, "SubStoryBtn"), main.ShowSubStoryPopup);
-		main.m_objGiftNew = MainChild(main.transform, "m_objGiftNew");
+		main.m_objCouponBtn = WiredButton(main.transform, "m_objCouponBtn", main.OnCodeBtn).gameObject;
+		main.m_objAdBtn = WiredButton(main.transform, "m_objAdBtn", main.OnAdsBtn).gameObject;
+		WiredButton(main.transform, "StartBtn", main.OnStartBtn);
+		WiredButton(main.transform, "ContinueBtn", main.OnContinueBtn);
+		WiredButton(main.transform, "OptionBtn", main.OnOptionBtn);
+		WiredButton(main.transform, "GiftBtn", main.OnGiftBtn);
+		WiredButton(main.transform, "ChargeGoldBtn", main.OnChargeGoldBtn);
+		WiredButton(main.transform, "AlbumBtn", main.ShowAlbumView);
+		WiredButton(main.transform, "SubStoryBtn", main.ShowSubStoryPopup);
+		main.m_objGiftNew = Child(main.transform, "m_objGiftNew");
 		main.m_objGiftNew.AddComponent<Text>().text = "NEW";
-		main.m_objEventNew = MainChild(main.transform, "m_objEventNew");
+		main.m_objEventNew = Child(main.transform, "m_objEventNew");
 		main.m_objEventNew.AddComponent<Text>().text = "NEW";
 
 		// the album: the hero page (hidden until a hero is picked), five CG buttons with the open and locked thumbnails of five heroes, the hidden hero's two sprites
@@ -34,7 +32,7 @@ public static partial class Scene
 		album.AlbumSumnail = new Sprite[25];
 		album.AlbumSumnailLock = new Sprite[25];
 		album.HiddenSprites = new Sprite[2];
-		album.CharaImage = MainChild(album.transform, "CharaImage");
+		album.CharaImage = Child(album.transform, "CharaImage");
 		album.CharaImage.SetActive(false);
 
 		// the side-story room: the confirm panel (hidden), the wand and five heroes' buttons (open and locked sprites), their icons
@@ -42,7 +40,7 @@ public static partial class Scene
 		subStory.SubStoryBtns = new Button[6];
 		subStory.SubStorySprites = new Sprite[12];
 		subStory.Icons = new Sprite[6];
-		subStory.Popup = MainChild(subStory.transform, "Popup");
+		subStory.Popup = Child(subStory.transform, "Popup");
 		subStory.Popup.SetActive(false);
 	}
 
@@ -64,29 +62,17 @@ public static partial class Scene
 		WireVzButton(game.m_btnLeave);
 		WireVzButton(game.m_btnBack);
 
-		game.m_objSelectBar = MainChild(game.transform, "m_objSelectBar");
+		game.m_objSelectBar = Child(game.transform, "m_objSelectBar");
 		game.m_objSelectBarItems = new GameObject[VzStoryData.MAX_ANSWER_COUNT];
 		game.m_btnSelectBar = new HButton[VzStoryData.MAX_ANSWER_COUNT];
 		game.m_textSelectBarMessage = new TMPro.TextMeshProUGUI[VzStoryData.MAX_ANSWER_COUNT];
 		for (int i = 0; i < VzStoryData.MAX_ANSWER_COUNT; i++)
 		{
-			game.m_objSelectBarItems[i] = MainChild(game.m_objSelectBar.transform, "Select" + (i + 1));
+			game.m_objSelectBarItems[i] = Child(game.m_objSelectBar.transform, "Select" + (i + 1));
 			game.m_btnSelectBar[i] = game.m_objSelectBarItems[i].AddComponent<HButton>();
 			WireVzButton(game.m_btnSelectBar[i]);
-			game.m_textSelectBarMessage[i] = MainChild(game.m_objSelectBarItems[i].transform, "Text").AddComponent<TMPro.TextMeshProUGUI>();
+			game.m_textSelectBarMessage[i] = Child(game.m_objSelectBarItems[i].transform, "Text").AddComponent<TMPro.TextMeshProUGUI>();
 		}
-	}
-
-	private static GameObject MainChild(Transform a_parent, string a_strName)
-	{
-		GameObject obj = new GameObject(a_strName);
-		obj.transform.SetParent(a_parent);
-		return obj;
-	}
-
-	private static void AddMainButton(GameObject a_obj, UnityAction a_handler)
-	{
-		a_obj.AddComponent<Button>().onClick.AddPersistentListener(a_handler);
 	}
 
 	// an HButton reads touches by position; the console has none, so a click on it is a touch down and up inside
@@ -94,7 +80,7 @@ public static partial class Scene
 	{
 		a_button.SpriteImages = new Sprite[2];
 		MethodInfo method = typeof(Scene).GetMethod("TouchVzButton", BindingFlags.NonPublic | BindingFlags.Static);
-		AddMainButton(a_button.gameObject, (UnityAction)Delegate.CreateDelegate(typeof(UnityAction), a_button, method));
+		a_button.gameObject.AddComponent<Button>().onClick.AddPersistentListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), a_button, method));
 	}
 
 	private static void TouchVzButton(HButton a_button)

@@ -6,6 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
+using UnityEngine.Events;
 
 public static partial class Scene
 {
@@ -106,6 +107,36 @@ public static partial class Scene
 			a_page.SubItems[i].SprCheck.AddComponent<Text>().text = "V";
 			objCell.AddComponent<Button>().onClick.AddPersistentListener(a_page.SubItems[i].OnBtnItem);
 		}
+	}
+
+	// a child of a prefab, made where the scene had it (an existing one by that name is kept)
+	private static GameObject Child(Transform a_parent, string a_strName)
+	{
+		for (int i = 0; i < a_parent.childCount; i++)
+		{
+			if (a_parent.GetChild(i).name == a_strName)
+				return a_parent.GetChild(i).gameObject;
+		}
+		GameObject objChild = new GameObject(a_strName);
+		objChild.transform.SetParent(a_parent);
+		return objChild;
+	}
+
+	// a button wired to its handler, as the scene's inspector wired it
+	private static Button WiredButton(Transform a_parent, string a_strName, UnityAction a_handler)
+	{
+		Button button = Child(a_parent, a_strName).AddComponent<Button>();
+		button.onClick.AddPersistentListener(a_handler);
+		return button;
+	}
+
+	// an avatar (PreviewActor, which finds its sprite layers by name): the face blinks through a frame animation
+	private static GameObject MakeActor(Transform a_parent, string a_strName)
+	{
+		GameObject objActor = Child(a_parent, a_strName);
+		Child(objActor.transform, "Face").AddComponent<HFrameAnimation>();
+		objActor.AddComponent<PreviewActor>();
+		return objActor;
 	}
 
 	private static List<T> Stack<T>(string a_strField)
