@@ -1048,7 +1048,7 @@ namespace UnityEngine
 					continue;
 				if (m.GetParameters().Length == 0)
 					m0 = m;
-				else if (m.GetParameters().Length == 1 && (m1 == null || m.GetParameters()[0].ParameterType == (IsInt(arr) ? typeof(int) : typeof(string))))
+				else if (Array.TrueForAll(m.GetParameters(), p => p.Position == 0 || p.IsOptional) && (m1 == null || m.GetParameters()[0].ParameterType == (IsInt(arr) ? typeof(int) : typeof(string))))
 					m1 = m;
 			}
 			MethodInfo method = arr.Length > 1 ? (m1 ?? m0) : (m0 ?? m1);
@@ -1079,7 +1079,7 @@ namespace UnityEngine
 		static object[] TapArgs(MethodInfo method, string strArg)
 		{
 			object[] args = null;
-			if (method.GetParameters().Length == 1)
+			if (method.GetParameters().Length > 0)
 			{
 				ParameterInfo p = method.GetParameters()[0];
 				Type pt = p.ParameterType;
@@ -1093,7 +1093,8 @@ namespace UnityEngine
 					arg = Enum.Parse(pt, strArg, true);
 				else if (pt.IsPrimitive)
 					arg = Convert.ChangeType(strArg, pt, CultureInfo.InvariantCulture);
-				args = new object[] { arg };
+				// the parameters after the first keep their defaults
+				args = Array.ConvertAll(method.GetParameters(), q => q.Position == 0 ? arg : q.DefaultValue);
 			}
 			return args;
 		}
