@@ -236,6 +236,13 @@ public class MainTests
 		Assert.Equal(0f, SoundManager.current.BGM.volume);
 		Click("m_btnClose");
 		Assert.Contains("popups: \n", Game.Do("look"));
+
+		// the next launch keeps it: the device answers what the game set
+		Game.Do("wait 0.5");
+		Game.Start(EngineHost.PersistentDataPath);
+		Game.WaitForScreen("m_textGold");
+		Game.Do("wait 2");
+		Assert.Equal(!bPush, App.option.bPushEnable);
 	}
 
 	[Fact]

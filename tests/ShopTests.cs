@@ -60,6 +60,12 @@ public class ShopTests
 		Assert.Equal(nGold, Gold());
 		Assert.Equal(string.Empty, DataManager.GetString("IAB_QUEUE"));
 
+		// a receipt the store did not sign is refused by the server
+		Game.Do("tap NativeManager.OnProcessIABResult <rc>0</rc><pid>lovenovel.gold.1000</pid><orderid>GPA.FAKE-1</orderid><signature>c2lnbmVk</signature>"
+			+ "<data>{\"orderId\":\"GPA.FAKE-1\",\"productId\":\"lovenovel.gold.1000\",\"purchaseState\":0}</data>");
+		Game.Do("wait 1.5");
+		Assert.Equal(nGold, Gold());
+
 		com.common.appdata.AppDataManager.PayNextPurchase = true;
 		Game.Do("tap UIBuyGoldPopup.OnBtnBuy 0");
 		Game.WaitForScreen("1,000 골드가 충전되었어요.");

@@ -1,6 +1,9 @@
 // Stand-in for the Android device: the Java class com.common.appdata.AppDataManager. It answers as the Java side does,
 // by SendMessage to the "NativeManager" object on the main thread in a later frame; toasts and alerts are printed.
 using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 using UnityEngine;
 
 namespace com.common.appdata
@@ -10,7 +13,8 @@ namespace com.common.appdata
 		// 테스트가 직접 켤 때만 다음 한 번의 결제가 지불된다 (기본: 결제 취소)
 		public static bool PayNextPurchase = false;
 
-		private static int s_nOrderNo = 0;
+		// 스토어가 구매 데이터에 서명하는 키: 이 기기 흉내와 서버 흉내만 안다 (stubs/GameServer/GameApi.cs)
+		private const string STORE_SIGNING_KEY = "store-stand-in-7f3a9c2e51d84b06";
 
 		internal static void CallStatic(string a_strName, object[] a_args)
 		{
@@ -30,15 +34,22 @@ namespace com.common.appdata
 					Answer("OnGoogleWithdrawResult", "<rc>1</rc>");
 					break;
 				case "CallGetPushInfo":
-					Answer("OnPushInfo", "<enable>Y</enable><key>test-push-key</key><uuid>" + SystemInfo.deviceUniqueIdentifier + "</uuid>");
+					Answer("OnPushInfo", "<enable>" + (File.Exists(PushSettingPath()) ? File.ReadAllText(PushSettingPath()) : "Y") + "</enable><key>test-push-key</key><uuid>" + SystemInfo.deviceUniqueIdentifier + "</uuid>");
+					break;
+				case "CallSetPushEnable":
+					// 기기의 앱 데이터에 남긴다: 다음 실행의 OnPushInfo
+					File.WriteAllText(PushSettingPath(), strArg);
+					EngineHost.Print("[push] enable " + strArg);
 					break;
 				case "CallBuyItemIAB":
 					if (PayNextPurchase)
 					{
 						PayNextPurchase = false;
-						string strOrderID = "GPA.TEST-" + (++s_nOrderNo);
+						string strOrderID = "GPA.TEST-" + Guid.NewGuid().ToString("N").Substring(0, 12);	// 실행마다 새 주문 번호
+						string strData = "{\"orderId\":\"" + strOrderID + "\",\"productId\":\"" + strArg + "\",\"purchaseState\":0}";
+						string strSignature = Convert.ToBase64String(HMACSHA256.HashData(Encoding.UTF8.GetBytes(STORE_SIGNING_KEY), Encoding.UTF8.GetBytes(strData)));
 						EngineHost.Print("[billing] " + strArg + ": paid, order " + strOrderID);
-						Answer("OnProcessIABResult", "<rc>0</rc><pid>" + strArg + "</pid><orderid>" + strOrderID + "</orderid><signature>TEST</signature><data>{\"orderId\":\"" + strOrderID + "\",\"productId\":\"" + strArg + "\",\"purchaseState\":0}</data>");
+						Answer("OnProcessIABResult", "<rc>0</rc><pid>" + strArg + "</pid><orderid>" + strOrderID + "</orderid><signature>" + strSignature + "</signature><data>" + strData + "</data>");
 					}
 					else
 					{
@@ -83,6 +94,11 @@ namespace com.common.appdata
 					EngineHost.Print("[device] " + a_strName + " " + string.Join(" ", a_args));
 					break;
 			}
+		}
+
+		private static string PushSettingPath()
+		{
+			return Path.Combine(Application.persistentDataPath, "push_enable");
 		}
 
 		private static void Answer(string a_strCallback, string a_strArg)

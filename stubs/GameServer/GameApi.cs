@@ -1,8 +1,12 @@
-// Stand-in for the game's server, CDN and 2Cats house-ad API: the game API, answering by the form field f (data.md §1) from its own state (users, balances, owned items, events, saves, gifts) kept in memory for the run.
+// Stand-in for the game's server, CDN and 2Cats house-ad API: the game API, answering by the form field f (data.md §1) from its own state (users, balances, owned items, events, saves, gifts),
+// kept in memory, and in a state file when one is given (GAME_SERVER_STATE) so that it lasts from run to run.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
+using System.Security.Cryptography;
 using System.Text;
+using System.Text.Json;
 using System.Text.RegularExpressions;
 
 namespace GameServer
@@ -53,6 +57,16 @@ namespace GameServer
 			public int nLimitCount;
 		}
 
+		// 상태 파일에 남기는 것
+		private class State
+		{
+			public int nNextUserNo = 1;
+			public int nNextGiftNo = 1;
+			public Dictionary<int, User> dicUsers = new Dictionary<int, User>();
+			public List<string> ltVerifiedPurchases = new List<string>();
+			public List<string> ltProcessedOrders = new List<string>();
+		}
+
 		private class IabInfo
 		{
 			public int nGold;
@@ -70,6 +84,8 @@ namespace GameServer
 		private const int CHARGE_EVENT_NO = 9001;
 		private const int MOVIE_AD_MAX_COUNT_PER_DAY = 5;
 		private const int MOVIE_AD_REWARD = 50;
+		// 구매 데이터 서명 키: 기기(스토어) 흉내와 이 서버만 안다 (stubs/Android/AppDataManager.cs)
+		private const string STORE_SIGNING_KEY = "store-stand-in-7f3a9c2e51d84b06";
 		private static readonly Dictionary<string, int> COUPONS = new Dictionary<string, int>() { { "WELCOME2026", 500 } };
 		// 2Cats 하우스 광고: 번호, 이름, 패키지
 		private static readonly string[,] HOUSE_ADS = { { "1", "달콤한 고백", "com.example.sweetconfession" }, { "2", "별빛 로맨스", "com.example.starlightromance" }, { "3", "카페 라떼 러브", "com.example.cafelattelove" } };
@@ -78,29 +94,34 @@ namespace GameServer
 		private string m_strBaseUrl;
 		private int m_nStartGold;
 		private int m_nStartLemon;
-		private int m_nNextUserNo = 1;
-		private int m_nNextGiftNo = 1;
+		private string m_strStatePath;
+		private State m_state = new State();
 		private int m_nLaunchCount = 0;
-		private Dictionary<int, User> m_dicUsers = new Dictionary<int, User>();
 		private Dictionary<int, int> m_dicPrices = new Dictionary<int, int>();	// 아이템 번호 → 가격 (-1: 인앱 결제 전용)
 		private Dictionary<int, EventInfo> m_dicEvents = new Dictionary<int, EventInfo>();
 		private List<int> m_ltEventOrder = new List<int>();
 		private Dictionary<string, IabInfo> m_dicIabs = new Dictionary<string, IabInfo>();
 		private int m_nIabItemCount = 0;
-		private List<string> m_ltVerifiedPurchases = new List<string>();
-		private List<string> m_ltProcessedOrders = new List<string>();
 		private List<string> m_ltIabReports = new List<string>();
 		private Dictionary<string, int> m_dicStatistics = new Dictionary<string, int>();
 		private Dictionary<string, byte[]> m_dicUploads = new Dictionary<string, byte[]>();
 		private string m_strShopItems;
 		private string m_strEvents;
 
-		public GameApi(int a_nPort, string a_strResInfo)
+		private static readonly JsonSerializerOptions STATE_JSON = new JsonSerializerOptions() { IncludeFields = true };
+
+		// a_strStatePath: 상태 파일 (없으면 메모리에만)
+		public GameApi(int a_nPort, string a_strResInfo, string a_strStatePath = null)
 		{
 			m_strBaseUrl = "http://127.0.0.1:" + a_nPort;
 			m_nStartGold = EnvInt("GAME_START_GOLD", 1000);
 			m_nStartLemon = EnvInt("GAME_START_LEMON", 100);
 			LoadShopData(a_strResInfo);
+			m_strStatePath = a_strStatePath;
+			if (m_strStatePath != null && File.Exists(m_strStatePath))
+			{
+				m_state = JsonSerializer.Deserialize<State>(File.ReadAllText(m_strStatePath), STATE_JSON);
+			}
 		}
 
 		public void SetBannerOff(int a_nUserNo, bool a_bOff)
@@ -147,11 +168,21 @@ namespace GameServer
 					case "GetQadData": strResult = GetHouseAds(a_dicArgs, string.Empty); break;
 					default: strResult = "<rc>0</rc>"; break;
 				}
+				SaveState();
 			}
 
 			Match match = Regex.Match(strResult, "<(rc|Result)>(-?\\d+)</");
 			Console.Error.WriteLine("f=" + a_strF + " uno=" + Arg(a_dicArgs, "uno", Arg(a_dicArgs, "UserNo", Regex.Match(strResult, "<uno>(\\d+)</uno>").Groups[1].Value)) + " -> " + match.Groups[2].Value);
 			return strResult;
+		}
+
+		private void SaveState()
+		{
+			if (m_strStatePath != null)
+			{
+				File.WriteAllText(m_strStatePath + ".tmp", JsonSerializer.Serialize(m_state, STATE_JSON));
+				File.Move(m_strStatePath + ".tmp", m_strStatePath, true);
+			}
 		}
 
 		#region Shop data (res-info)
@@ -376,7 +407,7 @@ namespace GameServer
 
 			// 게스트는 매번 새 사용자, 자동 로그인은 받은 uid를 다시 보냄
 			User user = null;
-			foreach (User item in m_dicUsers.Values)
+			foreach (User item in m_state.dicUsers.Values)
 			{
 				if (strAcntID != "guest" && item.strAcntID == strAcntID)
 				{
@@ -603,11 +634,13 @@ namespace GameServer
 			return sb.Append("<UserData>" + Usdt(user) + "</UserData>").ToString();
 		}
 
-		// 서명과 구매 데이터가 있고, 데이터가 아는 상품을 가리키면 구매 기록으로 남김
+		// 서명이 구매 데이터의 서명과 맞고, 데이터가 아는 상품을 가리키면 구매 기록으로 남김
 		private string VerifyIAB(Dictionary<string, string> a_dicArgs)
 		{
 			string strData = Arg(a_dicArgs, "data");
-			if (Arg(a_dicArgs, "signature").Length < 1 || strData.Length < 1)
+			byte[] byteSignature = Encoding.UTF8.GetBytes(Arg(a_dicArgs, "signature"));
+			byte[] byteExpected = Encoding.UTF8.GetBytes(Convert.ToBase64String(HMACSHA256.HashData(Encoding.UTF8.GetBytes(STORE_SIGNING_KEY), Encoding.UTF8.GetBytes(strData))));
+			if (strData.Length < 1 || !CryptographicOperations.FixedTimeEquals(byteSignature, byteExpected))
 			{
 				return "<rc>0</rc>";
 			}
@@ -615,7 +648,7 @@ namespace GameServer
 			{
 				if (strData.Contains(strIabID))
 				{
-					m_ltVerifiedPurchases.Add(strData);
+					m_state.ltVerifiedPurchases.Add(strData);
 					return "<rc>1</rc>";
 				}
 			}
@@ -628,18 +661,18 @@ namespace GameServer
 			User user = FindUser(ToInt(Arg(a_dicArgs, "uno")));
 			string strPid = Arg(a_dicArgs, "pid");
 			string strOid = Arg(a_dicArgs, "oid");
-			if (m_ltProcessedOrders.Contains(strOid))
+			if (m_state.ltProcessedOrders.Contains(strOid))
 			{
 				return "<rc>102</rc>";
 			}
 			IabInfo iab;
 			if (user == null || strPid.Length < 1 || strOid.Length < 1 || !m_dicIabs.TryGetValue(strPid, out iab)
-				|| !m_ltVerifiedPurchases.Exists(item => item.Contains(strPid) && item.Contains(strOid)))
+				|| !m_state.ltVerifiedPurchases.Exists(item => item.Contains(strPid) && item.Contains(strOid)))
 			{
 				return "<rc>0</rc>";
 			}
 
-			m_ltProcessedOrders.Add(strOid);
+			m_state.ltProcessedOrders.Add(strOid);
 			user.nGold += iab.nGold;
 			foreach (int nItemNo in iab.ltItems)
 			{
@@ -721,20 +754,20 @@ namespace GameServer
 		private User NewUser(int a_nAcntType)
 		{
 			User user = new User();
-			user.nUserNo = m_nNextUserNo++;
+			user.nUserNo = m_state.nNextUserNo++;
 			user.nAcntType = a_nAcntType;
 			user.nGold = m_nStartGold;
 			user.nLemon = m_nStartLemon;
 			user.ltGifts.Add(NewGift(2, 300, "가입을 환영해요! 선물을 받아 주세요."));
 			user.ltGifts.Add(NewGift(0, 30, "첫 만남 기념 레몬이에요."));
-			m_dicUsers[user.nUserNo] = user;
+			m_state.dicUsers[user.nUserNo] = user;
 			return user;
 		}
 
 		private Gift NewGift(int a_nRewardType, int a_nAmount, string a_strMessage)
 		{
 			Gift gift = new Gift();
-			gift.nGiftNo = m_nNextGiftNo++;
+			gift.nGiftNo = m_state.nNextGiftNo++;
 			gift.nRewardType = a_nRewardType;
 			gift.nAmount = a_nAmount;
 			gift.strMessage = a_strMessage;
@@ -746,7 +779,7 @@ namespace GameServer
 		private User FindUser(int a_nUserNo)
 		{
 			User user;
-			return m_dicUsers.TryGetValue(a_nUserNo, out user) ? user : null;
+			return m_state.dicUsers.TryGetValue(a_nUserNo, out user) ? user : null;
 		}
 
 		// 0 레몬(ug), 1 캐시(ug2), 2 골드(ug3), 10 아이템

@@ -1,4 +1,4 @@
-// Stand-in for the game's server, CDN and 2Cats house-ad API: the console start (port from args[0] or GAME_SERVER_PORT, content from GAME_SERVER_CONTENT); runs until killed.
+// Stand-in for the game's server, CDN and 2Cats house-ad API: the console start (port from args[0] or GAME_SERVER_PORT, content from GAME_SERVER_CONTENT, state file from GAME_SERVER_STATE); runs until killed.
 using System;
 using System.Threading;
 
@@ -16,7 +16,8 @@ namespace GameServer
 				strContentDir = Server.DefaultContentDir();
 			}
 
-			Server server = Server.Start(nPort, strContentDir);
+			string strStatePath = Environment.GetEnvironmentVariable("GAME_SERVER_STATE");
+			Server server = Server.Start(nPort, strContentDir, string.IsNullOrEmpty(strStatePath) ? null : strStatePath);
 			Console.WriteLine("GameServer listening on 127.0.0.1:" + server.Port);
 			Thread.Sleep(Timeout.Infinite);
 		}

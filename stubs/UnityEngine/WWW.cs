@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Net.Http;
-using System.Security.Cryptography;
 using System.Text;
 using System.Threading.Tasks;
 
@@ -145,11 +144,11 @@ namespace UnityEngine
 		{
 		}
 
-		// 캐시: <persistentDataPath>/.UnityCache/<md5(url)>_<hash>
+		// 캐시: <persistentDataPath>/.UnityCache/<번들 이름>_<hash> (엔진처럼 URL의 파일 이름으로: 서버 주소가 바뀌어도 그대로)
 		internal static string CachePath(string a_strUrl, Hash128 a_hash)
 		{
-			byte[] md5 = MD5.HashData(Encoding.UTF8.GetBytes(a_strUrl));
-			return Path.Combine(Application.persistentDataPath, ".UnityCache", Convert.ToHexString(md5).ToLowerInvariant() + "_" + a_hash);
+			string strName = a_strUrl.Split('?')[0];
+			return Path.Combine(Application.persistentDataPath, ".UnityCache", strName.Substring(strName.LastIndexOf('/') + 1) + "_" + a_hash);
 		}
 
 		public static WWW LoadFromCacheOrDownload(string url, Hash128 hash)
