@@ -102,6 +102,22 @@ public class MainTests
 	}
 
 	[Fact]
+	public void J11_AnIllustrationBackgroundIsSavedToThePictureFolder()
+	{
+		Game.ToMain();
+
+		Click("Scene1");
+		Game.WaitForScreen("윤하, 방학 숙제 다 했어? 나 좀 보여 주라.");
+		Assert.DoesNotContain("m_btnCaptureBG", Game.Do("look"));
+		Next(3);
+		Click("Select2");
+		Click("m_btnCaptureBG");
+		string strFile = Application.persistentDataPath + "/Pictures/9001-1-6.png";
+		Assert.True(System.IO.File.Exists(strFile));
+		Assert.Contains("[media scan] " + strFile, Game.Do("wait 0.2"));
+	}
+
+	[Fact]
 	public void J12_AScenepackIsBoughtWithGoldAndRefusedWithoutCash()
 	{
 		Game.ToMain();

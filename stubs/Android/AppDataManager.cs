@@ -17,7 +17,11 @@ namespace com.common.appdata
 			string strArg = a_args.Length > 0 ? Convert.ToString(a_args[0]) : null;
 			switch (a_strName)
 			{
-				case "CallGameLoadComplete": case "CallUserLogin": case "CallCheckCheat": case "CallCheckIabInventory": case "CallCheckFreeChargeReward":
+				case "CallGameLoadComplete":
+					// 게임이 뜨면 기기의 사진 폴더를 알려 준다 (VzUIGame 의 배경 저장)
+					Answer("OnCaptureDirPath", Application.persistentDataPath + "/Pictures");
+					break;
+				case "CallUserLogin": case "CallCheckCheat": case "CallCheckIabInventory": case "CallCheckFreeChargeReward":
 					break;
 				case "CallGoogleLogin":
 					string strAccount = Environment.GetEnvironmentVariable("GOOGLE_TEST_ACCOUNT");
