@@ -285,8 +285,8 @@ public class GameTests
 		Click("BacklogPopup(Clone)/Button");
 		Assert.DoesNotContain("BacklogPopup", Screen());
 
-		ToScene(1, 20);
-		NextUntil("DialogText: \"마지막 춤, 나랑 춰 줄래?\"");
+		ToScene(1, 4);
+		NextUntil("DialogText: \"사람 많다. 손 놓치지 마.\"");
 		Game.Do("tap UIGame.ShowBacklog");
 		NextUntilBacklog();
 		Click("Voice");
