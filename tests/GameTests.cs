@@ -295,6 +295,22 @@ public class GameTests
 		Game.WaitForScreen("popups: UIPackagePopup", 2f);
 	}
 
+	[Fact]
+	public void AFirstChoicesLovePointsOpenTheThirdScenesCGAndTheAlbumShowsIt()
+	{
+		ToScene(1, 3, 5);
+		NextUntil("DialogText: \"이 풍경, 너랑 같이 보고 싶었어.\"");
+		Game.WaitFor(() => App.user.HasItem(11003));
+		Assert.True(DataManager.GetBool("ILLUST_11003"));
+		NextUntil("UIPopupEnding");
+		Game.Do("tap UILovePoint.OnBackBtn");
+		Game.Do("tap UIPopupEnding.OnBtnClose");
+		Click("AlbumBtn");
+		Game.Do("tap UIAlbum.Selecthero 1");
+		Assert.DoesNotContain("CGBtns1", Click("CGBtns2"));
+		Game.WaitForScreen("UIPopupEnding(Clone)/m_textName: \"근우 - 단둘이 남은 시간\"", 2f);
+	}
+
 	private static string NextUntilBacklog()
 	{
 		Game.WaitForScreen("Canvas/BacklogPopup(Clone)/Button", 2f);
