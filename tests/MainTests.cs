@@ -330,8 +330,12 @@ public class MainTests
 		Game.WaitForScreen("SubStoryBtns1 (disabled)");
 		Game.Do("tap UISubStoryPopup.OnPopupClosed");
 
-		AppManager.current.BuyItem(60005, (int)E_CURRENCY_INFO.GOLD, null, true);
-		Game.WaitFor(() => App.user.HasItem(60005));
+		Click("m_objCouponBtn");
+		Game.Do("type m_inputCode sidestory2026");
+		Click("m_btnOK");
+		Game.WaitForScreen("쿠폰이 등록되었어요!");
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		Assert.True(App.user.HasItem(60005));
 		Click("SubStoryBtn");
 		Game.WaitForScreen("SubStoryBtns2 (disabled)");
 		string strScreen = Game.Do("look");

@@ -71,6 +71,8 @@ namespace GameServer
 		private const int MOVIE_AD_MAX_COUNT_PER_DAY = 5;
 		private const int MOVIE_AD_REWARD = 50;
 		private static readonly Dictionary<string, int> COUPONS = new Dictionary<string, int>() { { "WELCOME2026", 500 } };
+		// 아이템 쿠폰: 번호 → 아이템 (응답의 유저 데이터 uis 로 받는다)
+		private static readonly Dictionary<string, int> ITEM_COUPONS = new Dictionary<string, int>() { { "SIDESTORY2026", 60005 } };
 		// 2Cats 하우스 광고: 번호, 이름, 패키지
 		private static readonly string[,] HOUSE_ADS = { { "1", "달콤한 고백", "com.example.sweetconfession" }, { "2", "별빛 로맨스", "com.example.starlightromance" }, { "3", "카페 라떼 러브", "com.example.cafelattelove" } };
 
@@ -535,11 +537,12 @@ namespace GameServer
 			User user = FindUser(ToInt(Arg(a_dicArgs, "uno")));
 			string strCode = Arg(a_dicArgs, "ccd").Trim().ToUpperInvariant();
 			int nGold;
+			int nItemNo;
 			if (user == null)
 			{
 				return "<rc>0</rc>";
 			}
-			if (!COUPONS.TryGetValue(strCode, out nGold))
+			if (!COUPONS.TryGetValue(strCode, out nGold) && !ITEM_COUPONS.ContainsKey(strCode))
 			{
 				return "<rc>100</rc>";
 			}
@@ -550,6 +553,10 @@ namespace GameServer
 
 			user.ltCoupons.Add(strCode);
 			user.nGold += nGold;
+			if (ITEM_COUPONS.TryGetValue(strCode, out nItemNo) && !user.ltItems.Contains(nItemNo))
+			{
+				user.ltItems.Add(nItemNo);
+			}
 			return "<rc>1</rc><giftcnt>0</giftcnt><ag>" + nGold + "</ag>" + Usdt(user);
 		}
 
