@@ -296,6 +296,19 @@ public class GameTests
 	}
 
 	[Fact]
+	public void TheFourthScenesFinishOpensThePromotionPopupWhoseBuyAsksForGold()
+	{
+		ToScene(1, 4);
+		Question("뭐부터 할래?");
+		Click("SelectItem(Clone)#1");
+		NextUntil("popups: UIPromotionPopup");
+		Click("BtnBuy");
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		Game.WaitForScreen("골드가 부족해요.", 5f);
+		Assert.False(App.user.HasItem(14001));
+	}
+
+	[Fact]
 	public void AFirstChoicesLovePointsOpenTheThirdScenesCGAndTheAlbumShowsIt()
 	{
 		ToScene(1, 3, 5);

@@ -525,6 +525,12 @@ public class UIGame : HView
 
         switch (item.action)
         {
+            case ScenePromotionItem.ScenePromotionItemAction.PROMOTION_POPUP:
+                {
+                    SuperView.current.PushPromotionPopup(item.nSubIndex);
+                }
+                break;
+
             case ScenePromotionItem.ScenePromotionItemAction.REVIEW_POPUP:
                 {
                     SuperView.current.PushReviewView();
