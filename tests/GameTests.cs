@@ -285,14 +285,43 @@ public class GameTests
 		Click("BacklogPopup(Clone)/Button");
 		Assert.DoesNotContain("BacklogPopup", Screen());
 
-		ToScene(1, 20);
-		NextUntil("DialogText: \"마지막 춤, 나랑 춰 줄래?\"");
+		ToScene(1, 4);
+		NextUntil("DialogText: \"사람 많다. 손 놓치지 마.\"");
 		Game.Do("tap UIGame.ShowBacklog");
 		NextUntilBacklog();
 		Click("Voice");
 		Game.WaitForScreen("근우의 보이스 팩을 구매해야합니다", 2f);
 		Game.Do("tap UIPopupAlert.OnBtnOK");
 		Game.WaitForScreen("popups: UIPackagePopup", 2f);
+	}
+
+	[Fact]
+	public void TheFourthScenesFinishOpensThePromotionPopupWhoseBuyAsksForGold()
+	{
+		ToScene(1, 4);
+		Question("뭐부터 할래?");
+		Click("SelectItem(Clone)#1");
+		NextUntil("popups: UIPromotionPopup");
+		Click("BtnBuy");
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		Game.WaitForScreen("골드가 부족해요.", 5f);
+		Assert.False(App.user.HasItem(14001));
+	}
+
+	[Fact]
+	public void AFirstChoicesLovePointsOpenTheThirdScenesCGAndTheAlbumShowsIt()
+	{
+		ToScene(1, 3, 5);
+		NextUntil("DialogText: \"이 풍경, 너랑 같이 보고 싶었어.\"");
+		Game.WaitFor(() => App.user.HasItem(11003));
+		Assert.True(DataManager.GetBool("ILLUST_11003"));
+		NextUntil("UIPopupEnding");
+		Game.Do("tap UILovePoint.OnBackBtn");
+		Game.Do("tap UIPopupEnding.OnBtnClose");
+		Click("AlbumBtn");
+		Game.Do("tap UIAlbum.Selecthero 1");
+		Assert.DoesNotContain("CGBtns1", Click("CGBtns2"));
+		Game.WaitForScreen("UIPopupEnding(Clone)/m_textName: \"근우 - 단둘이 남은 시간\"", 2f);
 	}
 
 	private static string NextUntilBacklog()
