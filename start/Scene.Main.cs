@@ -35,9 +35,11 @@ public static partial class Scene
 		album.CharaImage = Child(album.transform, "CharaImage");
 		album.CharaImage.SetActive(false);
 
-		// the side-story room: the confirm panel (hidden), the wand and five heroes' buttons (open and locked sprites), their icons
+		// the side-story room: the confirm panel (hidden), the wand and five heroes' buttons (open and locked sprites) that open it, their icons
 		UISubStoryPopup subStory = a_superView.m_objViewpopupSubStory;
 		subStory.SubStoryBtns = new Button[6];
+		for (int i = 0; i < subStory.SubStoryBtns.Length; i++)
+			subStory.SubStoryBtns[i] = WiredButton(subStory.transform, "SubStoryBtns" + i, Bind(subStory, i, subStory.ShowPopup));
 		subStory.SubStorySprites = new Sprite[12];
 		subStory.Icons = new Sprite[6];
 		subStory.Popup = Child(subStory.transform, "Popup");

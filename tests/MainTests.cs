@@ -348,7 +348,7 @@ public class MainTests
 		string strScreen = Game.Do("look");
 		Assert.Contains("[button] UISubStoryPopup(Clone)/SubStoryBtns1\n", strScreen);
 		Assert.Contains("SubStoryBtns2 (disabled)", strScreen);
-		Game.Do("tap UISubStoryPopup.ShowPopup 1");
+		Click("SubStoryBtns1");
 		Assert.Contains("DiscText: \"강근우의 은빛 목검\\n사용하시겠습니까?\"", Game.Do("look"));
 		Click("Popup/OKBtn");
 		Game.WaitForScreen("views: UIGame, UIMain");
