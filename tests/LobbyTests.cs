@@ -311,4 +311,49 @@ public class LobbyTests
 		Game.WaitForScreen("views: UIGame");
 		Assert.Equal(20013, UIGame.current.gameData.subStoryItem.nResNo);
 	}
+
+	// J43: the route's end as a player reaches it from the lobby: every scene of hero 1 has its script; scenes 15-19
+	// with the hinted answers (the date panel at 16), then the final scene's panel, past scene 20 to the ending reward
+	[Fact]
+	public void J43_TheRoutePlaysFromTheLobbyPastScene20ToTheEndingReward()
+	{
+		// the love of the best answers of scenes 2-14 with no date passed
+		ToLobby(new int[] { 15, 2, 2, 2, 2 }, new int[] { 110, 0, 0, 0, 0 });
+		for (int n = 2; n <= 20; n++)
+			Assert.NotNull(StoryManager.LoadStory(n, 1));
+		DataManager.SetInt("TYTPING_SPEED", 1);
+		for (int nScene = 15; nScene <= 20; nScene++)
+		{
+			Game.Do("click UILobby(Clone)/StartBtn");
+			Game.Do("wait 0.2");
+			Game.Do("click UISelectHero(Clone)/StartBtn");
+			if (nScene == 16)
+			{
+				Assert.Contains("DatePopup/Okay: \"필요 마력 : 90%\"", Game.Do("look"));
+				Game.Do("click DateStartBtn");
+			}
+			if (nScene == 20)
+			{
+				Assert.Contains("EndingPopup/LovePoint: \"호감도 94%\"", Game.Do("look"));
+				Game.Do("click EndingStartBtn");
+			}
+			Game.WaitForScreen("Dialog/DialogText");
+			for (int i = 0; i < 30 && UIGame.current != null; i++)
+			{
+				Transform select = UIGame.current.SelectObj.transform;
+				int nBest = -1;
+				for (int k = 0; k < 4 && select.gameObject.activeSelf; k++)
+					if (select.GetChild(k).GetComponent<Button>().image.sprite == UIGame.current.HintSprite)
+						nBest = k;
+				Game.Do(nBest < 0 ? "click ShowNextBtn" : "click SelectItem(Clone)#" + (nBest + 1));
+				Game.Do("wait 0.1");
+			}
+			Assert.Null(UIGame.current);
+			if (nScene < 20)
+				Assert.Equal(nScene + 1, App.game.HeroInfos[0].nScene);
+		}
+		Assert.Contains("popups: UIEndingReward, UIPopupEnding", Game.Do("look"));
+		Assert.Equal(2, App.game.HeroInfos[0].nScene);
+		Assert.Equal(0, App.game.HeroInfos[0].nLovePoint);
+	}
 }
