@@ -352,7 +352,9 @@ public class LobbyTests
 			if (nScene < 20)
 				Assert.Equal(nScene + 1, App.game.HeroInfos[0].nScene);
 		}
-		Assert.Contains("popups: UIEndingReward, UIPopupEnding", Game.Do("look"));
+		string strScreen = Game.Do("look");
+		Assert.Contains("UIEndingReward(Clone)/m_textMessage: \"근우 해피 엔딩 달성을 축하해요!", strScreen);
+		Assert.Contains("UIPopupEnding(Clone)/m_textName: \"근우 - 졸업 무도회\"", strScreen);
 		Assert.Equal(2, App.game.HeroInfos[0].nScene);
 		Assert.Equal(0, App.game.HeroInfos[0].nLovePoint);
 	}
