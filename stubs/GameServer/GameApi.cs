@@ -573,7 +573,8 @@ namespace GameServer
 			{
 				return "<rc>0</rc>";
 			}
-			if (!COUPONS.TryGetValue(strCode, out nGold) && !ITEM_COUPONS.ContainsKey(strCode))
+			bool bItem = ITEM_COUPONS.TryGetValue(strCode, out nItemNo);
+			if (!COUPONS.TryGetValue(strCode, out nGold) && !bItem)
 			{
 				return "<rc>100</rc>";
 			}
@@ -584,9 +585,9 @@ namespace GameServer
 
 			user.ltCoupons.Add(strCode);
 			user.nGold += nGold;
-			if (ITEM_COUPONS.TryGetValue(strCode, out nItemNo) && !user.ltItems.Contains(nItemNo))
+			if (bItem)
 			{
-				user.ltItems.Add(nItemNo);
+				Credit(user, 10, nItemNo);
 			}
 			return "<rc>1</rc><giftcnt>0</giftcnt><ag>" + nGold + "</ag>" + Usdt(user);
 		}
