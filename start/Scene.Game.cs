@@ -70,8 +70,7 @@ public static partial class Scene
 		game.DialogText = Part(game.Dialog.transform, "DialogText", typeof(Text)).GetComponent<Text>();
 		game.NameBoxImg = Part(game.Dialog.transform, "NameBoxImg", typeof(Image)).GetComponent<Image>();
 		game.NextBtn.transform.SetParent(game.Dialog.transform);
-		game.ShowNextButtons = new Button[] { Part(root, "ShowNextBtn", typeof(Button)).GetComponent<Button>() };
-		game.ShowNextButtons[0].onClick.AddPersistentListener(game.OnNextBtn);
+		game.ShowNextButtons = new Button[] { WiredButton(root, "ShowNextBtn", game.OnNextBtn) };
 
 		game.NamePopup = Part(root, "NamePopup");
 		game.NameBox = Part(game.NamePopup.transform, "NameBox", typeof(InputField)).GetComponent<InputField>();
@@ -111,8 +110,11 @@ public static partial class Scene
 			game.TypingLevelBtns[i] = WiredButton(game.OptionPopup.transform, "TypingLevelBtn" + nLevel, () => UIGame.current.SetTypingLevel(nLevel)).gameObject;
 		}
 		game.BGMBar = Part(game.OptionPopup.transform, "BGMBar", typeof(Slider)).GetComponent<Slider>();
+		game.BGMBar.onValueChanged.AddPersistentListener(game.SetBGMVolume);
 		game.VoiceBar = Part(game.OptionPopup.transform, "VoiceBar", typeof(Slider)).GetComponent<Slider>();
+		game.VoiceBar.onValueChanged.AddPersistentListener(game.SetVoiceVolume);
 		game.FXBar = Part(game.OptionPopup.transform, "FXBar", typeof(Slider)).GetComponent<Slider>();
+		game.FXBar.onValueChanged.AddPersistentListener(game.SetFXVolume);
 		game.TestText = Part(game.OptionPopup.transform, "TestText", typeof(Text)).GetComponent<Text>();
 		WiredButton(game.OptionPopup.transform, "VoiceSampleBtn", game.OnVoiceSample);
 		WiredButton(game.OptionPopup.transform, "CloseBtn", game.UnShowOptionPopup);
@@ -157,8 +159,7 @@ public static partial class Scene
 
 	private static GameObject Part(Transform a_parent, string a_strName, params Type[] a_types)
 	{
-		GameObject obj = new GameObject(a_strName);
-		obj.transform.SetParent(a_parent);
+		GameObject obj = Child(a_parent, a_strName);
 		foreach (Type type in a_types)
 			obj.AddComponent(type);
 		return obj;

@@ -46,6 +46,22 @@ public static partial class Scene
 		a_lobby.ObjFolder = new GameObject[] { objFolderClosed, objFolderOpened };
 		WiredButton(objFolderClosed.transform, "ShowFolderBtn", a_lobby.OnBtnShowFolder);
 		WiredButton(objFolderOpened.transform, "HideFolderBtn", a_lobby.OnBtnHideFolder);
+
+		// the dress carousel: a scroll view with UIShop ("ShopScroll"), its content, the item prefab (a button that
+		// previews its dress while pressed) and the sprites of five dresses; the preview is the avatar's body
+		a_lobby.ShopObject = Child(root, "ShopObject");
+		GameObject objScroll = Child(a_lobby.ShopObject.transform, "ShopScroll");
+		UIShop shop = objScroll.AddComponent<UIShop>();
+		shop.Scroll = Child(objScroll.transform, "Content");
+		objScroll.AddComponent<ScrollRect>().content = (RectTransform)shop.Scroll.transform;
+		shop.Item = EngineHost.CreatePrefab("ShopItem");
+		GameObject objIcon = Child(shop.Item.transform, "Icon");
+		objIcon.AddComponent<Button>();
+		objIcon.AddComponent<HScaleAnimation>();
+		objIcon.AddComponent<Shopitem>();
+		shop.SelectedSprites = new Sprite[5];
+		shop.NotSelectedSprites = new Sprite[5];
+		shop.Preview = Child(a_lobby.StandingObj.transform, "Body");
 	}
 
 	// the attendance board: 10 days (stamp, icon, amount), the reward icons and the toast that tells the reward
@@ -62,7 +78,7 @@ public static partial class Scene
 		objToast.AddComponent<ToastItemManager>().RewardIcons = new Sprite[4];
 		Child(objToast.transform, "Text").AddComponent<Text>();
 		a_popup.ImgToastItem = objToast;
-		Child(a_popup.transform, "OkBtn").AddComponent<Button>().onClick.AddPersistentListener(a_popup.OkBtn);
+		WiredButton(a_popup.transform, "OkBtn", a_popup.OkBtn);
 	}
 
 	// five hearts of five fills each, with the percent text beside each
@@ -75,7 +91,7 @@ public static partial class Scene
 			a_popup.LovePointBar[i] = Child(hero, "Bar");
 			Child(hero, "Text").AddComponent<Text>();
 		}
-		Child(a_popup.transform, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_popup.OnBackBtn);
+		WiredButton(a_popup.transform, "BackBtn", a_popup.OnBackBtn);
 	}
 
 	// five hero buttons; the ending, date and event panels are hidden until the start button shows one
@@ -84,15 +100,11 @@ public static partial class Scene
 		Transform root = a_view.transform;
 		a_view.Btns = new Button[5];
 		for (int i = 0; i < a_view.Btns.Length; i++)
-		{
-			a_view.Btns[i] = Child(root, "Hero" + (i + 1)).AddComponent<Button>();
-			int nHero = i;
-			a_view.Btns[i].onClick.AddPersistentListener(Bind(a_view, nHero, a_view.SelectHero));
-		}
+			a_view.Btns[i] = WiredButton(root, "Hero" + (i + 1), Bind(a_view, i, a_view.SelectHero));
 		a_view.HiddenSprites = new Sprite[2];
-		Child(root, "StartBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnStartBtn);
-		Child(root, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnBackBtn);
-		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
+		WiredButton(root, "StartBtn", a_view.OnStartBtn);
+		WiredButton(root, "BackBtn", a_view.OnBackBtn);
+		WiredButton(root, "PlusBtn", a_view.OnPlusBtn);
 
 		a_view.EndingPopup = Panel(root, "EndingPopup", "Ending");
 		WiredButton(a_view.EndingPopup.transform, "EndingStartBtn", a_view.StarGame);
@@ -106,51 +118,40 @@ public static partial class Scene
 		WiredButton(a_view.EventPopup.transform, "EventStartBtn", a_view.StarGame);
 	}
 
-	// the player and the chosen hero, five hero buttons, the couple look's buy/wear/take off, three date replays
+	// the player and the chosen hero (their bodies preview the couple look while its button is pressed), five hero buttons,
+	// the couple look's buy/wear/take off, three date replays
 	private static void WireDate(UIDate a_view)
 	{
 		Transform root = a_view.transform;
 		a_view.Actor1 = MakeActor(root, "Actor1");
 		a_view.Actor2 = MakeActor(root, "Actor2");
+		a_view.Previews = new GameObject[] { Child(a_view.Actor1.transform, "Body"), Child(a_view.Actor2.transform, "Body") };
+		a_view.CoupleBtn = Child(root, "CoupleBtn");
+		a_view.CoupleBtn.AddComponent<CoupleItem>();
 		a_view.SelectBtns = new Button[5];
 		for (int i = 0; i < a_view.SelectBtns.Length; i++)
-		{
-			a_view.SelectBtns[i] = Child(root, "Hero" + (i + 1)).AddComponent<Button>();
-			a_view.SelectBtns[i].onClick.AddPersistentListener(Bind(a_view, i, a_view.SetHero));
-		}
+			a_view.SelectBtns[i] = WiredButton(root, "Hero" + (i + 1), Bind(a_view, i, a_view.SetHero));
 		a_view.SelectBtnSprites = new Sprite[10];
 		a_view.CoupleSprites = new Sprite[5];
 		a_view.DateSprites = new Sprite[18];
-		a_view.BuyBtn = Child(root, "BuyBtn");
-		a_view.BuyBtn.AddComponent<Button>().onClick.AddPersistentListener(a_view.BuyDeress);
+		a_view.BuyBtn = WiredButton(root, "BuyBtn", a_view.BuyDeress).gameObject;
 		Child(a_view.BuyBtn.transform, "Price").AddComponent<Text>();
-		a_view.WearBtn = Child(root, "WearBtn");
-		a_view.WearBtn.AddComponent<Button>().onClick.AddPersistentListener(a_view.UseDress);
-		a_view.UnWearBtn = Child(root, "UnWearBtn");
-		a_view.UnWearBtn.AddComponent<Button>().onClick.AddPersistentListener(a_view.UnUseDress);
-		a_view.DateBtns = new Button[3];
-		UnityAction[] arDates = { a_view.OnDate1Btn, a_view.OnDate2Btn, a_view.OnDate3Btn };
-		for (int i = 0; i < a_view.DateBtns.Length; i++)
-		{
-			a_view.DateBtns[i] = Child(root, "Date" + (i + 1)).AddComponent<Button>();
-			a_view.DateBtns[i].onClick.AddPersistentListener(arDates[i]);
-		}
-		Child(root, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnbackBtn);
-		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
+		a_view.WearBtn = WiredButton(root, "WearBtn", a_view.UseDress).gameObject;
+		a_view.UnWearBtn = WiredButton(root, "UnWearBtn", a_view.UnUseDress).gameObject;
+		a_view.DateBtns = new Button[] { WiredButton(root, "Date1", a_view.OnDate1Btn), WiredButton(root, "Date2", a_view.OnDate2Btn), WiredButton(root, "Date3", a_view.OnDate3Btn) };
+		WiredButton(root, "BackBtn", a_view.OnbackBtn);
+		WiredButton(root, "PlusBtn", a_view.OnPlusBtn);
 	}
 
-	// the hero, five hero buttons, two hero items (buy/wear/take off) and the two side stories they open
+	// the hero, five hero buttons, two hero items (buy/wear/take off; pressed, the item shows on the hero) and the two side stories they open
 	private static void WireHero(UIHero a_view)
 	{
 		Transform root = a_view.transform;
 		a_view.Actor = MakeActor(root, "Actor");
-		a_view.Actor.AddComponent<Button>().onClick.AddPersistentListener(a_view.TouchHero);
+		WiredButton(root, "Actor", a_view.TouchHero);
 		a_view.SelectBtns = new Button[5];
 		for (int i = 0; i < a_view.SelectBtns.Length; i++)
-		{
-			a_view.SelectBtns[i] = Child(root, "Hero" + (i + 1)).AddComponent<Button>();
-			a_view.SelectBtns[i].onClick.AddPersistentListener(Bind(a_view, i, a_view.SetHero));
-		}
+			a_view.SelectBtns[i] = WiredButton(root, "Hero" + (i + 1), Bind(a_view, i, a_view.SetHero));
 		a_view.SelectBtnSprites = new Sprite[10];
 		a_view.ItemBtnSprites = new Sprite[10];
 		a_view.StoryBtnSprites = new Sprite[20];
@@ -162,19 +163,16 @@ public static partial class Scene
 		for (int k = 0; k < 2; k++)
 		{
 			a_view.ItemBtns[k] = Child(root, "Item_" + (k + 1)).AddComponent<Button>();
-			a_view.BuyBtns[k] = Child(root, "BuyBtn" + (k + 1)).AddComponent<Button>();
-			a_view.BuyBtns[k].onClick.AddPersistentListener(Bind(a_view, k, a_view.BuyDeress));
+			a_view.ItemBtns[k].gameObject.AddComponent<StoryItem>();
+			a_view.BuyBtns[k] = WiredButton(root, "BuyBtn" + (k + 1), Bind(a_view, k, a_view.BuyDeress));
 			Child(a_view.BuyBtns[k].transform, "Price").AddComponent<Text>();
-			a_view.WearBtns[k] = Child(root, "WearBtn" + (k + 1)).AddComponent<Button>();
-			a_view.WearBtns[k].onClick.AddPersistentListener(Bind(a_view, k, a_view.UseDress));
-			a_view.UnWearBtns[k] = Child(root, "UnWearBtn" + (k + 1)).AddComponent<Button>();
-			a_view.UnWearBtns[k].onClick.AddPersistentListener(Bind(a_view, k, a_view.UnUseDress));
-			a_view.StoryBtns[k] = Child(root, "StoryBtn" + (k + 1)).AddComponent<Button>();
+			a_view.WearBtns[k] = WiredButton(root, "WearBtn" + (k + 1), Bind(a_view, k, a_view.UseDress));
+			a_view.UnWearBtns[k] = WiredButton(root, "UnWearBtn" + (k + 1), Bind(a_view, k, a_view.UnUseDress));
 		}
-		a_view.StoryBtns[0].onClick.AddPersistentListener(a_view.OnStory1Btn);
-		a_view.StoryBtns[1].onClick.AddPersistentListener(a_view.OnStory2Btn);
-		Child(root, "BackBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnbackBtn);
-		Child(root, "PlusBtn").AddComponent<Button>().onClick.AddPersistentListener(a_view.OnPlusBtn);
+		a_view.StoryBtns[0] = WiredButton(root, "StoryBtn1", a_view.OnStory1Btn);
+		a_view.StoryBtns[1] = WiredButton(root, "StoryBtn2", a_view.OnStory2Btn);
+		WiredButton(root, "BackBtn", a_view.OnbackBtn);
+		WiredButton(root, "PlusBtn", a_view.OnPlusBtn);
 	}
 
 	// the share popup after a purchase: the player and the hero
@@ -190,7 +188,7 @@ public static partial class Scene
 		objPanel.SetActive(false);
 		ButtonHide hide = objPanel.AddComponent<ButtonHide>();
 		hide.Target = objPanel;
-		Child(objPanel.transform, a_strClose + "CloseBtn").AddComponent<Button>().onClick.AddPersistentListener(hide.Call);
+		WiredButton(objPanel.transform, a_strClose + "CloseBtn", hide.Call);
 		return objPanel;
 	}
 

@@ -26,8 +26,14 @@ public static partial class Scene
 		main.m_objEventNew = Child(main.transform, "m_objEventNew");
 		main.m_objEventNew.AddComponent<Text>().text = "NEW";
 
-		// the album: the hero page (hidden until a hero is picked), five CG buttons with the open and locked thumbnails of five heroes, the hidden hero's two sprites
+		// the album: five hero buttons, six voice buttons and the back button, the hero page (hidden until a hero is picked), five CG buttons with the open and locked thumbnails of five heroes, the hidden hero's two sprites
 		UIAlbum album = a_superView.m_objViewAlbum;
+		for (int i = 1; i <= 5; i++)
+			WiredButton(album.transform, "HeroBtn" + i, Bind(album, i, album.Selecthero));
+		album.VoiceBtns = new Button[6];
+		for (int i = 0; i < album.VoiceBtns.Length; i++)
+			album.VoiceBtns[i] = WiredButton(album.transform, "VoiceBtns" + i, Bind(album, i, album.PlayVoice));
+		WiredButton(album.transform, "BackBtn", album.OnBackBtn);
 		album.CGBtns = new Button[5];
 		album.AlbumSumnail = new Sprite[25];
 		album.AlbumSumnailLock = new Sprite[25];

@@ -97,15 +97,14 @@ public static partial class Scene
 		a_page.SubItems = new MainPageViewSubItem[21];
 		for (int i = 0; i < a_page.SubItems.Length; ++i)
 		{
-			GameObject objCell = new GameObject("Scene" + (i + 1));
-			objCell.transform.SetParent(a_page.transform);
+			GameObject objCell = Child(a_page.transform, "Scene" + (i + 1));
 			a_page.SubItems[i] = objCell.AddComponent<MainPageViewSubItem>();
 			AddParts(a_page.SubItems[i]);
 			a_page.SubItems[i].SprBtn.SpriteImages = new Sprite[2];
 			a_page.SubItems[i].SprCheck = new GameObject("SprCheck");
 			a_page.SubItems[i].SprCheck.transform.SetParent(objCell.transform);
 			a_page.SubItems[i].SprCheck.AddComponent<Text>().text = "V";
-			objCell.AddComponent<Button>().onClick.AddPersistentListener(a_page.SubItems[i].OnBtnItem);
+			WiredButton(a_page.transform, objCell.name, a_page.SubItems[i].OnBtnItem);
 		}
 	}
 

@@ -319,7 +319,7 @@ public class GameTests
 		Game.Do("tap UILovePoint.OnBackBtn");
 		Game.Do("tap UIPopupEnding.OnBtnClose");
 		Click("AlbumBtn");
-		Game.Do("tap UIAlbum.Selecthero 1");
+		Click("HeroBtn1");
 		Assert.DoesNotContain("CGBtns1", Click("CGBtns2"));
 		Game.WaitForScreen("UIPopupEnding(Clone)/m_textName: \"근우 - 단둘이 남은 시간\"", 2f);
 	}
@@ -335,14 +335,12 @@ public class GameTests
 	public void TheOptionsSetTheVolumesAndTheTypingSpeed()
 	{
 		ToScene(1, 3);
-		Game.Do("tap UIGame.ShowOptionPopup");
+		Click("Btns/OptionBtn");
 		Game.Do("click TypingLevelBtn1");
 		Game.WaitForScreen("OptionPopup/TestText: \"출력 속도 테스트 텍스트 입니다.\"", 2f);
 		Assert.Equal(1, DataManager.GetInt("TYTPING_SPEED", 2));
-		UIGame.current.BGMBar.value = 0.25f;
-		Game.Do("tap UIGame.SetBGMVolume");
-		UIGame.current.VoiceBar.value = 0.5f;
-		Game.Do("tap UIGame.SetVoiceVolume");
+		Game.Do("type BGMBar 0.25");
+		Game.Do("type VoiceBar 0.5");
 		Assert.Equal(0.25f, SoundManager.current.BGM.volume);
 		Assert.Equal(0.5f, DataManager.GetFloat("VOICE_VALUE", 1f));
 		Game.Do("click OptionPopup/CloseBtn");

@@ -130,12 +130,16 @@ public class LobbyTests
 		ToLobby();
 		int nGold = App.user.nUserGold;
 
-		Game.Do("tap UILobby.SetItem 2");
+		Game.Do("drag ShopScroll -220");
 		Assert.Contains("ItemText: \"여름 교복\"", Game.Do("look"));
 		Assert.Contains("BuyBtn/Price: \"300\"", Game.Do("look"));
+		Game.Do("press ShopItem_3/Icon");
+		Assert.Contains("StandingObj/Body: a_body2", Game.Do("look"));
+		Game.Do("release");
+		Assert.Contains("StandingObj/Body: a_body0", Game.Do("look"));
 		Buy("BuyBtn", "여름 교복 구입!");
 		Assert.Equal(30001, App.game.nPlayerItem[0]);
-		Game.Do("tap UILobby.SetItem 3");
+		Game.Do("drag ShopScroll -220");
 		Buy("BuyBtn", "무도회 드레스 구입!");
 		Assert.Equal(30002, App.game.nPlayerItem[0]);
 		Assert.Equal(nGold - 800, App.user.nUserGold);
@@ -144,13 +148,13 @@ public class LobbyTests
 		Assert.Contains("UserPointText: \"45%\"", strScreen);
 		Assert.Contains("MissionIcon: \"1\"", strScreen);
 
-		Game.Do("tap UILobby.SetItem 5");
+		Game.Do("drag ShopScroll 660");
 		BuyWithoutGold("BuyBtn", 30004);
 
-		Game.Do("tap UILobby.SetItem 2");
+		Game.Do("drag ShopScroll -440");
 		Game.Do("click WearBtn");
 		Assert.Equal(30001, App.game.nPlayerItem[0]);
-		Game.Do("tap UILobby.SetItem 1");
+		Game.Do("drag ShopScroll 220");
 		Game.Do("click WearBtn");
 		Assert.Equal(0, App.game.nPlayerItem[0]);
 	}
@@ -249,6 +253,10 @@ public class LobbyTests
 		string strScreen = Game.Do("look");
 		Assert.Contains("BuyBtn/Price: \"800\"", strScreen);
 		Assert.Contains("Date3 (disabled)", strScreen);
+		Game.Do("press CoupleBtn");
+		Assert.Contains("Actor2/Body: b_body1", Game.Do("look"));
+		Game.Do("release");
+		Assert.Contains("Actor2/Body: b_body0", Game.Do("look"));
 
 		Game.Do("click Hero2");
 		Buy("BuyBtn", "윤성 커플룩 구입!");
@@ -288,6 +296,10 @@ public class LobbyTests
 		Assert.Contains("BuyBtn2/Price: \"600\"", strScreen);
 		Assert.Contains("StoryBtn1 (disabled)", strScreen);
 		Assert.Contains("Hero5 (disabled)", strScreen);
+		Game.Do("press Item_2");
+		Assert.Contains("ItemLayer: b_objet2", Game.Do("look"));
+		Game.Do("release");
+		Assert.DoesNotContain("ItemLayer", Game.Do("look"));
 
 		Buy("BuyBtn1", "은빛 목검 구입!");
 		Buy("BuyBtn2", "검술부 도복 구입!");

@@ -304,7 +304,7 @@ public class MainTests
 
 		Click("AlbumBtn");
 		Game.WaitForScreen("views: UIAlbum");
-		Game.Do("tap UIAlbum.Selecthero 2");
+		Click("HeroBtn2");
 		string strScreen = Game.Do("look");
 		Assert.Contains("NameText: \"서윤성\"", strScreen);
 		Assert.Contains("CVText: \"(CV.박지훈)\"", strScreen);
@@ -312,7 +312,7 @@ public class MainTests
 
 		AppManager.current.AddIllust(11001);
 		Game.WaitFor(() => App.user.HasItem(11001));
-		Game.Do("tap UIAlbum.Selecthero 1");
+		Click("HeroBtn1");
 		strScreen = Game.Do("look");
 		Assert.Contains("CGBtns0", strScreen);
 		Assert.DoesNotContain("CGBtns1", strScreen);
@@ -320,11 +320,11 @@ public class MainTests
 		Game.WaitForScreen("popups: UIPopupEnding");
 		Game.Do("tap UIPopupEnding.OnBtnClose");
 
-		Game.Do("tap UIAlbum.PlayVoice 1");
+		Click("VoiceBtns1");
 		Game.WaitFor(() => SoundManager.current.Voice.clip != null && SoundManager.current.Voice.clip.name == "vppv1002");
-		Game.Do("tap UIAlbum.OnBackBtn");
+		Click("BackBtn");
 		Assert.StartsWith("views: UIAlbum", Game.Do("look"));
-		Game.Do("tap UIAlbum.OnBackBtn");
+		Click("BackBtn");
 		Assert.StartsWith("views: UIMain", Game.Do("look"));
 	}
 

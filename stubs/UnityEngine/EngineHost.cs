@@ -1,5 +1,5 @@
 // Stand-in for the Unity engine: the player loop (frames, object life, coroutines, Invoke, Destroy, Instantiate,
-// placeholder prefab content) and the typed commands of the console (look, tap, click, type, key, touch, wait, quit).
+// placeholder prefab content) and the typed commands of the console (look, tap, click, type, drag, press, release, key, touch, wait, quit).
 using System;
 using System.Collections;
 using System.Collections.Concurrent;
@@ -39,6 +39,7 @@ namespace UnityEngine
 		static int s_nFrame;
 		static bool s_bEscapePending;
 		static bool s_bTouchPending;
+		static GameObject s_objPressed;
 		static TextWriter s_out = Console.Out;
 		static TextWriter s_capture;
 		static string s_strPersistentDataPath;
@@ -226,6 +227,7 @@ namespace UnityEngine
 			s_bEscapePending = false;
 			Input.s_bEscapeDown = false;
 			s_bTouchPending = false;
+			s_objPressed = null;
 			Input.s_bMouseDown = false;
 			Input.s_bMouseUp = false;
 			IsQuit = false;
@@ -911,6 +913,23 @@ namespace UnityEngine
 				case "type":
 					TypeText(strRest);
 					break;
+				case "drag":
+					Drag(strRest);
+					break;
+				case "press":
+					Press(strRest);
+					break;
+				case "release":
+					// 누르고 있던 것을 뗀다
+					if (s_objPressed == null)
+						Print("error: nothing pressed");
+					else
+					{
+						SendPointer<EventSystems.IPointerUpHandler>(s_objPressed, h => h.OnPointerUp(new EventSystems.PointerEventData()));
+						Print("ok");
+					}
+					s_objPressed = null;
+					break;
 				case "key":
 					if (strRest == "escape")
 					{
@@ -979,6 +998,10 @@ namespace UnityEngine
 						Print("  " + strPath + ": " + Quote(((TMPro.TMP_Text)c).text));
 					else if (c is Button)
 						Print("  [button] " + strPath + (((Button)c).interactable ? "" : " (disabled)"));
+					else if (c is Slider)
+						Print("  [slider] " + strPath + ": " + ((Slider)c).value.ToString(CultureInfo.InvariantCulture));
+					else if (c is SpriteRenderer && ((SpriteRenderer)c).sprite != null && !string.IsNullOrEmpty(((SpriteRenderer)c).sprite.name))
+						Print("  [sprite] " + strPath + ": " + ((SpriteRenderer)c).sprite.name);
 				}
 			}
 		}
@@ -1134,13 +1157,60 @@ namespace UnityEngine
 		{
 			string[] arr = strRest.Split(new char[] { ' ' }, 2);
 			InputField field = Topmost<InputField>(f => NameMatches(f, arr[0]));
-			if (field == null)
+			Slider slider = Topmost<Slider>(f => f.interactable && NameMatches(f, arr[0]));
+			float fValue;
+			if (field == null && slider != null && arr.Length > 1 && float.TryParse(arr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out fValue))
+				slider.value = fValue;
+			else if (field == null)
 			{
 				Print("error: no active input " + arr[0]);
 				return;
 			}
-			field.text = arr.Length > 1 ? arr[1] : "";
+			else
+				field.text = arr.Length > 1 ? arr[1] : "";
 			Print("ok");
+		}
+
+		// 스크롤 뷰를 끈다: 내용을 dx 만큼 옮기고 (드래그 중 한 프레임) 드래그를 끝낸다
+		static void Drag(string strRest)
+		{
+			string[] arr = strRest.Split(new char[] { ' ' }, 2);
+			ScrollRect scroll = Topmost<ScrollRect>(r => NameMatches(r, arr[0]));
+			float fDx;
+			if (scroll == null || scroll.content == null || arr.Length < 2 || !float.TryParse(arr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out fDx))
+			{
+				Print("error: drag ScrollName dx");
+				return;
+			}
+			scroll.content.localPosition = scroll.content.localPosition + new Vector3(fDx, 0f, 0f);
+			SendPointer<EventSystems.IDragHandler>(scroll.gameObject, h => h.OnDrag(new EventSystems.PointerEventData()));
+			Frame();
+			SendPointer<EventSystems.IEndDragHandler>(scroll.gameObject, h => h.OnEndDrag(new EventSystems.PointerEventData()));
+			Print("ok");
+		}
+
+		// 누른 채로 둔다 (release 로 뗀다)
+		static void Press(string strName)
+		{
+			MonoBehaviour target = Topmost<MonoBehaviour>(mb => mb is EventSystems.IPointerDownHandler && mb.enabled && NameMatches(mb, strName));
+			if (target == null)
+			{
+				Print("error: nothing to press " + strName);
+				return;
+			}
+			s_objPressed = target.gameObject;
+			SendPointer<EventSystems.IPointerDownHandler>(s_objPressed, h => h.OnPointerDown(new EventSystems.PointerEventData()));
+			Print("ok");
+		}
+
+		// 그 오브젝트에서 이 이벤트를 받는 컴포넌트 모두에게 (EventSystem 처럼)
+		static void SendPointer<T>(GameObject go, Action<T> send)
+		{
+			foreach (Component c in go.m_ltComponents.ToArray())
+			{
+				if (c is T && !c.m_bDestroyed && (!(c is Behaviour) || ((Behaviour)c).enabled))
+					Guard(() => send((T)(object)c));
+			}
 		}
 	}
 }

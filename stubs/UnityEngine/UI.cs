@@ -67,6 +67,12 @@ namespace UnityEngine.Events
 			m_ltCalls.Add(call);
 		}
 
+		// the inspector's call of a method without the value
+		public void AddPersistentListener(UnityAction call)
+		{
+			m_ltPersistent.Add(call);
+		}
+
 		public void RemoveAllListeners()
 		{
 			m_ltCalls.Clear();
@@ -74,6 +80,8 @@ namespace UnityEngine.Events
 
 		public void Invoke(T0 arg0)
 		{
+			foreach (UnityAction call in m_ltPersistent.ToArray())
+				call();
 			foreach (UnityAction<T0> call in m_ltCalls.ToArray())
 				call(arg0);
 		}
@@ -300,6 +308,8 @@ namespace UnityEngine.UI
 
 		Vector2 m_vNormalizedPosition = Vector2.zero;
 		ScrollRectEvent m_onValueChanged = new ScrollRectEvent();
+
+		public RectTransform content;
 
 		public ScrollRectEvent onValueChanged
 		{
