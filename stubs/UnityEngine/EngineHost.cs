@@ -1099,28 +1099,44 @@ namespace UnityEngine
 			return args;
 		}
 
-		static void Click(string strName)
+		// the topmost active T with that object name or path; Name#n: the n-th of those that share a name (clones of one prefab), in screen order
+		static T Named<T>(string strName, Predicate<T> match) where T : Component
 		{
-			Button btn = Topmost<Button>(b => b.interactable && b.enabled && NameMatches(b, strName));
-			// Name#n: the n-th of buttons that share a name (clones of one prefab), in screen order
+			T c = Topmost<T>(x => match(x) && NameMatches(x, strName));
 			int nHash = strName.LastIndexOf('#');
 			int nIndex;
-			if (btn == null && nHash > 0 && int.TryParse(strName.Substring(nHash + 1), out nIndex))
+			if (c == null && nHash > 0 && int.TryParse(strName.Substring(nHash + 1), out nIndex))
 			{
-				List<Button> lt = new List<Button>();
+				List<T> lt = new List<T>();
 				foreach (Transform t in s_ltRoots.ToArray())
 					Collect(t.m_gameObject, false, false, lt);
-				lt = lt.FindAll(b => b.interactable && b.enabled && NameMatches(b, strName.Substring(0, nHash)));
-				btn = nIndex >= 1 && nIndex <= lt.Count ? lt[nIndex - 1] : null;
+				lt = lt.FindAll(x => match(x) && NameMatches(x, strName.Substring(0, nHash)));
+				c = nIndex >= 1 && nIndex <= lt.Count ? lt[nIndex - 1] : null;
 			}
-			if (btn == null)
+			return c;
+		}
+
+		// a Button: its onClick; else an object: a touch at its screen point, pressed one frame and released the next
+		static void Click(string strName)
+		{
+			Button btn = Named<Button>(strName, b => b.interactable && b.enabled);
+			Transform trans = btn == null ? Named<Transform>(strName, t => true) : null;
+			if (btn == null && (trans == null || Camera.main == null))
 			{
-				Print("error: no active button " + strName);
+				Print("error: no active button or object " + strName);
 				return;
 			}
 			try
 			{
-				btn.onClick.Invoke();
+				if (btn != null)
+					btn.onClick.Invoke();
+				else
+				{
+					Input.s_vtMousePosition = Camera.main.WorldToScreenPoint(trans.position);
+					s_bTouchPending = true;
+					Frame();
+					Frame();
+				}
 				Print("ok");
 			}
 			catch (Exception e)
