@@ -46,8 +46,10 @@ public static partial class Scene
 		subStory.Popup.SetActive(false);
 	}
 
-	// the serial-novel player: the actor prefab with its animations, the sprite buttons (two sprites each,
-	// touched with a click) and the four answer bars
+	// the serial-novel player: the actor prefab with its animations, the message bar (speech box, name, message and
+	// the next button), the sprite buttons (HButton, touched where they are on the screen: next at the bar's bottom
+	// right, show-message-bar in its place while the bar is hidden, capture and leave/back in the corners) and the four
+	// answer bars, one under the other
 	static partial void WireVzGame(SuperView a_superView)
 	{
 		VzUIGame game = a_superView.m_objViewVzUIGame;
@@ -58,11 +60,16 @@ public static partial class Scene
 		objActor.AddComponent<HTranslateAnimation>();
 		game.m_objVzActor = objActor.AddComponent<VzActor>();
 
-		WireVzButton(game.m_btnMessageBarNext);
-		WireVzButton(game.m_btnShowMessageBar);
-		WireVzButton(game.m_btnCaptureBG);
-		WireVzButton(game.m_btnLeave);
-		WireVzButton(game.m_btnBack);
+		game.m_objMessageBar = Child(game.transform, "m_objMessageBar");
+		game.m_sprRenSpeechBox = Child(game.m_objMessageBar.transform, "m_sprRenSpeechBox").AddComponent<SpriteRenderer>();
+		game.m_textMessageBarName = Child(game.m_objMessageBar.transform, "m_textMessageBarName").AddComponent<TMPro.TextMeshProUGUI>();
+		game.m_textMessageBarMessage = Child(game.m_objMessageBar.transform, "m_textMessageBarMessage").AddComponent<TMPro.TextMeshProUGUI>();
+		game.m_btnMessageBarNext.transform.SetParent(game.m_objMessageBar.transform);
+		WireVzButton(game.m_btnMessageBarNext, 2.2f, -4.2f);
+		WireVzButton(game.m_btnShowMessageBar, 2.2f, -4.2f);
+		WireVzButton(game.m_btnCaptureBG, -2.2f, -4.2f);
+		WireVzButton(game.m_btnLeave, 2.3f, 4.5f);
+		WireVzButton(game.m_btnBack, -2.3f, 4.5f);
 
 		game.m_objSelectBar = Child(game.transform, "m_objSelectBar");
 		game.m_objSelectBarItems = new GameObject[VzStoryData.MAX_ANSWER_COUNT];
@@ -71,32 +78,19 @@ public static partial class Scene
 		for (int i = 0; i < VzStoryData.MAX_ANSWER_COUNT; i++)
 		{
 			game.m_objSelectBarItems[i] = Child(game.m_objSelectBar.transform, "Select" + (i + 1));
-			game.m_btnSelectBar[i] = game.m_objSelectBarItems[i].AddComponent<HButton>();
-			WireVzButton(game.m_btnSelectBar[i]);
+			game.m_objSelectBarItems[i].transform.localPosition = new Vector3(0f, 1.2f - 0.8f * i, 0f);
+			game.m_btnSelectBar[i] = Child(game.m_objSelectBarItems[i].transform, "Button").AddComponent<HButton>();
+			WireVzButton(game.m_btnSelectBar[i], 0f, 0f);
 			game.m_textSelectBarMessage[i] = Child(game.m_objSelectBarItems[i].transform, "Text").AddComponent<TMPro.TextMeshProUGUI>();
 		}
 	}
 
-	// an HButton reads touches by position; the console has none, so a click on it is a touch down and up inside
-	private static void WireVzButton(HButton a_button)
+	// an HButton: blank normal and pressed sprites (the normal one's size is its touch area) and its place in world units
+	private static void WireVzButton(HButton a_button, float a_fX, float a_fY)
 	{
 		a_button.SpriteImages = new Sprite[2];
-		MethodInfo method = typeof(Scene).GetMethod("TouchVzButton", BindingFlags.NonPublic | BindingFlags.Static);
-		a_button.gameObject.AddComponent<Button>().onClick.AddPersistentListener((UnityAction)Delegate.CreateDelegate(typeof(UnityAction), a_button, method));
-	}
-
-	private static void TouchVzButton(HButton a_button)
-	{
-		if (!(bool)typeof(HObject).GetField("m_bActive", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_button))
-			return;
-		object objArg = a_button.GetArgument();
-		foreach (string strField in new string[] { "m_cbOnTouchDown", "m_cbOnTouchDownArg", "m_cbOnTouchUpInside", "m_cbOnTouchUpInsideArg" })
-		{
-			Delegate cb = (Delegate)typeof(HButton).GetField(strField, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(a_button);
-			if (cb is HObject.CallbackFunc)
-				((HObject.CallbackFunc)cb)();
-			else if (cb is HObject.CallbackFuncArg)
-				((HObject.CallbackFuncArg)cb)(objArg);
-		}
+		for (int i = 0; i < a_button.SpriteImages.Length; i++)
+			a_button.SpriteImages[i] = Sprite.Create(new Texture2D(1, 1, TextureFormat.RGBA32, false), new Rect(0f, 0f, 1f, 1f), new Vector2(0.5f, 0.5f));
+		a_button.transform.localPosition = new Vector3(a_fX, a_fY, 0f);
 	}
 }

@@ -61,7 +61,7 @@ public class MainTests
 		string strScreen = Game.Do("look");
 		Assert.Contains("Select1/Text: \"숙제는 같이 하면 금방이야!\"", strScreen);
 		Assert.Contains("Select2/Text: \"도현이는 혼자서도 잘해.\"", strScreen);
-		Assert.DoesNotContain("m_btnMessageBarNext", strScreen);
+		Assert.False(VzUIGame.current.m_btnMessageBarNext.gameObject.activeInHierarchy);
 		Click("Select1");
 		Assert.Contains("같이? …진짜지? 약속했다.", Game.Do("look"));
 		Next(2);
@@ -108,7 +108,7 @@ public class MainTests
 
 		Click("Scene1");
 		Game.WaitForScreen("윤하, 방학 숙제 다 했어? 나 좀 보여 주라.");
-		Assert.DoesNotContain("m_btnCaptureBG", Game.Do("look"));
+		Assert.False(VzUIGame.current.m_btnCaptureBG.gameObject.activeInHierarchy);
 		Next(3);
 		Click("Select2");
 		Click("m_btnCaptureBG");
