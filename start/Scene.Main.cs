@@ -1,9 +1,6 @@
 // The start: what the Unity scene held for the main view and the serial-novel player (VzUIGame)
 // beyond what the fields name.
-using System;
-using System.Reflection;
 using UnityEngine;
-using UnityEngine.Events;
 using UnityEngine.UI;
 
 public static partial class Scene
