@@ -84,6 +84,8 @@ namespace GameServer
 		private const int CHARGE_EVENT_NO = 9001;
 		private const int MOVIE_AD_MAX_COUNT_PER_DAY = 5;
 		private const int MOVIE_AD_REWARD = 50;
+		private const int START_GOLD = 1000;
+		private const int START_LEMON = 100;
 		// 구매 데이터 서명 키: 기기(스토어) 흉내와 이 서버만 안다 (stubs/Android/AppDataManager.cs)
 		private const string STORE_SIGNING_KEY = "store-stand-in-7f3a9c2e51d84b06";
 		private static readonly Dictionary<string, int> COUPONS = new Dictionary<string, int>() { { "WELCOME2026", 500 } };
@@ -94,19 +96,14 @@ namespace GameServer
 
 		private object m_objLock = new object();
 		private string m_strBaseUrl;
-		private int m_nStartGold;
-		private int m_nStartLemon;
 		private string m_strStatePath;
 		private State m_state = new State();
-		private int m_nLaunchCount = 0;
 		private Dictionary<int, int> m_dicPrices = new Dictionary<int, int>();	// 아이템 번호 → 가격 (-1: 인앱 결제 전용)
 		private Dictionary<int, EventInfo> m_dicEvents = new Dictionary<int, EventInfo>();
 		private List<int> m_ltEventOrder = new List<int>();
 		private Dictionary<string, IabInfo> m_dicIabs = new Dictionary<string, IabInfo>();
 		private int m_nIabItemCount = 0;
 		private List<string> m_ltIabReports = new List<string>();
-		private Dictionary<string, int> m_dicStatistics = new Dictionary<string, int>();
-		private Dictionary<string, byte[]> m_dicUploads = new Dictionary<string, byte[]>();
 		private string m_strShopItems;
 		private string m_strEvents;
 
@@ -116,8 +113,6 @@ namespace GameServer
 		public GameApi(int a_nPort, string a_strResInfo, string a_strStatePath = null)
 		{
 			m_strBaseUrl = "http://127.0.0.1:" + a_nPort;
-			m_nStartGold = EnvInt("GAME_START_GOLD", 1000);
-			m_nStartLemon = EnvInt("GAME_START_LEMON", 100);
 			LoadShopData(a_strResInfo);
 			m_strStatePath = a_strStatePath;
 			if (m_strStatePath != null && File.Exists(m_strStatePath))
@@ -138,7 +133,7 @@ namespace GameServer
 			}
 		}
 
-		public string Call(string a_strF, Dictionary<string, string> a_dicArgs, Dictionary<string, byte[]> a_dicFiles)
+		public string Call(string a_strF, Dictionary<string, string> a_dicArgs)
 		{
 			string strResult;
 			lock (m_objLock)
@@ -160,12 +155,8 @@ namespace GameServer
 					case "verify_android_iab": strResult = VerifyIAB(a_dicArgs); break;
 					case "procIAB": strResult = ProcIAB(a_dicArgs); break;
 					case "reportIAB": strResult = ReportIAB(a_dicArgs); break;
-					case "procFreecharge": strResult = "<rc>0</rc>"; break;	// 무료충전(오퍼월) 적립 기록 없음
 					case "updatePushInfo": strResult = UpdatePushInfo(a_dicArgs); break;
-					case "reportStatistics": strResult = ReportStatistics(a_dicArgs); break;
 					case "writeLog": strResult = WriteLog(a_dicArgs); break;
-					case "uploadFile": strResult = UploadFile(a_dicArgs, a_dicFiles); break;
-					case "getUserInfo": strResult = GetUserInfo(a_dicArgs); break;
 					case "GetFadData": strResult = GetHouseAds(a_dicArgs, Arg(a_dicArgs, "pkgname")); break;
 					case "GetQadData": strResult = GetHouseAds(a_dicArgs, string.Empty); break;
 					default: strResult = "<rc>0</rc>"; break;
@@ -350,7 +341,6 @@ namespace GameServer
 
 		private string UserAppLaunch(Dictionary<string, string> a_dicArgs)
 		{
-			m_nLaunchCount++;
 			string[,] arValues = {
 				{ "RES_FILE_RESOLUTION", "450,720,1080" },
 				{ "RES_FILE_SCALE_BG", "2.0,1.25,1.25" },
@@ -709,34 +699,10 @@ namespace GameServer
 			return "<rc>1</rc>";
 		}
 
-		private string ReportStatistics(Dictionary<string, string> a_dicArgs)
-		{
-			string strName = Arg(a_dicArgs, "rn", Arg(a_dicArgs, "n"));
-			int nCount;
-			m_dicStatistics.TryGetValue(strName, out nCount);
-			m_dicStatistics[strName] = nCount + ToInt(Arg(a_dicArgs, "ia"));
-			return "<rc>1</rc>";
-		}
-
 		private string WriteLog(Dictionary<string, string> a_dicArgs)
 		{
 			Console.Error.WriteLine("writeLog [" + Arg(a_dicArgs, "tag") + "] " + Arg(a_dicArgs, "text"));
 			return "<rc>1</rc>";
-		}
-
-		private string UploadFile(Dictionary<string, string> a_dicArgs, Dictionary<string, byte[]> a_dicFiles)
-		{
-			foreach (KeyValuePair<string, byte[]> kv in a_dicFiles)
-			{
-				m_dicUploads[Arg(a_dicArgs, "dn") + "/" + kv.Key] = kv.Value;
-			}
-			return "<rc>1</rc><fc>" + a_dicFiles.Count + "</fc>";
-		}
-
-		private string GetUserInfo(Dictionary<string, string> a_dicArgs)
-		{
-			User user = FindUser(ToInt(Arg(a_dicArgs, "uno")));
-			return user == null ? "<rc>0</rc>" : "<rc>1</rc>" + Usdt(user);
 		}
 
 		// 2Cats 하우스 광고 목록 (요청한 앱 자신은 뺌)
@@ -764,8 +730,8 @@ namespace GameServer
 			User user = new User();
 			user.nUserNo = m_state.nNextUserNo++;
 			user.nAcntType = a_nAcntType;
-			user.nGold = m_nStartGold;
-			user.nLemon = m_nStartLemon;
+			user.nGold = START_GOLD;
+			user.nLemon = START_LEMON;
 			user.ltGifts.Add(NewGift(2, 300, "가입을 환영해요! 선물을 받아 주세요."));
 			user.ltGifts.Add(NewGift(0, 30, "첫 만남 기념 레몬이에요."));
 			m_state.dicUsers[user.nUserNo] = user;
@@ -853,12 +819,6 @@ namespace GameServer
 		{
 			int nValue;
 			return int.TryParse(a_str.Trim(), out nValue) ? nValue : 0;
-		}
-
-		private static int EnvInt(string a_strName, int a_nDefault)
-		{
-			int nValue;
-			return int.TryParse(Environment.GetEnvironmentVariable(a_strName), out nValue) ? nValue : a_nDefault;
 		}
 	}
 }
