@@ -25,7 +25,7 @@ namespace com.common.appdata
 					// 게임이 뜨면 기기의 사진 폴더를 알려 준다 (VzUIGame 의 배경 저장)
 					Answer("OnCaptureDirPath", Application.persistentDataPath + "/Pictures");
 					break;
-				case "CallUserLogin": case "CallCheckCheat": case "CallCheckIabInventory": case "CallCheckFreeChargeReward":
+				case "CallUserLogin": case "CallCheckIabInventory":
 					break;
 				case "CallGoogleLogin":
 					string strAccount = Environment.GetEnvironmentVariable("GOOGLE_TEST_ACCOUNT");
@@ -33,9 +33,6 @@ namespace com.common.appdata
 					break;
 				case "CallGoogleLogout":
 					Answer("OnGoogleLogoutResult", "<rc>1</rc>");
-					break;
-				case "CallGoogleWithdraw":
-					Answer("OnGoogleWithdrawResult", "<rc>1</rc>");
 					break;
 				case "CallGetPushInfo":
 					Answer("OnPushInfo", "<enable>" + (File.Exists(PushSettingPath()) ? File.ReadAllText(PushSettingPath()) : "Y") + "</enable><key>test-push-key</key><uuid>" + SystemInfo.deviceUniqueIdentifier + "</uuid>");
@@ -73,12 +70,6 @@ namespace com.common.appdata
 				case "CallSimpleAlert":
 					EngineHost.Print("[alert] " + strArg);
 					break;
-				case "CallYesNoAlert":
-					// 객체`콜백`예`아니오`내용 -> "아니오" (0) 로 답한다
-					string[] fields = strArg.Split(new char[] { '`' }, 5);
-					EngineHost.Print("[alert] " + fields[4] + " [" + fields[2] + " / " + fields[3] + "] -> " + fields[3]);
-					Answer(fields[0], fields[1], "0");
-					break;
 				case "CallBackButtonInMain":
 					Application.Quit();
 					break;
@@ -90,9 +81,6 @@ namespace com.common.appdata
 					break;
 				case "CallMediaScanFile":
 					EngineHost.Print("[media scan] " + strArg);
-					break;
-				case "CallSetClipboardText":
-					EngineHost.Print("[clipboard] " + strArg);
 					break;
 				default:
 					EngineHost.Print("[device] " + a_strName + " " + string.Join(" ", a_args));
@@ -107,14 +95,9 @@ namespace com.common.appdata
 
 		private static void Answer(string a_strCallback, string a_strArg)
 		{
-			Answer("NativeManager", a_strCallback, a_strArg);
-		}
-
-		private static void Answer(string a_strObject, string a_strCallback, string a_strArg)
-		{
 			EngineHost.Post(() =>
 			{
-				GameObject obj = GameObject.Find(a_strObject);
+				GameObject obj = GameObject.Find("NativeManager");
 				if (obj != null)
 					obj.SendMessage(a_strCallback, a_strArg);
 			});
