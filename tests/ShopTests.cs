@@ -359,6 +359,5 @@ public class ShopTests
 		Game.Do("tap UIMain.OnChargeGoldBtn");
 		Game.Do("click m_btnClose");
 		Assert.Equal("button", SoundManager.current.Effect.clip.name);
-		Assert.True(SoundManager.current.Effect.isPlaying);
 	}
 }

@@ -39,59 +39,28 @@ namespace UnityEngine
 		public float length { get { return m_fLength; } }
 	}
 
+	// 장치가 없다: 재생, 멈춤은 아무것도 하지 않는다 (끝나는 때는 부르는 쪽이 clip.length 로 잰다)
 	public class AudioSource : Behaviour
 	{
-		private AudioClip m_clip = null;
-		private bool m_bPlaying = false;
-		private bool m_bPaused = false;
-		private float m_fStartTime = 0f;
-		private float m_fPausedAt = 0f;
-
 		private float m_fVolume = 1f;
 
 		public float volume { get { return m_fVolume; } set { m_fVolume = value; } }
-		public bool loop { get; set; }
-
-		public AudioClip clip
-		{
-			get { return m_clip; }
-			set { m_clip = value; m_bPlaying = false; }
-		}
-
-		public bool isPlaying
-		{
-			get { return m_bPlaying && !m_bPaused && m_clip != null && (loop || Time.realtimeSinceStartup - m_fStartTime < m_clip.length); }
-		}
+		public AudioClip clip { get; set; }
 
 		public void Play()
 		{
-			m_bPlaying = true;
-			m_bPaused = false;
-			m_fStartTime = Time.realtimeSinceStartup;
 		}
 
 		public void Stop()
 		{
-			m_bPlaying = false;
-			m_bPaused = false;
 		}
 
 		public void Pause()
 		{
-			if (m_bPlaying && !m_bPaused)
-			{
-				m_bPaused = true;
-				m_fPausedAt = Time.realtimeSinceStartup;
-			}
 		}
 
 		public void UnPause()
 		{
-			if (m_bPaused)
-			{
-				m_bPaused = false;
-				m_fStartTime += Time.realtimeSinceStartup - m_fPausedAt;
-			}
 		}
 	}
 }

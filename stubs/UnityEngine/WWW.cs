@@ -253,8 +253,6 @@ namespace UnityEngine
 			return hash;
 		}
 
-		public bool isValid { get { return ToString().Trim('0').Length > 0; } }
-
 		public override string ToString()
 		{
 			return m_strHex ?? new string('0', 32);
