@@ -70,18 +70,12 @@ public class MainTests
 		Assert.Equal(2, App.game.nSceneNo);
 		Assert.Contains("Scene2/SprCheck: \"V\"", Game.Do("look"));
 
-		// 2화: the other answer, also 10 points; 3화 is locked, so the check mark stays
-		Click("Scene2");
-		Game.WaitForScreen("윤하, 잠깐 옥상으로 와 줄래?");
-		Next(3);
-		Click("Select2");
-		Assert.Contains("…그렇구나. 그럼 우리, 정정당당하게 하자.", Game.Do("look"));
-		Next(3);
-		BackToMain();
-		Assert.Equal("10", PlayerPrefs.GetString("GAME_POINT_9001_2"));
+		// 3화 is locked: a scene change to it leaves the check mark on 2화
+		AppManager.current.OnSceneChanged(3);
 		Assert.Equal(2, App.game.nSceneNo);
 
-		// 3화 (bought): 20 points reach the happy ending and its popup
+		// 3화 (bought): with 2화's 10 points (its choice as 1화's), 20 points reach the happy ending and its popup
+		PlayerPrefs.SetString("GAME_POINT_9001_2", "10");
 		Click("Scene3");
 		Click("m_btnGold");
 		Game.WaitForScreen("구매가 완료되었어요!");

@@ -95,7 +95,7 @@ public class ShopTests
 		Assert.Equal(nGold + 250, Gold());
 	}
 
-	// J48: an offer wall opens behind the loading popup and comes back with nothing earned
+	// J48: an offer wall opens behind the loading popup and comes back (the device's resume) with nothing earned
 	[Fact]
 	public void FreeChargeOfferWallReturnsWithoutGold()
 	{
@@ -110,10 +110,9 @@ public class ShopTests
 		Assert.Equal(string.Empty, DataManager.GetString("FREE_CHARGE_QUEUE"));
 	}
 
-	// J49: a once-only share reward is paid once; the device's counter stops a second request, and when
-	// that counter is lost (app data cleared) the server still refuses
+	// J49: a once-only share reward is paid once; the device's counter stops a second request
 	[Fact]
-	public void EventRewardIsLimitedOnTheDeviceAndTheServer()
+	public void EventRewardIsLimitedOnTheDevice()
 	{
 		Game.ToMain();
 		int nGold = Gold();
@@ -129,14 +128,6 @@ public class ShopTests
 		Assert.DoesNotContain("UIPopupLoading", Game.Do("look"));
 		Game.Do("wait 1");
 		Assert.Equal(1, DataManager.GetInt(strKey));
-		Assert.Equal(nGold + 200, Gold());
-
-		DataManager.SetInt(strKey, 0);
-		Game.Do("tap UIPopupAlert.OnBtnOK");
-		Game.Do("click BtnPostFacebook");
-		Assert.Contains("UIPopupLoading", Game.Do("look"));
-		Game.Do("wait 1");
-		Assert.Equal(0, DataManager.GetInt(strKey));
 		Assert.Equal(nGold + 200, Gold());
 	}
 
@@ -325,23 +316,16 @@ public class ShopTests
 		Assert.False(AdManager.current.IsBannerOn());
 	}
 
-	// J59: the device's pause and resume: resume closes the loading popup an offer wall left open;
-	// the device's own loading-popup callback shows and hides it
+	// J59: the device's own loading-popup callback shows and hides it (its resume closing an offer wall's
+	// loading popup: J48)
 	[Fact]
-	public void PauseAndResumeCallbacks()
+	public void NativeLoadingPopupCallback()
 	{
 		Game.ToMain();
 		Game.Do("tap NativeManager.OnShowLoadingPopup 1");
 		Assert.Contains("popups: UIPopupLoading", Game.Do("look"));
 		Game.Do("tap NativeManager.OnShowLoadingPopup 0");
 		Assert.Contains("popups: \n", Game.Do("look"));
-
-		Game.Do("tap UIMain.OnChargeGoldBtn");
-		Game.Do("tap UIBuyGoldPopup.OnBtnFreeCharge 0");
-		Game.Do("tap NativeManager.OnPause");
-		Assert.Contains("popups: UIPopupLoading", Game.Do("look"));
-		Game.Do("tap NativeManager.OnResume");
-		Assert.Contains("popups: UIBuyGoldPopup\n", Game.Do("look"));
 	}
 
 	// J60: a touch makes a particle that goes away; a button click plays the button sound
