@@ -103,7 +103,6 @@ namespace GameServer
 		private List<int> m_ltEventOrder = new List<int>();
 		private Dictionary<string, IabInfo> m_dicIabs = new Dictionary<string, IabInfo>();
 		private int m_nIabItemCount = 0;
-		private List<string> m_ltIabReports = new List<string>();
 		private string m_strShopItems;
 		private string m_strEvents;
 
@@ -684,7 +683,6 @@ namespace GameServer
 
 		private string ReportIAB(Dictionary<string, string> a_dicArgs)
 		{
-			m_ltIabReports.Add(Arg(a_dicArgs, "uno") + "`" + Arg(a_dicArgs, "pid") + "`" + Arg(a_dicArgs, "oid"));
 			return "<rc>1</rc>";
 		}
 
