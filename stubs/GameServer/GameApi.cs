@@ -153,7 +153,7 @@ namespace GameServer
 					case "recvGiftAll": strResult = RecvGiftAll(a_dicArgs); break;
 					case "verify_android_iab": strResult = VerifyIAB(a_dicArgs); break;
 					case "procIAB": strResult = ProcIAB(a_dicArgs); break;
-					case "reportIAB": strResult = ReportIAB(a_dicArgs); break;
+					case "reportIAB": strResult = "<rc>1</rc>"; break;
 					case "updatePushInfo": strResult = UpdatePushInfo(a_dicArgs); break;
 					case "writeLog": strResult = WriteLog(a_dicArgs); break;
 					case "GetFadData": strResult = GetHouseAds(a_dicArgs, Arg(a_dicArgs, "pkgname")); break;
@@ -679,11 +679,6 @@ namespace GameServer
 				}
 			}
 			return "<rc>1</rc><agamt>" + iab.nGold + "</agamt>" + Usdt(user);
-		}
-
-		private string ReportIAB(Dictionary<string, string> a_dicArgs)
-		{
-			return "<rc>1</rc>";
 		}
 
 		private string UpdatePushInfo(Dictionary<string, string> a_dicArgs)

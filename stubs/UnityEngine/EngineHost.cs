@@ -1191,7 +1191,7 @@ namespace UnityEngine
 		static void Drag(string strRest)
 		{
 			string[] arr = strRest.Split(new char[] { ' ' }, 2);
-			ScrollRect scroll = Topmost<ScrollRect>(r => NameMatches(r, arr[0]));
+			ScrollRect scroll = Named<ScrollRect>(arr[0], r => true);
 			float fDx;
 			if (scroll == null || scroll.content == null || arr.Length < 2 || !float.TryParse(arr[1], NumberStyles.Float, CultureInfo.InvariantCulture, out fDx))
 			{
@@ -1208,7 +1208,7 @@ namespace UnityEngine
 		// 누른 채로 둔다 (release 로 뗀다)
 		static void Press(string strName)
 		{
-			MonoBehaviour target = Topmost<MonoBehaviour>(mb => mb is EventSystems.IPointerDownHandler && mb.enabled && NameMatches(mb, strName));
+			MonoBehaviour target = Named<MonoBehaviour>(strName, mb => mb is EventSystems.IPointerDownHandler && mb.enabled);
 			if (target == null)
 			{
 				Print("error: nothing to press " + strName);
