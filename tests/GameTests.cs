@@ -271,7 +271,7 @@ public class GameTests
 	}
 
 	[Fact]
-	public void TheBacklogReplaysAFreeVoiceAndAsksForTheVoicePackLater()
+	public void TheBacklogReplaysAFreeVoiceAsksForTheVoicePackLaterAndPlaysItOnceBought()
 	{
 		ToScene(1, 3);
 		NextUntil("DialogText: \"…응. 약속.\"");
@@ -293,6 +293,15 @@ public class GameTests
 		Game.WaitForScreen("근우의 보이스 팩을 구매해야합니다", 2f);
 		Game.Do("tap UIPopupAlert.OnBtnOK");
 		Game.WaitForScreen("popups: UIPackagePopup", 2f);
+
+		Click("m_btnTabVoice");
+		Game.Do("tap UIPackagePopup.OnBtnBuy 1");
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		Game.WaitForScreen("근우 보이스 팩 (1,000 골드) (보유 중)", 3f);
+		Game.Do("tap UIPackagePopup.OnBtnClose");
+		Click("Voice");
+		Assert.Equal("va4_02", SoundManager.current.Voice.clip.name);
+		Assert.DoesNotContain("보이스 팩을 구매해야합니다", Screen());
 	}
 
 	[Fact]

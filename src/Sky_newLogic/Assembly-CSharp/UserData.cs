@@ -235,7 +235,25 @@ public class UserData
 
 	public bool HasVoice(StorydataItem a_item)
 	{
-		return false;
+		if (HasItem(14001))
+		{
+			return true;
+		}
+		
+		// 캐릭터별 보이스 팩 : 화자의 팩, 록산선생님은 두개 이상
+		int nPackCount = 0;
+		for (int i=(int)DataManager.VoicePackageIndex.GEUNWOO; i<=(int)DataManager.VoicePackageIndex.HANBIT; i++)
+		{
+			if (HasItem(i))
+			{
+				if (a_item.nActor[0] == i - (int)DataManager.VoicePackageIndex.GEUNWOO + (int)DataManager.VoiceHeroinIndex.GEUNWOO_OR_JEWUN)
+				{
+					return true;
+				}
+				nPackCount++;
+			}
+		}
+		return (a_item.nActor[0] == (int)DataManager.VoiceHeroinIndex.LOXANNE && nPackCount >= 2);
 	}
 	
 	public int GetMissionCount(int a_nResNo)
