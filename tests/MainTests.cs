@@ -57,6 +57,12 @@ public class MainTests
 		Click("m_btnLeave");
 		Game.WaitForScreen("popups: UIPopupAlert");
 		Game.Do("tap UIPopupAlert.OnBtnCancel");
+		// the next button turned 45 degrees, with its own touch area (a square round its centre): a touch at its centre goes on
+		HButton btnNext = VzUIGame.current.m_btnMessageBarNext;
+		btnNext.VectorTouchArea = new Vector2[] { new Vector2(-20f, -20f), new Vector2(20f, -20f), new Vector2(20f, 20f), new Vector2(-20f, 20f) };
+		btnNext.VectorTouchAreaFromCenter = true;
+		btnNext.SetRotate(45f);
+		btnNext.UpdateTouchRect();
 		Next(3);
 		string strScreen = Game.Do("look");
 		Assert.Contains("Select1/Text: \"숙제는 같이 하면 금방이야!\"", strScreen);

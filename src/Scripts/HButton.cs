@@ -90,10 +90,6 @@ public class HButton : HObject {
 					m_plTouchArea.addPoint(vt.x, vt.y);
 					VectorCurTouchArea[i] = vt;
 				}
-
-				if(transform.rotation.z != 0) {
-					m_plTouchArea.Rotate(transform.position, transform.rotation.eulerAngles.z);
-				}
 			} else {
 				Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
 				Rect rc = new Rect(vtPos.x, vtPos.y, vRectSize.x, vRectSize.y);
@@ -383,10 +379,6 @@ public class HButton : HObject {
 						}
 						m_plTouchArea.addPoint(vt.x, vt.y);
 						VectorCurTouchArea[i] = vt;
-					}
-
-					if(transform.rotation.z != 0) {
-						m_plTouchArea.Rotate(transform.position, transform.rotation.eulerAngles.z);
 					}
 				} else {
 					Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
