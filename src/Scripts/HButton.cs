@@ -241,7 +241,7 @@ public class HButton : HObject {
 					vtPos1.x = touch.position.x;
 					vtPos1.y = touch.position.y;
 
-					if(touch.phase.Equals(TouchPhase.Began)) {
+					if(touch.phase.Equals(TouchPhase.Began) && m_plTouchArea.IsContain(vtPos1)) {
 						bSelected = true;
 					}
 					if(m_plTouchArea.IsContain(vtPos1)) {
@@ -448,7 +448,7 @@ public class HButton : HObject {
 						bSelected = true;
 					}
 					
-					if(!bSelected) {
+					if(!m_plTouchArea.IsContain(vtPos)) {
 						continue;
 					}
 					
@@ -473,9 +473,9 @@ public class HButton : HObject {
 				if(m_nCurFingerIndex >= 0) {
 					bTouchUp = true;
 					m_nCurFingerIndex = -1;
+				} else {
+					m_bButtonDown = false;
 				}
-				
-				m_bButtonDown = false;
 			}
 		}
 		
