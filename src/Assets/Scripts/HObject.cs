@@ -249,11 +249,12 @@ public class HObject : MonoBehaviour
 	{
 		if(SpriteImages.Length < 2)
 		{
-			return;
+			SpriteImages = new Sprite[2];
 		}
 		
 		SpriteImages[0] = a_ttImage;
 		SpriteImages[1] = null;
+		SetSprite(0);
 	}
 	
 	public void SetSprite(Sprite[] a_ttImage)
@@ -308,7 +309,9 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURL);
 			yield return www;
-                SetSprite(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSprite(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	
@@ -318,7 +321,9 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURLNormal);
 			yield return www;
-            SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	
@@ -328,7 +333,9 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURLActive);
 			yield return www;
-            SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	
@@ -338,14 +345,18 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURLNormal);
 			yield return www;
-            SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 		
 		if(a_strURLActive != null && a_strURLActive.Length > 0)
 		{
 			WWW www = new WWW(a_strURLActive);
 			yield return www;
-            SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	

@@ -234,11 +234,12 @@ public class HUObject : MonoBehaviour
     { 
         if (SpriteImages.Length < 2)
         {
-            return;
+            SpriteImages = new Sprite[2];
         }
 
         SpriteImages[0] = a_ttImage;
         SpriteImages[1] = null;
+        SetSprite(0);
     }
 
     public void SetSprite(Sprite[] a_ttImage)
@@ -289,7 +290,9 @@ public class HUObject : MonoBehaviour
 
             yield return www;
 
-            SetSprite(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            if (string.IsNullOrEmpty(www.error))
+                SetSprite(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            www.Dispose();
         }
     }
 
@@ -301,7 +304,9 @@ public class HUObject : MonoBehaviour
 
             yield return www;
 
-            SetSpriteNormal(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            if (string.IsNullOrEmpty(www.error))
+                SetSpriteNormal(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            www.Dispose();
         }
     }
 
@@ -313,7 +318,9 @@ public class HUObject : MonoBehaviour
 
             yield return www;
 
-            SetSpriteActive(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            if (string.IsNullOrEmpty(www.error))
+                SetSpriteActive(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            www.Dispose();
         }
     }
 
@@ -325,7 +332,9 @@ public class HUObject : MonoBehaviour
 
             yield return www;
 
-            SetSpriteNormal(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            if (string.IsNullOrEmpty(www.error))
+                SetSpriteNormal(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            www.Dispose();
         }
         if (a_strURLActive != null && a_strURLActive.Length > 0)
         {
@@ -333,7 +342,9 @@ public class HUObject : MonoBehaviour
 
             yield return www;
 
-            SetSpriteActive(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            if (string.IsNullOrEmpty(www.error))
+                SetSpriteActive(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+            www.Dispose();
         }
     }
 
