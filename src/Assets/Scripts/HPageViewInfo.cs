@@ -41,6 +41,7 @@ public class HPageViewInfo : MonoBehaviour
 
     public void SetPage(int a_nPageIndex)
     {
+        m_nPageIndex = a_nPageIndex;
         Image[] arrTogglePage = m_rcLayout.GetComponentsInChildren<Image>();
 
         for (int i = 0; i < arrTogglePage.Length; ++i)

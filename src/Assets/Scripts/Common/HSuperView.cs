@@ -478,8 +478,8 @@ public class HSuperView : HView
 
 		UIPopupLoading.current.AllowBackBtn = a_bAllowBackBtn;
 
-		UIPopupLoading.current.PopupOrder = m_nPopupOrderLoading;
 		PushPopup(UIPopupLoading.current);
+		UIPopupLoading.current.PopupOrder = m_nPopupOrderLoading;
 	}
 	public void HidePopupLoading()
 	{

@@ -87,8 +87,8 @@ public class SuperView : HSuperView
 					float fScale_x = 450f / Screen.width;
 					float fScale_y = 800f / Screen.height;
 					
-					vtPos.x = (Input.mousePosition.x - (float)Screen.width / 2f) / 100f * fScale_x;
-					vtPos.y = (Input.mousePosition.y - (float)Screen.height / 2f) / 100f * fScale_y;
+					vtPos.x = (Input.GetTouch(i).position.x - (float)Screen.width / 2f) / 100f * fScale_x;
+					vtPos.y = (Input.GetTouch(i).position.y - (float)Screen.height / 2f) / 100f * fScale_y;
 					
 					OnTouchParticle(vtPos);
 				}
