@@ -3,6 +3,7 @@ using UnityEngine;
 public class HSprite : HObject
 {
     private Sprite m_sprCropOrigin;
+    private Sprite m_sprCropped;
 	
 	public void Crop(Rect a_rcRect, Sprite a_sprCropOrigin, Vector2 a_vtPivot)
 	{
@@ -27,5 +28,10 @@ public class HSprite : HObject
                                  );
 
         SpriteRendererObject.sprite = Sprite.Create(m_sprCropOrigin.texture, rcNewRect, a_vtPivot);
+        if (m_sprCropped != null)
+        {
+            Destroy(m_sprCropped);
+        }
+        m_sprCropped = SpriteRendererObject.sprite;
     }
 }

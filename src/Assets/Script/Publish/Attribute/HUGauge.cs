@@ -12,6 +12,7 @@ public class HUGauge : MonoBehaviour
     float m_fCurrentGauge = -1;
     Sprite m_sprCurGaugeSprite;
     Sprite m_sprCropOrigin;
+    Sprite m_sprCropped;
 
 	// Update is called once per frame
 	void Update ()
@@ -59,7 +60,7 @@ public class HUGauge : MonoBehaviour
         }
         catch (System.Exception stException)
         {
-            System.String sz = stException.StackTrace.ToString();
+            Debug.Log(stException.ToString());
         }
     }
 
@@ -75,11 +76,14 @@ public class HUGauge : MonoBehaviour
                 m_sprCropOrigin = imgGauge.sprite;
             Rect ReRect = new Rect(a_rcRect.x * m_sprCropOrigin.texture.width, a_rcRect.y * m_sprCropOrigin.texture.height, a_rcRect.width * m_sprCropOrigin.texture.width, a_rcRect.height * m_sprCropOrigin.texture.height);
             imgGauge.sprite = Sprite.Create(m_sprCropOrigin.texture, ReRect, a_vtPivot);
+            if (m_sprCropped != null)
+                Destroy(m_sprCropped);
+            m_sprCropped = imgGauge.sprite;
             imgGauge.SetNativeSize();
         }
         catch (System.Exception stException)
         {
-            System.String sz = stException.StackTrace.ToString();
+            Debug.Log(stException.ToString());
         }
     }
 }
