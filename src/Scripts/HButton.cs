@@ -83,7 +83,7 @@ public class HButton : HObject {
 					vt.y += vtPos.y;
 
 					if(!VectorTouchAreaFromCenter) {
-						Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+						Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 						vt.x -= vRectSize.x / 2;
 						vt.y -= vRectSize.y / 2;
 					}
@@ -91,7 +91,7 @@ public class HButton : HObject {
 					VectorCurTouchArea[i] = vt;
 				}
 			} else {
-				Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+				Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 				Rect rc = new Rect(vtPos.x, vtPos.y, vRectSize.x, vRectSize.y);
 				rc.width *= HScreen.GetScaleX() / HCamera.Scale;
 				rc.height *= HScreen.GetScaleY() / HCamera.Scale;
@@ -180,7 +180,7 @@ public class HButton : HObject {
 					vt.x += vtPos.x;
 					vt.y += vtPos.y;
 					if(!VectorTouchAreaFromCenter) {
-						Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+						Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 						vt.x -= vRectSize.x / 2;
 						vt.y -= vRectSize.y / 2;
 					}
@@ -188,7 +188,7 @@ public class HButton : HObject {
 					VectorCurTouchArea[i] = vt;
 				}
 			} else {
-				Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+				Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 				Rect rc = new Rect(vtPos.x, vtPos.y, vRectSize.x, vRectSize.y);
 				rc.width *= HScreen.GetScaleX() / HCamera.Scale;
 				rc.height *= HScreen.GetScaleY() / HCamera.Scale;
@@ -373,7 +373,7 @@ public class HButton : HObject {
 						vt.y += vtPos.y;
 
 						if(!VectorTouchAreaFromCenter) {
-							Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+							Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 							vt.x -= vRectSize.x / 2;
 							vt.y -= vRectSize.y / 2;
 						}
@@ -381,7 +381,7 @@ public class HButton : HObject {
 						VectorCurTouchArea[i] = vt;
 					}
 				} else {
-					Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+					Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 					Rect rc = new Rect(vtPos.x, vtPos.y, vRectSize.x, vRectSize.y);
 					rc.width *= HScreen.GetScaleX() / HCamera.Scale;
 					rc.height *= HScreen.GetScaleY() / HCamera.Scale;

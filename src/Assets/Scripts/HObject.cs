@@ -186,7 +186,7 @@ public class HObject : MonoBehaviour
         Sprite spr = (a_nSpriteIndex < 0 ? SpriteRendererObject.sprite : SpriteImages[a_nSpriteIndex]);
 
         Vector3 vt3Pos = Camera.main.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y, 0.0f));
-        Vector3 vt3Scale = new Vector3(spr.texture.width * transform.lossyScale.x, spr.texture.height * transform.lossyScale.y, 0.0f);
+        Vector3 vt3Scale = new Vector3(spr.rect.width * transform.lossyScale.x, spr.rect.height * transform.lossyScale.y, 0.0f);
         Rect rcRect = new Rect(vt3Pos.x, vt3Pos.y, vt3Scale.x, vt3Scale.y);
 
         rcRect.width  *= (HScreen.GetScaleX()/HCamera.Scale);

@@ -179,7 +179,7 @@ public class HUObject : MonoBehaviour
             image = GetComponent<Image>();
         Sprite sprImage = (a_nSpriteIndex < 0) ? image.sprite : SpriteImages[a_nSpriteIndex];
         Vector3 vtScreenPos = Camera.main.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y, 0f));
-        Vector3 vtSize = new Vector3(sprImage.texture.width * transform.lossyScale.x, sprImage.texture.height * transform.lossyScale.y, 0f);
+        Vector3 vtSize = new Vector3(sprImage.rect.width * transform.lossyScale.x, sprImage.rect.height * transform.lossyScale.y, 0f);
         Rect rcSprite = new Rect(vtScreenPos.x, vtScreenPos.y, vtSize.x, vtSize.y);
         rcSprite.width *= HScreen.GetScaleX() / HCamera.Scale;
         rcSprite.height *= HScreen.GetScaleY() / HCamera.Scale;
