@@ -83,19 +83,15 @@ public class HButton : HObject {
 					vt.y += vtPos.y;
 
 					if(!VectorTouchAreaFromCenter) {
-						Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+						Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 						vt.x -= vRectSize.x / 2;
 						vt.y -= vRectSize.y / 2;
 					}
 					m_plTouchArea.addPoint(vt.x, vt.y);
 					VectorCurTouchArea[i] = vt;
 				}
-
-				if(transform.rotation.z != 0) {
-					m_plTouchArea.Rotate(transform.position, transform.rotation.eulerAngles.z);
-				}
 			} else {
-				Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+				Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 				Rect rc = new Rect(vtPos.x, vtPos.y, vRectSize.x, vRectSize.y);
 				rc.width *= HScreen.GetScaleX() / HCamera.Scale;
 				rc.height *= HScreen.GetScaleY() / HCamera.Scale;
@@ -184,7 +180,7 @@ public class HButton : HObject {
 					vt.x += vtPos.x;
 					vt.y += vtPos.y;
 					if(!VectorTouchAreaFromCenter) {
-						Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+						Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 						vt.x -= vRectSize.x / 2;
 						vt.y -= vRectSize.y / 2;
 					}
@@ -192,7 +188,7 @@ public class HButton : HObject {
 					VectorCurTouchArea[i] = vt;
 				}
 			} else {
-				Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+				Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 				Rect rc = new Rect(vtPos.x, vtPos.y, vRectSize.x, vRectSize.y);
 				rc.width *= HScreen.GetScaleX() / HCamera.Scale;
 				rc.height *= HScreen.GetScaleY() / HCamera.Scale;
@@ -245,7 +241,7 @@ public class HButton : HObject {
 					vtPos1.x = touch.position.x;
 					vtPos1.y = touch.position.y;
 
-					if(touch.phase.Equals(TouchPhase.Began)) {
+					if(touch.phase.Equals(TouchPhase.Began) && m_plTouchArea.IsContain(vtPos1)) {
 						bSelected = true;
 					}
 					if(m_plTouchArea.IsContain(vtPos1)) {
@@ -377,19 +373,15 @@ public class HButton : HObject {
 						vt.y += vtPos.y;
 
 						if(!VectorTouchAreaFromCenter) {
-							Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+							Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 							vt.x -= vRectSize.x / 2;
 							vt.y -= vRectSize.y / 2;
 						}
 						m_plTouchArea.addPoint(vt.x, vt.y);
 						VectorCurTouchArea[i] = vt;
 					}
-
-					if(transform.rotation.z != 0) {
-						m_plTouchArea.Rotate(transform.position, transform.rotation.eulerAngles.z);
-					}
 				} else {
-					Vector3 vRectSize = new Vector3(SpriteImages[0].texture.width * transform.lossyScale.x, SpriteImages[0].texture.height * transform.lossyScale.y, 0);
+					Vector3 vRectSize = new Vector3(SpriteImages[0].rect.width * transform.lossyScale.x, SpriteImages[0].rect.height * transform.lossyScale.y, 0);
 					Rect rc = new Rect(vtPos.x, vtPos.y, vRectSize.x, vRectSize.y);
 					rc.width *= HScreen.GetScaleX() / HCamera.Scale;
 					rc.height *= HScreen.GetScaleY() / HCamera.Scale;
@@ -456,7 +448,7 @@ public class HButton : HObject {
 						bSelected = true;
 					}
 					
-					if(!bSelected) {
+					if(!m_plTouchArea.IsContain(vtPos)) {
 						continue;
 					}
 					
@@ -481,9 +473,9 @@ public class HButton : HObject {
 				if(m_nCurFingerIndex >= 0) {
 					bTouchUp = true;
 					m_nCurFingerIndex = -1;
+				} else {
+					m_bButtonDown = false;
 				}
-				
-				m_bButtonDown = false;
 			}
 		}
 		

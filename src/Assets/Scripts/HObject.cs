@@ -186,7 +186,7 @@ public class HObject : MonoBehaviour
         Sprite spr = (a_nSpriteIndex < 0 ? SpriteRendererObject.sprite : SpriteImages[a_nSpriteIndex]);
 
         Vector3 vt3Pos = Camera.main.WorldToScreenPoint(new Vector3(transform.position.x, transform.position.y, 0.0f));
-        Vector3 vt3Scale = new Vector3(spr.texture.width * transform.lossyScale.x, spr.texture.height * transform.lossyScale.y, 0.0f);
+        Vector3 vt3Scale = new Vector3(spr.rect.width * transform.lossyScale.x, spr.rect.height * transform.lossyScale.y, 0.0f);
         Rect rcRect = new Rect(vt3Pos.x, vt3Pos.y, vt3Scale.x, vt3Scale.y);
 
         rcRect.width  *= (HScreen.GetScaleX()/HCamera.Scale);
@@ -249,11 +249,12 @@ public class HObject : MonoBehaviour
 	{
 		if(SpriteImages.Length < 2)
 		{
-			return;
+			SpriteImages = new Sprite[2];
 		}
 		
 		SpriteImages[0] = a_ttImage;
 		SpriteImages[1] = null;
+		SetSprite(0);
 	}
 	
 	public void SetSprite(Sprite[] a_ttImage)
@@ -308,7 +309,9 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURL);
 			yield return www;
-                SetSprite(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSprite(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	
@@ -318,7 +321,9 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURLNormal);
 			yield return www;
-            SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	
@@ -328,7 +333,9 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURLActive);
 			yield return www;
-            SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	
@@ -338,14 +345,18 @@ public class HObject : MonoBehaviour
 		{
 			WWW www = new WWW(a_strURLNormal);
 			yield return www;
-            SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 		
 		if(a_strURLActive != null && a_strURLActive.Length > 0)
 		{
 			WWW www = new WWW(a_strURLActive);
 			yield return www;
-            SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			if(string.IsNullOrEmpty(www.error))
+				SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
+			www.Dispose();
 		}
 	}
 	
