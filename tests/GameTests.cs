@@ -403,4 +403,36 @@ public class GameTests
 		Assert.Equal(0, App.game.HeroInfos[0].nLovePoint);
 		Assert.False(DataManager.GetBool("SKIP_SCENE_1_5"));
 	}
+
+	// the story's animations (NextBtn, BG, illustrations, standings, the quake, faces), each on an object of its own
+	private static GameObject Animated()
+	{
+		EngineHost.Reset();
+		GameObject obj = new GameObject("Animated");
+		obj.AddComponent<Image>();
+		obj.AddComponent<SpriteRenderer>();
+		return obj;
+	}
+
+	[Fact]
+	public void AnAnimationWithNothingToChangeEndsAndTheNextOneRuns()
+	{
+		GameObject obj = Animated();
+		int nEnded = 0;
+		HUAlphaAnimation aniUI = obj.AddComponent<HUAlphaAnimation>();
+		aniUI.AlphaAnimation(1f, 1f, 1f, 0.1f, 0f, () => nEnded++);
+		aniUI.AddAlphaAnimation(1f, 1f, 0f, 0.1f, 0f, () => nEnded++);
+		HAlphaAnimation ani = obj.AddComponent<HAlphaAnimation>();
+		ani.AlphaAnimation(1f, 1f, 1f, 0.1f, 0f, () => nEnded++);
+		ani.AddAlphaAnimation(1f, 1f, 0f, 0.1f, 0f, () => nEnded++);
+		HTranslateAnimation aniTrans = obj.AddComponent<HTranslateAnimation>();
+		aniTrans.AddGotoAnimation(0f, 0f, 0.1f, true, 0f, 0f, () => nEnded++);
+		aniTrans.AddGotoAnimation(1f, 0f, 0.1f, true, 0f, 0f, () => nEnded++);
+		for (int i = 0; i < 30; i++)
+			EngineHost.Frame();
+		Assert.Equal(6, nEnded);
+		Assert.False(aniUI.IsAnimating());
+		Assert.False(ani.IsAnimating());
+		Assert.Equal(1f, obj.transform.localPosition.x);
+	}
 }

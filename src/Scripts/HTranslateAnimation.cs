@@ -101,7 +101,7 @@ public class HTranslateAnimation : MonoBehaviour
 				if(m_curAnimationItem.fTranslateRemainAfterDelay>0)
 				{
 					m_curAnimationItem.fTranslateRemainAfterDelay-=Time.deltaTime;
-					if(m_curAnimationItem.fTranslateRemainAfterDelay<0)
+					if(m_curAnimationItem.fTranslateRemainAfterDelay<=0)
 					{
 						m_curAnimationItem.fTranslateRemainAfterDelay = 0;
 						if(m_curAnimationItem.cbOnTranslateAnimationComplete!=null)
@@ -189,6 +189,18 @@ public class HTranslateAnimation : MonoBehaviour
 								m_curAnimationItem.fTranslateDeltaY = fNewTranslateY;
 							}
 						}
+					}
+					else if(m_curAnimationItem.fTranslateAfterDelay>0)
+					{
+						m_curAnimationItem.fTranslateRemainAfterDelay = m_curAnimationItem.fTranslateAfterDelay;
+					}
+					else
+					{
+						if(m_curAnimationItem.cbOnTranslateAnimationComplete!=null)
+						{
+							m_curAnimationItem.cbOnTranslateAnimationComplete();
+						}
+						m_curAnimationItem=null;
 					}
 				}	
 			}

@@ -59,7 +59,7 @@ public class HAlphaAnimation : MonoBehaviour {
 				}
 			}
 
-			if(m_curAnimationItem != null && m_curAnimationItem.fAlphaAnimationAmountPerSecound != 0.0f)
+			if(m_curAnimationItem != null)
 			{
 				if(m_curAnimationItem.fAlphaAnimationTimeOffset > 0.0f)
 				{

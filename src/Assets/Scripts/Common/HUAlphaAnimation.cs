@@ -72,7 +72,7 @@ public class HUAlphaAnimation : MonoBehaviour
 				}
 			}
 
-			if(m_curAnimationItem != null && m_curAnimationItem.fAlphaAnimationAmountPerSecound != 0)
+			if(m_curAnimationItem != null)
 			{
 				if(m_curAnimationItem.fAlphaAnimationTimeOffset > 0)
 				{
