@@ -435,4 +435,15 @@ public class GameTests
 		Assert.False(ani.IsAnimating());
 		Assert.Equal(1f, obj.transform.localPosition.x);
 	}
+
+	[Fact]
+	public void AFaceShowsTheFrameSetBeforeItPlays()
+	{
+		EngineHost.Reset();
+		GameObject obj = new GameObject("Face");
+		HFrameAnimation ani = obj.AddComponent<HFrameAnimation>();
+		ani.SpriteImages = new Sprite[] { new Sprite(), new Sprite() };
+		ani.SetFrameIndex(1);
+		Assert.Same(ani.SpriteImages[1], obj.GetComponent<SpriteRenderer>().sprite);
+	}
 }

@@ -256,7 +256,25 @@ public class HFrameAnimation : MonoBehaviour {
     {
         m_nCurFrameIndex = a_nFrameIndex;
 
-        m_sprRenderer.sprite = SpriteImages[m_nCurFrameIndex];
+        if (m_sprRenderer == null)
+        {
+            m_sprRenderer = GetComponent<SpriteRenderer>();
+
+            if (m_sprRenderer == null)
+            {
+                m_imgTarget = GetComponent<Image>();
+            }
+        }
+
+        if (m_imgTarget != null)
+        {
+            m_imgTarget.sprite = SpriteImages[m_nCurFrameIndex];
+        }
+
+        if (m_sprRenderer != null)
+        {
+            m_sprRenderer.sprite = SpriteImages[m_nCurFrameIndex];
+        }
 
         m_fAnimationDeltaTime = 0;
     }
