@@ -437,6 +437,22 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AnAnimationOfNoDurationEndsAtOnce()
+	{
+		GameObject obj = Animated();
+		int nEnded = 0;
+		obj.AddComponent<HUAlphaAnimation>().AlphaAnimation(0.5f, 0.5f, 0.5f, 0f, 0f, () => nEnded++);
+		obj.AddComponent<HAlphaAnimation>().AlphaAnimation(0.5f, 0.5f, 0.5f, 0f, 0f, () => nEnded++);
+		obj.AddComponent<HScaleAnimation>().ScaleAnimation(1f, 1f, 1f, 0f, 0f, () => nEnded++);
+		for (int i = 0; i < 3; i++)
+			EngineHost.Frame();
+		Assert.Equal(3, nEnded);
+		Assert.Equal(0.5f, obj.GetComponent<Image>().color.a);
+		Assert.Equal(0.5f, obj.GetComponent<SpriteRenderer>().color.a);
+		Assert.Equal(1f, obj.transform.localScale.x);
+	}
+
+	[Fact]
 	public void AFaceShowsTheFrameSetBeforeItPlays()
 	{
 		EngineHost.Reset();

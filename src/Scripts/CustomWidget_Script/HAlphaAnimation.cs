@@ -148,7 +148,7 @@ public class HAlphaAnimation : MonoBehaviour {
 		sAnimationItem.fAlphaAnimationFrom = a_fFromAlpha;
 		sAnimationItem.fAlphaAnimationTo = a_fToAlpha;
 		sAnimationItem.fAlphaAnimationTimeOffset = a_fTimeOffset;
-		sAnimationItem.fAlphaAnimationAmountPerSecound = (a_fToAlpha-a_fFromAlpha)/a_fDuration;
+		sAnimationItem.fAlphaAnimationAmountPerSecound = a_fToAlpha == a_fFromAlpha ? 0.0f : (a_fToAlpha-a_fFromAlpha)/a_fDuration;
 		sAnimationItem.cbOnAlphaAnimationComplete = a_cbAnimationComplete;
 		m_ltAnimationItems.Add(sAnimationItem);
 		

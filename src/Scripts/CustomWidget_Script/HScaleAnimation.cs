@@ -162,7 +162,7 @@ public class HScaleAnimation : MonoBehaviour {
         sAnimationItem.vtScaleAnimationLast = new Vector2(a_vtFromScale.x,a_vtFromScale.y);
         sAnimationItem.vtScaleAnimationFrom = new Vector2(a_vtFromScale.x,a_vtFromScale.y);
         sAnimationItem.vtScaleAnimationTo = new Vector2(a_vtToScale.x,a_vtToScale.y);
-        sAnimationItem.vtScaleAnimationAmountPerSecound = new Vector2((a_vtToScale.x-a_vtFromScale.x)/a_fDuration,(a_vtToScale.y-a_vtFromScale.y)/a_fDuration);
+        sAnimationItem.vtScaleAnimationAmountPerSecound = new Vector2(a_vtToScale.x == a_vtFromScale.x ? 0.0f : (a_vtToScale.x-a_vtFromScale.x)/a_fDuration, a_vtToScale.y == a_vtFromScale.y ? 0.0f : (a_vtToScale.y-a_vtFromScale.y)/a_fDuration);
 		sAnimationItem.cbOnScaleAnimationComplete = a_cbAnimationComplete;
 		m_ltAnimationItems.Add(sAnimationItem);
 	}

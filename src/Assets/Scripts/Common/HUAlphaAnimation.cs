@@ -186,7 +186,7 @@ public class HUAlphaAnimation : MonoBehaviour
 		animationItem.fAlphaAnimationFrom = a_fFromAlpha;
 		animationItem.fAlphaAnimationTo = a_fToAlpha;
 		animationItem.fAlphaAnimationTimeOffset = a_fTimeOffset;
-		animationItem.fAlphaAnimationAmountPerSecound = (a_fToAlpha - a_fFromAlpha) / a_fDuration;
+		animationItem.fAlphaAnimationAmountPerSecound = a_fToAlpha == a_fFromAlpha ? 0 : (a_fToAlpha - a_fFromAlpha) / a_fDuration;
 		animationItem.cbOnAlphaAnimationComplete = a_cbAnimationComplete;
 
 		m_ltAnimationItems.Add(animationItem);
