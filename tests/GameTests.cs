@@ -453,6 +453,19 @@ public class GameTests
 	}
 
 	[Fact]
+	public void AScaleOfTheHeightAloneGrowsToItsTarget()
+	{
+		GameObject obj = Animated();
+		obj.AddComponent<HScaleAnimation>().ScaleAnimation(Vector2.one, Vector2.one, new Vector2(1f, 2f), 0.2f);
+		for (int i = 0; i < 3; i++)
+			EngineHost.Frame();
+		Assert.InRange(obj.transform.localScale.y, 1.4f, 1.6f);
+		for (int i = 0; i < 30; i++)
+			EngineHost.Frame();
+		Assert.Equal(2f, obj.transform.localScale.y);
+	}
+
+	[Fact]
 	public void AFaceShowsTheFrameSetBeforeItPlays()
 	{
 		EngineHost.Reset();

@@ -56,7 +56,7 @@ public class HScaleAnimation : MonoBehaviour {
 
 			if(m_curAnimationItem != null)
 			{
-				if(m_curAnimationItem.vtScaleAnimationAmountPerSecound.x != 0.0f)
+				if(m_curAnimationItem.vtScaleAnimationAmountPerSecound.x != 0.0f || m_curAnimationItem.vtScaleAnimationAmountPerSecound.y != 0.0f)
 				{
 					if(m_curAnimationItem.fScaleAnimationTimeOffset > 0.0f)
 					{
@@ -69,7 +69,8 @@ public class HScaleAnimation : MonoBehaviour {
 						float fCurrentValueX = m_curAnimationItem.vtScaleAnimationLast.x + fAmountAddValueDeltaX;
 						float fCurrentValueY = m_curAnimationItem.vtScaleAnimationLast.y + fAmountAddValueDeltaY;
 						
-						if(Mathf.Abs((fCurrentValueX-m_curAnimationItem.vtScaleAnimationFrom.x)) >= Mathf.Abs((m_curAnimationItem.vtScaleAnimationTo.x-m_curAnimationItem.vtScaleAnimationFrom.x)))
+						if(Mathf.Abs((fCurrentValueX-m_curAnimationItem.vtScaleAnimationFrom.x)) >= Mathf.Abs((m_curAnimationItem.vtScaleAnimationTo.x-m_curAnimationItem.vtScaleAnimationFrom.x))
+						   && Mathf.Abs((fCurrentValueY-m_curAnimationItem.vtScaleAnimationFrom.y)) >= Mathf.Abs((m_curAnimationItem.vtScaleAnimationTo.y-m_curAnimationItem.vtScaleAnimationFrom.y)))
 						{
 							gameObject.transform.localScale = new Vector3(m_curAnimationItem.vtScaleAnimationTo.x, m_curAnimationItem.vtScaleAnimationTo.y, gameObject.transform.localScale.z);
 
