@@ -74,7 +74,7 @@ public class HAlphaAnimation : MonoBehaviour {
 					{
 						for(int i=0;i<m_sprRenderers.Length;i++)
 						{
-							Color cNewColor = new Color(m_sprRenderers[i].color.r, m_sprRenderers[i].color.g, m_sprRenderers[i].color.b, fCurrentAlpha);
+							Color cNewColor = new Color(m_sprRenderers[i].color.r, m_sprRenderers[i].color.g, m_sprRenderers[i].color.b, m_curAnimationItem.fAlphaAnimationTo);
 							m_sprRenderers[i].color = cNewColor;
 						}
 

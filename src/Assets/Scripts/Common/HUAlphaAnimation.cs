@@ -89,13 +89,13 @@ public class HUAlphaAnimation : MonoBehaviour
 						{
 							if(m_imgs[j] != null)
 							{
-								Color animatedColor = new Color(m_imgs[j].color.r, m_imgs[j].color.g, m_imgs[j].color.b, fAlphaTo);
+								Color animatedColor = new Color(m_imgs[j].color.r, m_imgs[j].color.g, m_imgs[j].color.b, m_curAnimationItem.fAlphaAnimationTo);
 								m_imgs[j].color = animatedColor;
 							}
 						}
 						for(int j = 0 ; j < m_sprTexts.Length ; j++)
 						{
-							Color animatedColor = new Color(m_sprTexts[j].color.r, m_sprTexts[j].color.g, m_sprTexts[j].color.b, fAlphaTo);
+							Color animatedColor = new Color(m_sprTexts[j].color.r, m_sprTexts[j].color.g, m_sprTexts[j].color.b, m_curAnimationItem.fAlphaAnimationTo);
 							m_sprTexts[j].color = animatedColor;
 						}
 
@@ -147,7 +147,7 @@ public class HUAlphaAnimation : MonoBehaviour
 		ClearAnimation();
 
 		m_imgs = IncludeChildren == true ? gameObject.GetComponentsInChildren<Image>() : gameObject.GetComponents<Image>();
-		m_sprTexts = gameObject.GetComponentsInChildren<Text>();
+		m_sprTexts = IncludeChildren == true ? gameObject.GetComponentsInChildren<Text>() : gameObject.GetComponents<Text>();
 
 		if(m_imgs == null && m_sprTexts == null)
 			return false;
@@ -172,7 +172,7 @@ public class HUAlphaAnimation : MonoBehaviour
 			return false;
 
 		m_imgs = IncludeChildren == true ? gameObject.GetComponentsInChildren<Image>() : gameObject.GetComponents<Image>();
-		m_sprTexts = gameObject.GetComponentsInChildren<Text>();
+		m_sprTexts = IncludeChildren == true ? gameObject.GetComponentsInChildren<Text>() : gameObject.GetComponents<Text>();
 
 		if(m_imgs == null && m_sprTexts == null)
 			return false;
