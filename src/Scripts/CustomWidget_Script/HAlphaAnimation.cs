@@ -59,7 +59,7 @@ public class HAlphaAnimation : MonoBehaviour {
 				}
 			}
 
-			if(m_curAnimationItem != null && m_curAnimationItem.fAlphaAnimationAmountPerSecound != 0.0f)
+			if(m_curAnimationItem != null)
 			{
 				if(m_curAnimationItem.fAlphaAnimationTimeOffset > 0.0f)
 				{
@@ -74,7 +74,7 @@ public class HAlphaAnimation : MonoBehaviour {
 					{
 						for(int i=0;i<m_sprRenderers.Length;i++)
 						{
-							Color cNewColor = new Color(m_sprRenderers[i].color.r, m_sprRenderers[i].color.g, m_sprRenderers[i].color.b, fCurrentAlpha);
+							Color cNewColor = new Color(m_sprRenderers[i].color.r, m_sprRenderers[i].color.g, m_sprRenderers[i].color.b, m_curAnimationItem.fAlphaAnimationTo);
 							m_sprRenderers[i].color = cNewColor;
 						}
 
@@ -148,7 +148,7 @@ public class HAlphaAnimation : MonoBehaviour {
 		sAnimationItem.fAlphaAnimationFrom = a_fFromAlpha;
 		sAnimationItem.fAlphaAnimationTo = a_fToAlpha;
 		sAnimationItem.fAlphaAnimationTimeOffset = a_fTimeOffset;
-		sAnimationItem.fAlphaAnimationAmountPerSecound = (a_fToAlpha-a_fFromAlpha)/a_fDuration;
+		sAnimationItem.fAlphaAnimationAmountPerSecound = a_fToAlpha == a_fFromAlpha ? 0.0f : (a_fToAlpha-a_fFromAlpha)/a_fDuration;
 		sAnimationItem.cbOnAlphaAnimationComplete = a_cbAnimationComplete;
 		m_ltAnimationItems.Add(sAnimationItem);
 		

@@ -56,7 +56,7 @@ public class HScaleAnimation : MonoBehaviour {
 
 			if(m_curAnimationItem != null)
 			{
-				if(m_curAnimationItem.vtScaleAnimationAmountPerSecound.x != 0.0f)
+				if(m_curAnimationItem.vtScaleAnimationAmountPerSecound.x != 0.0f || m_curAnimationItem.vtScaleAnimationAmountPerSecound.y != 0.0f)
 				{
 					if(m_curAnimationItem.fScaleAnimationTimeOffset > 0.0f)
 					{
@@ -69,7 +69,8 @@ public class HScaleAnimation : MonoBehaviour {
 						float fCurrentValueX = m_curAnimationItem.vtScaleAnimationLast.x + fAmountAddValueDeltaX;
 						float fCurrentValueY = m_curAnimationItem.vtScaleAnimationLast.y + fAmountAddValueDeltaY;
 						
-						if(Mathf.Abs((fCurrentValueX-m_curAnimationItem.vtScaleAnimationFrom.x)) >= Mathf.Abs((m_curAnimationItem.vtScaleAnimationTo.x-m_curAnimationItem.vtScaleAnimationFrom.x)))
+						if(Mathf.Abs((fCurrentValueX-m_curAnimationItem.vtScaleAnimationFrom.x)) >= Mathf.Abs((m_curAnimationItem.vtScaleAnimationTo.x-m_curAnimationItem.vtScaleAnimationFrom.x))
+						   && Mathf.Abs((fCurrentValueY-m_curAnimationItem.vtScaleAnimationFrom.y)) >= Mathf.Abs((m_curAnimationItem.vtScaleAnimationTo.y-m_curAnimationItem.vtScaleAnimationFrom.y)))
 						{
 							gameObject.transform.localScale = new Vector3(m_curAnimationItem.vtScaleAnimationTo.x, m_curAnimationItem.vtScaleAnimationTo.y, gameObject.transform.localScale.z);
 
@@ -162,7 +163,7 @@ public class HScaleAnimation : MonoBehaviour {
         sAnimationItem.vtScaleAnimationLast = new Vector2(a_vtFromScale.x,a_vtFromScale.y);
         sAnimationItem.vtScaleAnimationFrom = new Vector2(a_vtFromScale.x,a_vtFromScale.y);
         sAnimationItem.vtScaleAnimationTo = new Vector2(a_vtToScale.x,a_vtToScale.y);
-        sAnimationItem.vtScaleAnimationAmountPerSecound = new Vector2((a_vtToScale.x-a_vtFromScale.x)/a_fDuration,(a_vtToScale.y-a_vtFromScale.y)/a_fDuration);
+        sAnimationItem.vtScaleAnimationAmountPerSecound = new Vector2(a_vtToScale.x == a_vtFromScale.x ? 0.0f : (a_vtToScale.x-a_vtFromScale.x)/a_fDuration, a_vtToScale.y == a_vtFromScale.y ? 0.0f : (a_vtToScale.y-a_vtFromScale.y)/a_fDuration);
 		sAnimationItem.cbOnScaleAnimationComplete = a_cbAnimationComplete;
 		m_ltAnimationItems.Add(sAnimationItem);
 	}
