@@ -49,5 +49,11 @@ public class DataTests
 
 		Assert.Equal(3, loaded.nHeroIndex);
 		Assert.Equal(5, loaded.nSceneNo);
+
+		// an older save with fewer heroes: the missing ones start afresh
+		loaded.FromDataString("<idx>0</idx><hidx>1</hidx><scidx>2</scidx><heroitems><heroitem><nHeroNo>1</nHeroNo><nLovePoint>7</nLovePoint></heroitem></heroitems>");
+		loaded.AddLovePoint(4, 5);
+		Assert.Equal(7, loaded.GetLovePoint(0));
+		Assert.Equal(5, loaded.GetLovePoint(4));
 	}
 }

@@ -278,12 +278,11 @@ public class SaveDataItem
 		HeroInfos = new HeroInfo[5];
 		for (int i = 0; i < HeroInfos.Length; i++)
 		{
-			if(i >= listTemp.Count) break;
-
 			if (HeroInfos[i] == null)
 				HeroInfos[i] = new HeroInfo();
 
-			HeroInfos[i].FromDataString( listTemp[i].ToString() );
+			if(i < listTemp.Count)
+				HeroInfos[i].FromDataString( listTemp[i].ToString() );
 		}
 	}
 }
