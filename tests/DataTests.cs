@@ -34,6 +34,13 @@ public class DataTests
 		Assert.False(user.bBannerOff);
 		Assert.True(user.HasItem(31002));
 		Assert.False(user.HasItem(31001));
+
+		// a reset forgets the account's items and events
+		Game.Start();
+		user.FromUserDataString("<rc>1</rc><usdt><uis>31002</uis><ues>7</ues></usdt>");
+		user.ResetData();
+		Assert.False(user.HasItem(31002));
+		Assert.False(user.HasEvent(7));
 	}
 
 	// J09 J15: a save keeps the hero whose route is being played

@@ -348,6 +348,8 @@ public class UserData
 		strUserEvents = string.Empty;
 		saveVersion = 0;
 		m_userItems = null;
+		m_treeUserItems = new HDecTree();
+		m_treeUserEvents = new HDecTree();
 		SaveData();
 			
 	}
