@@ -312,11 +312,13 @@ public class VzStoryData {
 			item.audioClip = a_item.audioClip;
 		}
 		if(DEBUG_MODE) Debug.Log("Cur Preload Resource Count = " + m_nPreDownloadCur + " / " + m_nPreDownloadCount);
-		if(m_bPreDownloadEnded) return;
-		if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
-			m_nPreDownloadCount = 0;
-			m_bPreDownloadEnded = true;
-			OnPreDownloadEnd();
+		lock(this) {
+			if(m_bPreDownloadEnded) return;
+			if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
+				m_nPreDownloadCount = 0;
+				m_bPreDownloadEnded = true;
+				OnPreDownloadEnd();
+			}
 		}
 	}
 
@@ -327,11 +329,13 @@ public class VzStoryData {
 			sprite.spriteData = a_sprite.sprite;
 		}
 		if(DEBUG_MODE) Debug.Log("Cur Preload Resource Count = " + m_nPreDownloadCur + " / " + m_nPreDownloadCount);
-		if(m_bPreDownloadEnded) return;
-		if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
-			m_nPreDownloadCount = 0;
-			m_bPreDownloadEnded = true;
-			OnPreDownloadEnd();
+		lock(this) {
+			if(m_bPreDownloadEnded) return;
+			if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
+				m_nPreDownloadCount = 0;
+				m_bPreDownloadEnded = true;
+				OnPreDownloadEnd();
+			}
 		}
 	}
 
@@ -362,6 +366,13 @@ public class VzStoryData {
 			}
 		}
 		if(DEBUG_MODE) Debug.Log("Pre Download Resource Count = " + m_nPreDownloadCount);
+		lock(this) {
+			if(!m_bPreDownloadEnded && m_nPreDownloadCur >= m_nPreDownloadCount) {
+				m_nPreDownloadCount = 0;
+				m_bPreDownloadEnded = true;
+				OnPreDownloadEnd();
+			}
+		}
 	}
 
 	void OnPreDownloadEnd() {
