@@ -190,6 +190,10 @@ public class GameTests
 		Game.WaitForScreen("DialogText: \"한아름의 화려한 매력에 밀리고 말았다….\"", 5f);
 		Assert.False(DataManager.GetBool("RIVAL_2"));
 		Assert.DoesNotContain("RivalObj", Screen());
+		NextUntil("DialogText: \"다음엔 꼭… 더 예쁘게 차려입고 올 거야.\"");
+		Game.Do("tap UIGame.OnNextBtn");
+		Game.Do("wait 1");
+		Assert.DoesNotContain("내 파트너는 처음부터 너였어.", Screen());
 	}
 
 	[Fact]

@@ -2109,6 +2109,7 @@ public class UIGame : HView
         rivalObj.transform.FindChild("CheckBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 
         string[] rivalInfo = m_curLineItem.strSelect[0].Split('`');
+        StorydataItem rivalLineItem = m_curLineItem;
 
         if(m_curLineItem.nSelectPoint[0] != 999)
         {
@@ -2120,7 +2121,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[1] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
@@ -2135,7 +2136,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[0] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
@@ -2157,7 +2158,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[0] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
@@ -2172,7 +2173,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[1] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
