@@ -60,6 +60,10 @@ public class MainPageViewSubItem : MonoBehaviour
 			SuperView.current.HidePopupLoading();
 			SuperView.current.PushVzGameView(NovelSerialItem);
 		}
+		else
+		{
+			SuperView.current.HidePopupLoading();
+		}
 	}	
 
 }
