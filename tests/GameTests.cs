@@ -175,6 +175,8 @@ public class GameTests
 		Game.WaitForScreen("DialogText: \"…그래. 그럼 내일 아침 여섯 시에 보자.\"", 5f);
 		Assert.True(App.user.HasItem(52001));
 		Assert.Equal(800, App.user.nUserGold);
+		Game.Do("tap UIGame.ShowBacklog");
+		Assert.Contains("BackLogSelectItem(Clone)/GameObject/Message: \"…그래. 그럼 내일 아침 여섯 시에 보자.\"", NextUntilBacklog());
 	}
 
 	[Fact]

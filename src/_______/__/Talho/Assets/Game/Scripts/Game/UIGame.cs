@@ -1838,8 +1838,8 @@ public class UIGame : HView
             {
                 SetSkip();
             }
-            ShowDialog(m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
             isSelestNums.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
+            ShowDialog(m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
         }
     }
 
