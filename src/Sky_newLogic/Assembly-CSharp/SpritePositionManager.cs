@@ -45,7 +45,7 @@ public class SpritePositionManager
 			}
 
 			string[] temp = strParams[3].Split(',');
-			pos = new Vector2( float.Parse( temp[0].Split('=')[1]), float.Parse(temp[1].Split('=')[1]));
+			pos = new Vector2( float.Parse( temp[0].Split('=')[1], System.Globalization.CultureInfo.InvariantCulture), float.Parse(temp[1].Split('=')[1], System.Globalization.CultureInfo.InvariantCulture));
 		
 			data.Add (strParams[2], new StandingData(){Position = pos , Order = HString.ToAtoi(strParams[2],0)});
 
