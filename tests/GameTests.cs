@@ -209,6 +209,10 @@ public class GameTests
 		Click("StartBtn");
 		Game.WaitForScreen("DialogText: \"내 파트너는 처음부터 너였어.\"", 5f);
 		Assert.True(DataManager.GetBool("RIVAL_2"));
+		NextUntil("DialogText: \"근우의 마음은 과연….\"");
+		Game.Do("tap UIGame.ShowBacklog");
+		Assert.Contains("BackLogSelectItem(Clone)/GameObject/Message: \"그래. 억지로 시킬 생각은 없어.\"", NextUntilBacklog());
+		Click("BacklogPopup(Clone)/Button");
 		NextUntil("DialogText: \"…좋아해. 처음 본 그날부터.\"");
 		Game.WaitFor(() => App.user.HasItem(11002));
 		Assert.True(DataManager.GetBool("ILLUST_11002"));

@@ -2490,9 +2490,9 @@ public class UIGame : HView
                 }
                 else if (m_curLineItem.strDevComment != "연출11" && m_curLineItem.strDevComment != string.Empty)
                 {
-                    if (m_curLineItem.strDevComment.Contains("커플룩"))
+                    if (backLog.strDevComment.Contains("커플룩"))
                     {
-                        string[] cmd = m_curLineItem.strDevComment.Split('`');
+                        string[] cmd = backLog.strDevComment.Split('`');
                         Debug.Log("DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)) : " + DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)));
 
                         if (DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)))
@@ -2505,9 +2505,9 @@ public class UIGame : HView
                         }
 
                     }
-                    else if (m_curLineItem.strDevComment.Contains("테스트"))
+                    else if (backLog.strDevComment.Contains("테스트"))
                     {
-                        string[] cmd = m_curLineItem.strDevComment.Split('`');
+                        string[] cmd = backLog.strDevComment.Split('`');
                         if (gameData.GetAtrractionPoint(true) >= int.Parse(cmd[1]))
                         {
                             i = int.Parse(cmd[2]);
@@ -2517,9 +2517,9 @@ public class UIGame : HView
                             i = int.Parse(cmd[3]);
                         }
                     }
-                    else if (m_curLineItem.strDevComment.Contains("엔딩"))
+                    else if (backLog.strDevComment.Contains("엔딩"))
                     {
-                        string[] cmd = m_curLineItem.strDevComment.Split('`');
+                        string[] cmd = backLog.strDevComment.Split('`');
                         if (heroInfo.nLovePoint >= int.Parse(cmd[1]))
                         {
                             i = int.Parse(cmd[2]);
@@ -2599,45 +2599,45 @@ public class UIGame : HView
                 i = backLog.nNextDialog - 1;
             }
 
-            if (m_curLineItem.strDevComment != string.Empty)
+            if (backLog.strDevComment != string.Empty)
             {
-                if (m_curLineItem.strDevComment.Contains("커플룩"))
+                if (backLog.strDevComment.Contains("커플룩"))
                 {
-                    string[] cmd = m_curLineItem.strDevComment.Split('`');
+                    string[] cmd = backLog.strDevComment.Split('`');
                     Debug.Log("DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)) : " + DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)));
 
                     if (DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)))
                     {
-                        i = int.Parse(cmd[2]);
+                        i = int.Parse(cmd[2]) - 1;
                     }
                     else
                     {
-                        i = int.Parse(cmd[3]);
+                        i = int.Parse(cmd[3]) - 1;
                     }
 
                 }
-                else if (m_curLineItem.strDevComment.Contains("테스트"))
+                else if (backLog.strDevComment.Contains("테스트"))
                 {
-                    string[] cmd = m_curLineItem.strDevComment.Split('`');
+                    string[] cmd = backLog.strDevComment.Split('`');
                     if (gameData.GetAtrractionPoint(true) >= int.Parse(cmd[1]))
                     {
-                        i = int.Parse(cmd[2]);
+                        i = int.Parse(cmd[2]) - 1;
                     }
                     else
                     {
-                        i = int.Parse(cmd[3]);
+                        i = int.Parse(cmd[3]) - 1;
                     }
                 }
-                else if (m_curLineItem.strDevComment.Contains("엔딩"))
+                else if (backLog.strDevComment.Contains("엔딩"))
                 {
-                    string[] cmd = m_curLineItem.strDevComment.Split('`');
+                    string[] cmd = backLog.strDevComment.Split('`');
                     if (heroInfo.nLovePoint >= int.Parse(cmd[1]))
                     {
-                        i = int.Parse(cmd[2]);
+                        i = int.Parse(cmd[2]) - 1;
                     }
                     else
                     {
-                        i = int.Parse(cmd[3]);
+                        i = int.Parse(cmd[3]) - 1;
                     }
                 }
             }
