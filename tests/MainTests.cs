@@ -111,6 +111,17 @@ public class MainTests
 		Assert.Contains("[media scan] " + strFile, Game.Do("wait 0.2"));
 	}
 
+	// J11: a serial line naming two actors and one face shows the first and leaves out the second
+	[Fact]
+	public void J11_ALineWithMoreActorsThanFacesLeavesOutTheActorWithoutAFace()
+	{
+		VzStoryData.StoryItem item = new VzStoryData.StoryItem();
+		item.FromDataString("<A>2</A><B>1</B><C></C><D>1</D><E>0</E><F>1,0</F><G>서진</G><H>안녕.</H><I>1</I><J></J><K></K><L></L><M></M><N></N><O></O><P></P><Q></Q><R></R><S></S><T></T><U></U><V></V><W></W><X></X><Y></Y><Z></Z><AA></AA><AB></AB>");
+
+		Assert.Equal(new int[] { 1, -1 }, item.nVzActor);
+		Assert.Equal("안녕.", item.strTalk);
+	}
+
 	[Fact]
 	public void J12_AScenepackIsBoughtWithGoldAndRefusedWithoutCash()
 	{

@@ -501,7 +501,7 @@ public class VzStoryData {
 			for(int i=0; i<actorarray.Length; i++) {
 				nVzActor[i] = HString.ToAtoi(actorarray[i], -1);
 				if(VzStoryData.DEBUG_MODE && str.Length > 0 && nVzActor[i] < 0) Debug.Log("Mapping Error [" + nStoryGroupIndex + "] : VzActor => " + m_data[VzStoryData.XML_ACTOR_INDEX] + " [" + i + "] (Scene : " + nScene + ", Line : " + nLine + ")");
-				nFace[i] = HString.ToAtoi(facearray[i], -1);
+				nFace[i] = HString.ToAtoi(i < facearray.Length ? facearray[i] : string.Empty, -1);
 				if(VzStoryData.DEBUG_MODE && m_data[VzStoryData.XML_FACE_INDEX].Length > 0 && nFace[i] < 0) Debug.Log("Mapping Error [" + nStoryGroupIndex + "] : Face => " + m_data[VzStoryData.XML_FACE_INDEX] + " [" + i + "] (Scene : " + nScene + ", Line : " + nLine + ")");
 				if(nVzActor[i] >= 0 && nFace[i] < 0) {
 					nVzActor[i] = -1;
