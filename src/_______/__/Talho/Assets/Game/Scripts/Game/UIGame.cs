@@ -980,6 +980,7 @@ public class UIGame : HView
 
                     HintItem oItem = ResManager.shared().GetHintItem(gameData.nHeroIndex, heroInfo.nScene, m_curLineItem.nLineNum);
 					//힌트 보유 여부
+                    HintBtn.transform.GetChild(0).GetComponent<Button>().onClick.RemoveAllListeners();
                     if (oItem != null && !DataManager.shared().appData.user.HasItem(oItem.nResNo) && !DataManager.shared().appData.user.HasItem(50000 + heroInfo.nHeroNo))
                     {
                         HintBtn.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() =>
