@@ -57,6 +57,7 @@ public class PreviewActor : MonoBehaviour {
             item1sprite.sprite = null;
             body.sprite = null;
             face.sprite = null;
+            return;
         }
         
         if (a_face < 1)

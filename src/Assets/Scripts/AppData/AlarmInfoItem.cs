@@ -33,7 +33,7 @@ public class AlarmInfoItem : ResItem {
 	/// <param name="a_strData">데이터</param>
 	public void FromDataString(string a_strData) {
 		string[] strItemSets = a_strData.Split('`');
-		if(strItemSets.Length <= 0) {
+		if(strItemSets.Length < 6) {
 			return;
 		}
 		nResNo = HString.ToAtoi(strItemSets[0]);

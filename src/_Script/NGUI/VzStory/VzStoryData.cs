@@ -389,7 +389,7 @@ public class VzStoryData {
 		curItem.bPreDownloaded = true;
 		for(int i=0; i<curItem.nVzActor.Length; i++) {
 			int nVzActor = curItem.nVzActor[i];
-			if(nVzActor < 0 || nVzActor >= ACTOR.Length || ACTOR[nVzActor] == null) continue;
+			if(nVzActor < 0 || nVzActor >= 1000 + EXTRA.Length || (nVzActor < 1000 && (nVzActor >= ACTOR.Length || ACTOR[nVzActor] == null))) continue;
 			if(nVzActor >= 1000) {
 				int nExtraIndex = nVzActor-1000;
 				if(EXTRA[nExtraIndex] != null && !EXTRA[nExtraIndex].bPreLoaded) {

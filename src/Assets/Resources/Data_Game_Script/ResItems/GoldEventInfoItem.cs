@@ -22,7 +22,7 @@ public class GoldEventInfoItem : ResItem
 	public void FromDataString( string a_strData )
 	{
 		string[] strData = a_strData.Split('`');
-		if (strData.Length > 0)
+		if (strData.Length >= 7)
 		{
 			nResNo = HString.ToAtoi(strData[0], 0);
 			nEventNo = HString.ToAtoi(strData[1], 0);

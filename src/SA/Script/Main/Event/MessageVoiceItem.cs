@@ -57,9 +57,9 @@ public class MessageVoiceItem : MonoBehaviour
 			Voiceslider.value = 0;
 			ResManager.shared().PlayAudioClipVoice("voice_b630");
 			audio = SoundManager.current.Voice;
-			Debug.Log("audio.time : "+audio.clip.length);
-			if(audio != null)
+			if(audio != null && audio.clip != null)
 			{
+				Debug.Log("audio.time : "+audio.clip.length);
 				audio.Play();
 			}
 		}

@@ -733,7 +733,7 @@ public class UIGame : HView
 
         SoundManager.current.StopVoice();
 
-        if (effect != null) //젤러시 화면 흔들리기
+        if (effect != null && effect != clock) //젤러시 화면 흔들리기
         {
             Destroy(effect);
         }
@@ -2251,7 +2251,7 @@ public class UIGame : HView
             }
             effect.transform.localScale = new Vector3(1, 1, 1);
         }
-        else if (m_curLineItem.strDevComment.Contains("렌즈 플레어 효과"))
+        else if (m_curLineItem.strDevComment.Contains("알람시계"))
         {
             clock = effect;
             clock.transform.SetParent(GameObject.Find("UIGame(Clone)").transform);
