@@ -34,6 +34,13 @@ public class DataTests
 		Assert.False(user.bBannerOff);
 		Assert.True(user.HasItem(31002));
 		Assert.False(user.HasItem(31001));
+
+		// a reset forgets the account's items and events
+		Game.Start();
+		user.FromUserDataString("<rc>1</rc><usdt><uis>31002</uis><ues>7</ues></usdt>");
+		user.ResetData();
+		Assert.False(user.HasItem(31002));
+		Assert.False(user.HasEvent(7));
 	}
 
 	// J09 J15: a save keeps the hero whose route is being played
@@ -49,5 +56,11 @@ public class DataTests
 
 		Assert.Equal(3, loaded.nHeroIndex);
 		Assert.Equal(5, loaded.nSceneNo);
+
+		// an older save with fewer heroes: the missing ones start afresh
+		loaded.FromDataString("<idx>0</idx><hidx>1</hidx><scidx>2</scidx><heroitems><heroitem><nHeroNo>1</nHeroNo><nLovePoint>7</nLovePoint></heroitem></heroitems>");
+		loaded.AddLovePoint(4, 5);
+		Assert.Equal(7, loaded.GetLovePoint(0));
+		Assert.Equal(5, loaded.GetLovePoint(4));
 	}
 }

@@ -175,6 +175,8 @@ public class GameTests
 		Game.WaitForScreen("DialogText: \"…그래. 그럼 내일 아침 여섯 시에 보자.\"", 5f);
 		Assert.True(App.user.HasItem(52001));
 		Assert.Equal(800, App.user.nUserGold);
+		Game.Do("tap UIGame.ShowBacklog");
+		Assert.Contains("BackLogSelectItem(Clone)/GameObject/Message: \"…그래. 그럼 내일 아침 여섯 시에 보자.\"", NextUntilBacklog());
 	}
 
 	[Fact]
@@ -190,6 +192,10 @@ public class GameTests
 		Game.WaitForScreen("DialogText: \"한아름의 화려한 매력에 밀리고 말았다….\"", 5f);
 		Assert.False(DataManager.GetBool("RIVAL_2"));
 		Assert.DoesNotContain("RivalObj", Screen());
+		NextUntil("DialogText: \"다음엔 꼭… 더 예쁘게 차려입고 올 거야.\"");
+		Game.Do("tap UIGame.OnNextBtn");
+		Game.Do("wait 1");
+		Assert.DoesNotContain("내 파트너는 처음부터 너였어.", Screen());
 	}
 
 	[Fact]
@@ -203,6 +209,10 @@ public class GameTests
 		Click("StartBtn");
 		Game.WaitForScreen("DialogText: \"내 파트너는 처음부터 너였어.\"", 5f);
 		Assert.True(DataManager.GetBool("RIVAL_2"));
+		NextUntil("DialogText: \"근우의 마음은 과연….\"");
+		Game.Do("tap UIGame.ShowBacklog");
+		Assert.Contains("BackLogSelectItem(Clone)/GameObject/Message: \"그래. 억지로 시킬 생각은 없어.\"", NextUntilBacklog());
+		Click("BacklogPopup(Clone)/Button");
 		NextUntil("DialogText: \"…좋아해. 처음 본 그날부터.\"");
 		Game.WaitFor(() => App.user.HasItem(11002));
 		Assert.True(DataManager.GetBool("ILLUST_11002"));

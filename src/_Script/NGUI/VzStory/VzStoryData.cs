@@ -312,11 +312,13 @@ public class VzStoryData {
 			item.audioClip = a_item.audioClip;
 		}
 		if(DEBUG_MODE) Debug.Log("Cur Preload Resource Count = " + m_nPreDownloadCur + " / " + m_nPreDownloadCount);
-		if(m_bPreDownloadEnded) return;
-		if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
-			m_nPreDownloadCount = 0;
-			m_bPreDownloadEnded = true;
-			OnPreDownloadEnd();
+		lock(this) {
+			if(m_bPreDownloadEnded) return;
+			if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
+				m_nPreDownloadCount = 0;
+				m_bPreDownloadEnded = true;
+				OnPreDownloadEnd();
+			}
 		}
 	}
 
@@ -327,11 +329,13 @@ public class VzStoryData {
 			sprite.spriteData = a_sprite.sprite;
 		}
 		if(DEBUG_MODE) Debug.Log("Cur Preload Resource Count = " + m_nPreDownloadCur + " / " + m_nPreDownloadCount);
-		if(m_bPreDownloadEnded) return;
-		if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
-			m_nPreDownloadCount = 0;
-			m_bPreDownloadEnded = true;
-			OnPreDownloadEnd();
+		lock(this) {
+			if(m_bPreDownloadEnded) return;
+			if(m_nPreDownloadCount > 0 && m_nPreDownloadCur >= m_nPreDownloadCount) {
+				m_nPreDownloadCount = 0;
+				m_bPreDownloadEnded = true;
+				OnPreDownloadEnd();
+			}
 		}
 	}
 
@@ -362,6 +366,13 @@ public class VzStoryData {
 			}
 		}
 		if(DEBUG_MODE) Debug.Log("Pre Download Resource Count = " + m_nPreDownloadCount);
+		lock(this) {
+			if(!m_bPreDownloadEnded && m_nPreDownloadCur >= m_nPreDownloadCount) {
+				m_nPreDownloadCount = 0;
+				m_bPreDownloadEnded = true;
+				OnPreDownloadEnd();
+			}
+		}
 	}
 
 	void OnPreDownloadEnd() {
@@ -378,7 +389,7 @@ public class VzStoryData {
 		curItem.bPreDownloaded = true;
 		for(int i=0; i<curItem.nVzActor.Length; i++) {
 			int nVzActor = curItem.nVzActor[i];
-			if(nVzActor < 0 || nVzActor >= ACTOR.Length || ACTOR[nVzActor] == null) continue;
+			if(nVzActor < 0 || nVzActor >= 1000 + EXTRA.Length || (nVzActor < 1000 && (nVzActor >= ACTOR.Length || ACTOR[nVzActor] == null))) continue;
 			if(nVzActor >= 1000) {
 				int nExtraIndex = nVzActor-1000;
 				if(EXTRA[nExtraIndex] != null && !EXTRA[nExtraIndex].bPreLoaded) {
@@ -490,7 +501,7 @@ public class VzStoryData {
 			for(int i=0; i<actorarray.Length; i++) {
 				nVzActor[i] = HString.ToAtoi(actorarray[i], -1);
 				if(VzStoryData.DEBUG_MODE && str.Length > 0 && nVzActor[i] < 0) Debug.Log("Mapping Error [" + nStoryGroupIndex + "] : VzActor => " + m_data[VzStoryData.XML_ACTOR_INDEX] + " [" + i + "] (Scene : " + nScene + ", Line : " + nLine + ")");
-				nFace[i] = HString.ToAtoi(facearray[i], -1);
+				nFace[i] = HString.ToAtoi(i < facearray.Length ? facearray[i] : string.Empty, -1);
 				if(VzStoryData.DEBUG_MODE && m_data[VzStoryData.XML_FACE_INDEX].Length > 0 && nFace[i] < 0) Debug.Log("Mapping Error [" + nStoryGroupIndex + "] : Face => " + m_data[VzStoryData.XML_FACE_INDEX] + " [" + i + "] (Scene : " + nScene + ", Line : " + nLine + ")");
 				if(nVzActor[i] >= 0 && nFace[i] < 0) {
 					nVzActor[i] = -1;

@@ -733,7 +733,7 @@ public class UIGame : HView
 
         SoundManager.current.StopVoice();
 
-        if (effect != null) //젤러시 화면 흔들리기
+        if (effect != null && effect != clock) //젤러시 화면 흔들리기
         {
             Destroy(effect);
         }
@@ -980,6 +980,7 @@ public class UIGame : HView
 
                     HintItem oItem = ResManager.shared().GetHintItem(gameData.nHeroIndex, heroInfo.nScene, m_curLineItem.nLineNum);
 					//힌트 보유 여부
+                    HintBtn.transform.GetChild(0).GetComponent<Button>().onClick.RemoveAllListeners();
                     if (oItem != null && !DataManager.shared().appData.user.HasItem(oItem.nResNo) && !DataManager.shared().appData.user.HasItem(50000 + heroInfo.nHeroNo))
                     {
                         HintBtn.transform.GetChild(0).GetComponent<Button>().onClick.AddListener(() =>
@@ -1838,8 +1839,8 @@ public class UIGame : HView
             {
                 SetSkip();
             }
-            ShowDialog(m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
             isSelestNums.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
+            ShowDialog(m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
         }
     }
 
@@ -2109,6 +2110,7 @@ public class UIGame : HView
         rivalObj.transform.FindChild("CheckBtn").GetComponent<Button>().onClick.RemoveAllListeners();
 
         string[] rivalInfo = m_curLineItem.strSelect[0].Split('`');
+        StorydataItem rivalLineItem = m_curLineItem;
 
         if(m_curLineItem.nSelectPoint[0] != 999)
         {
@@ -2120,7 +2122,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[1] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
@@ -2135,7 +2137,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[0] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
@@ -2157,7 +2159,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[1]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[0] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[0] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
@@ -2172,7 +2174,7 @@ public class UIGame : HView
                 isTyping = 0;
                 ShowDialog(m_curLineItem.nSelectGotoLine[0]);
 
-                StorydataItem temp = (StorydataItem)m_curScene.Get(m_curLineItem.nSelectGotoLine[1] - 1);
+                StorydataItem temp = (StorydataItem)m_curScene.Get(rivalLineItem.nSelectGotoLine[1] - 1);
                 if (temp != null)
                 {
                     temp.nNextDialog = 999;
@@ -2249,7 +2251,7 @@ public class UIGame : HView
             }
             effect.transform.localScale = new Vector3(1, 1, 1);
         }
-        else if (m_curLineItem.strDevComment.Contains("렌즈 플레어 효과"))
+        else if (m_curLineItem.strDevComment.Contains("알람시계"))
         {
             clock = effect;
             clock.transform.SetParent(GameObject.Find("UIGame(Clone)").transform);
@@ -2489,9 +2491,9 @@ public class UIGame : HView
                 }
                 else if (m_curLineItem.strDevComment != "연출11" && m_curLineItem.strDevComment != string.Empty)
                 {
-                    if (m_curLineItem.strDevComment.Contains("커플룩"))
+                    if (backLog.strDevComment.Contains("커플룩"))
                     {
-                        string[] cmd = m_curLineItem.strDevComment.Split('`');
+                        string[] cmd = backLog.strDevComment.Split('`');
                         Debug.Log("DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)) : " + DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)));
 
                         if (DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)))
@@ -2504,9 +2506,9 @@ public class UIGame : HView
                         }
 
                     }
-                    else if (m_curLineItem.strDevComment.Contains("테스트"))
+                    else if (backLog.strDevComment.Contains("테스트"))
                     {
-                        string[] cmd = m_curLineItem.strDevComment.Split('`');
+                        string[] cmd = backLog.strDevComment.Split('`');
                         if (gameData.GetAtrractionPoint(true) >= int.Parse(cmd[1]))
                         {
                             i = int.Parse(cmd[2]);
@@ -2516,9 +2518,9 @@ public class UIGame : HView
                             i = int.Parse(cmd[3]);
                         }
                     }
-                    else if (m_curLineItem.strDevComment.Contains("엔딩"))
+                    else if (backLog.strDevComment.Contains("엔딩"))
                     {
-                        string[] cmd = m_curLineItem.strDevComment.Split('`');
+                        string[] cmd = backLog.strDevComment.Split('`');
                         if (heroInfo.nLovePoint >= int.Parse(cmd[1]))
                         {
                             i = int.Parse(cmd[2]);
@@ -2598,45 +2600,45 @@ public class UIGame : HView
                 i = backLog.nNextDialog - 1;
             }
 
-            if (m_curLineItem.strDevComment != string.Empty)
+            if (backLog.strDevComment != string.Empty)
             {
-                if (m_curLineItem.strDevComment.Contains("커플룩"))
+                if (backLog.strDevComment.Contains("커플룩"))
                 {
-                    string[] cmd = m_curLineItem.strDevComment.Split('`');
+                    string[] cmd = backLog.strDevComment.Split('`');
                     Debug.Log("DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)) : " + DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)));
 
                     if (DataManager.shared().appData.user.HasItem(31000 + (heroInfo.nHeroNo)))
                     {
-                        i = int.Parse(cmd[2]);
+                        i = int.Parse(cmd[2]) - 1;
                     }
                     else
                     {
-                        i = int.Parse(cmd[3]);
+                        i = int.Parse(cmd[3]) - 1;
                     }
 
                 }
-                else if (m_curLineItem.strDevComment.Contains("테스트"))
+                else if (backLog.strDevComment.Contains("테스트"))
                 {
-                    string[] cmd = m_curLineItem.strDevComment.Split('`');
+                    string[] cmd = backLog.strDevComment.Split('`');
                     if (gameData.GetAtrractionPoint(true) >= int.Parse(cmd[1]))
                     {
-                        i = int.Parse(cmd[2]);
+                        i = int.Parse(cmd[2]) - 1;
                     }
                     else
                     {
-                        i = int.Parse(cmd[3]);
+                        i = int.Parse(cmd[3]) - 1;
                     }
                 }
-                else if (m_curLineItem.strDevComment.Contains("엔딩"))
+                else if (backLog.strDevComment.Contains("엔딩"))
                 {
-                    string[] cmd = m_curLineItem.strDevComment.Split('`');
+                    string[] cmd = backLog.strDevComment.Split('`');
                     if (heroInfo.nLovePoint >= int.Parse(cmd[1]))
                     {
-                        i = int.Parse(cmd[2]);
+                        i = int.Parse(cmd[2]) - 1;
                     }
                     else
                     {
-                        i = int.Parse(cmd[3]);
+                        i = int.Parse(cmd[3]) - 1;
                     }
                 }
             }
