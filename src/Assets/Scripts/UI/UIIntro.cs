@@ -83,6 +83,11 @@ public class UIIntro : HView
 
 	void OnCheckPreloadFiles()
 	{
+		if (m_fNextTimerDelay <= 0f)
+		{
+			return;
+		}
+
 		if (m_appData.resManager.GetPreparingCacheCount() > 0 || m_bIntroVoiceEnd == false)
 		{
             HProcManager.RunOnMainThread(OnCheckPreloadFiles, 0.5f);
@@ -92,6 +97,7 @@ public class UIIntro : HView
 		
 		SuperView.current.HidePopupLoading();
 		
+		m_fNextTimerDelay = 0f;
 		m_aniAlpha.AlphaAnimation(1.0f, 1.0f, 0.0f, 1.0f, 1.0f, OnFadeOutEnd);
 	}
 
