@@ -72,6 +72,7 @@ public class UISubStoryPopup : HView
 
 	public void SetItemList()
 	{
+		bool bFirst = subStoryItems == null;	// 버튼의 첫 자식은 처음 한 번만 지운다
 		subStoryItems = new List<SubStoryInfoItem>();
 		for (int i = 0; i < ResManager.shared().SubStoryInfoItems.Length; i++)
 		{
@@ -91,7 +92,7 @@ public class UISubStoryPopup : HView
 						SubStoryBtns[i].interactable = false;
 					}
 				}
-				Destroy(SubStoryBtns[i].transform.GetChild(0).gameObject);
+				if (bFirst) Destroy(SubStoryBtns[i].transform.GetChild(0).gameObject);
 			}
 			else
 			{
@@ -105,7 +106,7 @@ public class UISubStoryPopup : HView
 					SubStoryBtns[i].image.sprite = SubStorySprites[i + SubStoryBtns.Length];
 					SubStoryBtns[i].interactable = false;
 				}
-				Destroy(SubStoryBtns[i].transform.GetChild(0).gameObject);
+				if (bFirst) Destroy(SubStoryBtns[i].transform.GetChild(0).gameObject);
 			}
 		}
 	}
