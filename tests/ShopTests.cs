@@ -289,6 +289,13 @@ public class ShopTests
 		Game.WaitForScreen("이벤트 보상으로 100 골드를 받았어요!", 10f);
 		Assert.Equal(nGold + 100, Gold());
 		Game.Do("tap UIPopupAlert.OnBtnOK");
+		// a res-info without the link event: the link says the event is not on
+		foreach (GoldEventInfoItem item in ResManager.shared().GoldEventInfoItems)
+			if (item.nResNo == 10000)
+				item.nResNo = 0;
+		Game.Do("click BtnKakaoLink");
+		Game.WaitForScreen("지금은 진행 중인 이벤트가 아니에요.", 3f);
+		Game.Do("tap UIPopupAlert.OnBtnOK");
 
 		Game.Do("click BtnQuit");
 		Game.Do("wait 0.2");

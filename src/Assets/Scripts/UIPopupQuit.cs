@@ -39,6 +39,12 @@ public class UIPopupQuit : HPopup {
 	{
 		GoldEventInfoItem goldEvent = ResManager.shared().GetGoldEventItem(KAKAO_LINK_EVENT_RES_ID);
 
+		if (goldEvent == null)
+		{
+			SuperView.current.PushPopupAlert(Language.GetString("EVENT_NOT_ACTIVE_MESSAGE"), null);
+			return;
+		}
+
 		NativeManager.CallKakaoLink(goldEvent.strExtra);
 
 		// 이벤트 보상
