@@ -78,7 +78,8 @@ public class LobbyTests
 		Assert.Matches("BaloonText: \"(오늘도 와 줬구나!|보고 싶었어.*|새 이야기가 기다리고 있어!)\"", strScreen);
 		Assert.False(UILobby.current.MissionIcon.activeSelf);
 
-		Game.Do("click CloseBalloonBtn");
+		// the lobby updates again with the mission icon hidden
+		Assert.DoesNotContain("error:", Game.Do("click CloseBalloonBtn"));
 		Assert.DoesNotContain("BaloonText", Game.Do("look"));
 		Assert.Contains("GiftNum: \"" + App.user.nUserGiftCount + "\"", Game.Do("look"));
 		Assert.True(App.user.nUserGiftCount > 0);

@@ -191,11 +191,17 @@ namespace UnityEngine
 
 		public T GetComponentInChildren<T>()
 		{
+			return GetComponentInChildren<T>(false);
+		}
+
+		// an inactive object answers nothing unless includeInactive (so no placeholder is made on it)
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
 			List<T> lt = new List<T>();
-			EngineHost.Collect<T>(this, false, true, lt);
+			EngineHost.Collect<T>(this, includeInactive, true, lt);
 			if (lt.Count > 0)
 				return lt[0];
-			if (EngineHost.IsEngineComponent(typeof(T)))
+			if (EngineHost.IsEngineComponent(typeof(T)) && (includeInactive || m_bActiveSelf))
 				return (T)(object)AddComponent(typeof(T));
 			return default(T);
 		}
@@ -269,6 +275,11 @@ namespace UnityEngine
 		public T GetComponentInChildren<T>()
 		{
 			return m_gameObject.GetComponentInChildren<T>();
+		}
+
+		public T GetComponentInChildren<T>(bool includeInactive)
+		{
+			return m_gameObject.GetComponentInChildren<T>(includeInactive);
 		}
 
 		public T[] GetComponentsInChildren<T>()
