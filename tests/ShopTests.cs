@@ -265,6 +265,12 @@ public class ShopTests
 		Game.WaitForScreen("m_textGold", 30f);
 		Game.Do("wait 1.5");
 		Assert.Contains("popups: \n", Game.Do("look"));
+
+		// "not today" on this day of the month a year ago: the ad shows again
+		DataManager.SetString("FAD_TIME", DateTime.Now.AddYears(-1).ToString());
+		Game.Start(strDir);
+		Game.WaitForScreen("m_textGold", 30f);
+		Game.WaitForScreen("popups: UIFADManager", 3f);
 	}
 
 	// J57: the back key at the root opens the quit-ad popup; the quit popup's Kakao link pays its event,

@@ -93,7 +93,7 @@ public class UILobby : HView {
             {
                 DataManager.SetString("FAD_TIME", DateTime.Now.ToString());
             }
-            else if (DateTime.Parse(DataManager.GetString("FAD_TIME", string.Empty)).Day != DateTime.Now.Day)
+            else if (DateTime.Parse(DataManager.GetString("FAD_TIME", string.Empty)).Date != DateTime.Now.Date)
             {
                 DataManager.SetBool("FAD_OFF", false);
             }

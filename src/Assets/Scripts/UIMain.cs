@@ -105,7 +105,7 @@ public class UIMain : HView {
             {
                 DataManager.SetString("FAD_TIME", System.DateTime.Now.ToString());
             }
-            else if (System.DateTime.Parse(DataManager.GetString("FAD_TIME", string.Empty)).Day != System.DateTime.Now.Day)
+            else if (System.DateTime.Parse(DataManager.GetString("FAD_TIME", string.Empty)).Date != System.DateTime.Now.Date)
             {
                 DataManager.SetBool("FAD_OFF", false);
             }

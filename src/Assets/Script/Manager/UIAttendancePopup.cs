@@ -140,7 +140,7 @@ public class UIAttendancePopup : HPopup
         {
             DataManager.SetString("FAD_TIME", DateTime.Now.ToString());
         }// 저장해담에 저장된 시간을 가져왔는데 일치하지 않으면 FAD_OFF를 초기화하여 다시 광고가 뜨도록한다.
-        else if (DateTime.Parse(DataManager.GetString("FAD_TIME", string.Empty)).Day != DateTime.Now.Day)
+        else if (DateTime.Parse(DataManager.GetString("FAD_TIME", string.Empty)).Date != DateTime.Now.Date)
         {
             DataManager.SetBool("FAD_OFF", false);
         }
