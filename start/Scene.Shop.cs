@@ -46,7 +46,7 @@ public static partial class Scene
 		GameObject objSystem = new GameObject("Particle");
 		objSystem.transform.SetParent(objParticle.transform);
 		objSystem.AddComponent<ParticleSystem>();
-		objSystem.AddComponent<Renderer>();
+		objSystem.AddComponent<ParticleSystemRenderer>();
 		objParticle.AddComponent<Destroy>().time = 1f;
 		a_superView.m_objTouchParticle = objParticle;
 		GameObject objParent = new GameObject("TouchParticles");

@@ -101,6 +101,10 @@ namespace UnityEngine
 	{
 	}
 
+	public sealed class ParticleSystemRenderer : Renderer
+	{
+	}
+
 	public class Material : Object
 	{
 		internal System.Collections.Generic.Dictionary<string, Color> m_dicColors = new System.Collections.Generic.Dictionary<string, Color>();
