@@ -265,6 +265,12 @@ public class ShopTests
 		Game.WaitForScreen("m_textGold", 30f);
 		Game.Do("wait 1.5");
 		Assert.Contains("popups: \n", Game.Do("look"));
+
+		// "not today" on this day of the month a year ago: the ad shows again
+		DataManager.SetString("FAD_TIME", DateTime.Now.AddYears(-1).ToString());
+		Game.Start(strDir);
+		Game.WaitForScreen("m_textGold", 30f);
+		Game.WaitForScreen("popups: UIFADManager", 3f);
 	}
 
 	// J57: the back key at the root opens the quit-ad popup; the quit popup's Kakao link pays its event,
@@ -288,6 +294,13 @@ public class ShopTests
 		Assert.Contains("[kakao link] <text>마법학교에서 같이 설레 볼래?", Game.Do("click BtnKakaoLink") + Game.Do("wait 0.2"));
 		Game.WaitForScreen("이벤트 보상으로 100 골드를 받았어요!", 10f);
 		Assert.Equal(nGold + 100, Gold());
+		Game.Do("tap UIPopupAlert.OnBtnOK");
+		// a res-info without the link event: the link says the event is not on
+		foreach (GoldEventInfoItem item in ResManager.shared().GoldEventInfoItems)
+			if (item.nResNo == 10000)
+				item.nResNo = 0;
+		Game.Do("click BtnKakaoLink");
+		Game.WaitForScreen("지금은 진행 중인 이벤트가 아니에요.", 3f);
 		Game.Do("tap UIPopupAlert.OnBtnOK");
 
 		Game.Do("click BtnQuit");
