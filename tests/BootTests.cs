@@ -26,6 +26,24 @@ public class BootTests
 		Game.WaitFor(() => DataManager.GetString("PUSH_KEY_NEW", string.Empty) == "test-push-key");
 	}
 
+	// J07: a bundle whose download fails leaves the other bundles' assets loadable
+	[Fact]
+	public void FailedBundleDownloadKeepsTheOtherBundlesLoadable()
+	{
+		Game.Server.SetFailingBundle("sound");
+		try
+		{
+			Game.ToMain();
+		}
+		finally
+		{
+			Game.Server.SetFailingBundle(null);
+		}
+
+		Assert.Contains("views: UIMain", Game.Do("look"));
+		Assert.NotNull(ResManager.shared().LoadText("p-1"));
+	}
+
 	// J03: a returning user is logged in again by itself
 	[Fact]
 	public void ReturningUserLogsInByItself()

@@ -2539,7 +2539,10 @@ public class ResManager : MonoBehaviour {
 			yield return wwwAssetBundle;
 			
 			AssetBundle bundle = wwwAssetBundle.assetBundle;
-			assetbundleItems.Add(bundle);
+			if (bundle != null)
+			{
+				assetbundleItems.Add(bundle);
+			}
 			m_nAssetBundleDownloadedCount++;
 			wwwAssetBundle.Dispose();
 		}
