@@ -723,7 +723,7 @@ public class ResManager : MonoBehaviour {
 			item = (LoadSpriteItem)OnDownloadLoadItem(item);
 
 			Texture2D image = new Texture2D(2, 2, TextureFormat.RGBA32, false);
-			if (image.LoadImage(item.bytes))
+			if (item.bytes != null && image.LoadImage(item.bytes))
 			{
 				image.wrapMode = TextureWrapMode.Clamp;
 				item.sprite = Sprite.Create(image, new Rect(0, 0, image.width, image.height), new Vector2(0.5f, 0.5f));
@@ -1480,8 +1480,7 @@ public class ResManager : MonoBehaviour {
 			item = (LoadAudioClipItem)OnDownloadLoadItem(item);
 
 			byte[] data = item.bytes;
-			item.strResourceName = item.strResourceName.Substring(item.strResourceName.LastIndexOf('/') + 1);
-			AddCustomWebServerSendItem(item.strResourceName, data, true);
+			AddCustomWebServerSendItem(item.strResourceName.Substring(item.strResourceName.LastIndexOf('/') + 1), data, true);
 		}
 
 		HProcManager.RunOnMainThread(OnLoadAudioClipOnMainThread, item);
@@ -1515,7 +1514,10 @@ public class ResManager : MonoBehaviour {
 		item.bytes = a_bytes;
 		item.bRemoveAfterUse = a_bRemoveAfterUse;
 
-		m_ltCustomWebServerSendItems.Add(item);
+		lock (m_ltCustomWebServerSendItems)
+		{
+			m_ltCustomWebServerSendItems.Add(item);
+		}
 	}
 
 	private void OnCustomWebServerListener(IAsyncResult result)
@@ -1542,12 +1544,15 @@ public class ResManager : MonoBehaviour {
 			String[] pair = (pairStrings[i].Split('='));
 			if (pair[0].CompareTo("name") == 0 && pair.Length == 2 && pair[1].Length > 0)
 			{
-				for (int j = 0; j < m_ltCustomWebServerSendItems.Count; j++)
+				lock (m_ltCustomWebServerSendItems)
 				{
-					if (m_ltCustomWebServerSendItems[j].strName.CompareTo(pair[1]) == 0)
+					for (int j = 0; j < m_ltCustomWebServerSendItems.Count; j++)
 					{
-						sendItem = m_ltCustomWebServerSendItems[j];
-						break;
+						if (m_ltCustomWebServerSendItems[j].strName.CompareTo(pair[1]) == 0)
+						{
+							sendItem = m_ltCustomWebServerSendItems[j];
+							break;
+						}
 					}
 				}
 
@@ -1564,7 +1569,10 @@ public class ResManager : MonoBehaviour {
 			buffer = sendItem.bytes;
 			if (sendItem.bRemoveAfterUse)
 			{
-				m_ltCustomWebServerSendItems.Remove(sendItem);
+				lock (m_ltCustomWebServerSendItems)
+				{
+					m_ltCustomWebServerSendItems.Remove(sendItem);
+				}
 			}
 		}
 		else
@@ -1602,7 +1610,7 @@ public class ResManager : MonoBehaviour {
 	private IEnumerator OnLoadAudioClipOnCoroutine(LoadAudioClipItem a_item)
 	{
 		WWWForm formWWW = new WWWForm();
-		formWWW.AddField("name", a_item.strResourceName);
+		formWWW.AddField("name", a_item.strResourceName.Substring(a_item.strResourceName.LastIndexOf('/') + 1));
 		WWW www = new WWW(m_strLocalUrl, formWWW);
 		
 		yield return www;
