@@ -246,6 +246,7 @@ public class HDownloadManager : MonoBehaviour
 					HDownloadManager.DownloadFileInThread( fileItem );
 				}
 
+				lock( shared().m_objLock )
 				{
 					shared().m_ltFileDownloadingList.Insert( 0, fileItem );
 				}
@@ -285,8 +286,12 @@ public class HDownloadManager : MonoBehaviour
 
 		try
 		{
-			HFileItem		fileItem = this.m_ltFileDownloadingList[ 0 ];
-			this.m_ltFileDownloadingList.Remove( fileItem );
+			HFileItem		fileItem = null;
+			lock( m_objLock )
+			{
+				fileItem = this.m_ltFileDownloadingList[ 0 ];
+				this.m_ltFileDownloadingList.Remove( fileItem );
+			}
 
 			if( fileItem != null )
 			{
@@ -437,8 +442,11 @@ public class HDownloadManager : MonoBehaviour
 			string		strDownloadURL	= a_item.strDownloadURL;
 			try
 			{
-				WebClient	wc			= new WebClient();
-				byte[]		byteData	= wc.DownloadData( a_item.strDownloadURL );
+				byte[]		byteData	= null;
+				using( WebClient wc = new WebClient() )
+				{
+					byteData	= wc.DownloadData( a_item.strDownloadURL );
+				}
 
 				if( byteData == null )
 				{
@@ -558,15 +566,15 @@ public class HDownloadManager : MonoBehaviour
 
 			if( a_item.strCacheURI.Length > 0 )
 			{
-				a_item.strDownloadURL		= "file:///" + a_item.strCacheURI;
+				strDownloadURL		= "file:///" + a_item.strCacheURI;
 
 				if( HDownloadManager.DEBUG_MODE )
 				{
-					UnityEngine.Debug.Log( "file cache used => " + a_item.strDownloadURL );
+					UnityEngine.Debug.Log( "file cache used => " + strDownloadURL );
 				}
 			}
 
-			WWW	www	= new WWW( a_item.strDownloadURL );
+			WWW	www	= new WWW( strDownloadURL );
 			www.threadPriority	= UnityEngine.ThreadPriority.BelowNormal;
 			yield return www;
 
@@ -586,7 +594,7 @@ public class HDownloadManager : MonoBehaviour
 				{
 					a_item.bytes		= www.bytes;
 
-					if( www.texture != null )
+					if( a_item.nFileType == HFileItem.FILE_TYPE_IMAGE && www.texture != null )
 					{
 						a_item.texture	= www.texture;
 					}
@@ -924,6 +932,7 @@ public class HDownloadManager : MonoBehaviour
 
 		if( a_item.bReloadFile == false )
 		{
+			lock( HDownloadManager.shared().m_objLock )
 			{
 				for( int n = 0; n < HDownloadManager.shared().m_ltFileDownloadingList.Count; n++ )
 				{
@@ -965,7 +974,7 @@ public class HDownloadManager : MonoBehaviour
 			}
 		}
 
-		HProcManager.RunInThread( HDownloadManager.m_instance.OnProcFileDownloadInThread, a_item, 0f, 0, "HDownloadManager.OnProcFileDownloadInThread", PROC_THREAD_INDEX );
+		HProcManager.RunInThread( HDownloadManager.shared().OnProcFileDownloadInThread, a_item, 0f, 0, "HDownloadManager.OnProcFileDownloadInThread", PROC_THREAD_INDEX );
 	}
 
 	#endregion download file from URL ---------------------------
@@ -980,8 +989,9 @@ public class HDownloadManager : MonoBehaviour
 
 	public	static string		UrlToFilename( string a_strURL, int a_nFileVersion )
 	{
-		int		nLastIndex	= a_strURL.LastIndexOf( '.' );
-		string	strExt		= a_strURL.Substring( nLastIndex, a_strURL.Length - nLastIndex );
+		string	strPath		= a_strURL.Split( '?' )[ 0 ];
+		int		nLastIndex	= strPath.LastIndexOf( '.' );
+		string	strExt		= nLastIndex > strPath.LastIndexOf( '/' ) ? strPath.Substring( nLastIndex, strPath.Length - nLastIndex ) : string.Empty;
 
 		string	strFileName		= HUtil.MD5( a_strURL + HString.ToItoa( a_nFileVersion ) );
 		strFileName	+= strExt;
@@ -1127,7 +1137,7 @@ public class HDownloadManager : MonoBehaviour
 
 	public static byte[] LoadFileFromHomeDir( string a_strFileName, string a_strDirNameInAsset = ".Download" )
 	{
-		if( a_strFileName == null || a_strFileName.Length < 7 )
+		if( a_strFileName == null || a_strFileName.Length < 1 )
 		{
 			return null;
 		}
@@ -1203,7 +1213,7 @@ public class HDownloadManager : MonoBehaviour
 
 	public static byte[] LoadFileFromStorage( string a_strFileName, string a_strDirPath )
 	{
-		if( a_strFileName == null || a_strFileName.Length < 7 )
+		if( a_strFileName == null || a_strFileName.Length < 1 )
 		{
 			return null;
 		}
