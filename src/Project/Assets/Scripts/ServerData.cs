@@ -132,6 +132,8 @@ public class ServerData
 			catch (System.Exception ex)
 			{
 				Debug.Log(ex.ToString());
+				if (m_cbInitRenleto != null)
+					m_cbInitRenleto(false);
 			}
 		}
 	}
@@ -182,6 +184,8 @@ public class ServerData
 		catch (Exception ex)
 		{
 			Debug.Log(ex.ToString());
+			if (m_cbInitRenleto != null)
+				m_cbInitRenleto(false);
 		}
 	}
 	
@@ -288,6 +292,8 @@ public class ServerData
 			catch (System.Exception ex)
 			{
 				Debug.Log(ex.ToString());
+				if (m_cbAppLaunch != null)
+					m_cbAppLaunch(false);
 			}
 		}
 	}
@@ -366,6 +372,8 @@ public class ServerData
 		catch (Exception ex)
 		{
 			Debug.Log(ex.ToString());
+			if (m_cbAppLaunch != null)
+				m_cbAppLaunch(false);
 		}
 	}
 	
