@@ -44,6 +44,18 @@ public class BootTests
 		Assert.NotNull(ResManager.shared().LoadText("p-1"));
 	}
 
+	// J08: an interstitial turned on after the ads were set up without it is shown
+	[Fact]
+	public void InterstitialTurnedOnLaterIsShown()
+	{
+		Game.Start();
+		Game.WaitFor(() => AdManager.current != null);
+		AdManager.current.InitAds(false, false, string.Empty, "ca-app-pub-3940256099942544/1033173712");
+		AdManager.current.SetFadOn(true);
+
+		Assert.Contains("[interstitial] shown", Game.Do("tap AdManager.ShowFad"));
+	}
+
 	// J03: a returning user is logged in again by itself
 	[Fact]
 	public void ReturningUserLogsInByItself()

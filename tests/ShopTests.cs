@@ -95,6 +95,28 @@ public class ShopTests
 		Assert.Equal(nGold + 250, Gold());
 	}
 
+	// J47: a movie that fails to load ends the wait with a message
+	[Fact]
+	public void MovieAdThatFailsToLoadEndsTheWait()
+	{
+		Game.ToMain();
+		GoogleMobileAds.Api.RewardBasedVideoAd.Instance.SetNoFill(true);
+		try
+		{
+			Game.Do("tap UIMain.OnChargeGoldBtn");
+			DoUntil("tap UIBuyGoldPopup.OnBtnMovieAd", "영상 시청 보상으로 50 골드를 받았어요!");
+			Game.Do("tap UIPopupAlert.OnBtnOK");
+			string strOut = Game.Do("tap UIBuyGoldPopup.OnBtnMovieAd") + Game.Do("wait 0.5");
+
+			Assert.Contains("지금은 볼 수 있는 영상이 없어요.", strOut);
+			Assert.DoesNotContain("UIPopupLoading", Game.Do("look"));
+		}
+		finally
+		{
+			GoogleMobileAds.Api.RewardBasedVideoAd.Instance.SetNoFill(false);
+		}
+	}
+
 	// J48: an offer wall opens behind the loading popup and comes back (the device's resume) with nothing earned
 	[Fact]
 	public void FreeChargeOfferWallReturnsWithoutGold()

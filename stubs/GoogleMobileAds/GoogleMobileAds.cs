@@ -1,4 +1,4 @@
-// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): ads load and show at once; events are raised in the calling thread (a banner's load ends in the next frame).
+// Stand-in for the Google Mobile Ads SDK (GoogleMobileAds.Api): ads load and show at once; events are raised in the calling thread (a banner's load ends in the next frame, as does a rewarded video's failed load when a test sets no fill).
 using System;
 
 namespace GoogleMobileAds.Api
@@ -94,6 +94,7 @@ namespace GoogleMobileAds.Api
 	{
 		public event EventHandler<EventArgs> OnAdLoaded;
 		public event EventHandler<EventArgs> OnAdClosed;
+		private bool m_bLoaded = false;
 
 		public InterstitialAd(string adUnitId)
 		{
@@ -101,8 +102,23 @@ namespace GoogleMobileAds.Api
 
 		public void LoadAd(AdRequest request)
 		{
+			m_bLoaded = true;
 			if (OnAdLoaded != null)
 				OnAdLoaded(this, EventArgs.Empty);
+		}
+
+		public bool IsLoaded()
+		{
+			return m_bLoaded;
+		}
+
+		// 보여 주고 바로 닫힌 것으로
+		public void Show()
+		{
+			m_bLoaded = false;
+			UnityEngine.EngineHost.Print("[interstitial] shown");
+			if (OnAdClosed != null)
+				OnAdClosed(this, EventArgs.Empty);
 		}
 	}
 
@@ -121,8 +137,26 @@ namespace GoogleMobileAds.Api
 
 		public static RewardBasedVideoAd Instance { get { return s_instance; } }
 
+		private bool m_bNoFill = false;
+
+		// 테스트 전용: 채울 광고가 없다 (로드가 SDK 처럼 다음 프레임에 실패한다)
+		public void SetNoFill(bool a_bNoFill)
+		{
+			m_bNoFill = a_bNoFill;
+			m_bLoaded = false;
+		}
+
 		public void LoadAd(AdRequest request, string adUnitId)
 		{
+			if (m_bNoFill)
+			{
+				UnityEngine.EngineHost.Post(delegate
+				{
+					if (OnAdFailedToLoad != null)
+						OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No fill" });
+				});
+				return;
+			}
 			m_bLoaded = true;
 			if (OnAdLoaded != null)
 				OnAdLoaded(this, EventArgs.Empty);

@@ -79,6 +79,7 @@ public class AdManager : MonoBehaviour
             adRequestInterstitialAd = builder.Build();
             interstitialAd = new InterstitialAd(m_strFadAdid);
             interstitialAd.OnAdClosed += OnFadCloseCB;
+            interstitialAd.LoadAd(adRequestInterstitialAd);
         }
     }
 
@@ -143,7 +144,18 @@ public class AdManager : MonoBehaviour
         {
             return;
         }
-        interstitialAd.LoadAd(adRequestInterstitialAd);
+        if (interstitialAd == null)
+        {
+            InitAds(m_bUseBanner, m_bUseFad, m_strBannerAdid, m_strFadAdid);
+        }
+        if (interstitialAd.IsLoaded())
+        {
+            interstitialAd.Show();
+        }
+        else
+        {
+            interstitialAd.LoadAd(adRequestInterstitialAd);
+        }
     }
 
     private void OnFadCloseCB(object sender, System.EventArgs args)
@@ -172,6 +184,15 @@ public class AdManager : MonoBehaviour
         };
         RewardBasedVideoAd.Instance.OnAdFailedToLoad += (object sender, AdFailedToLoadEventArgs args) =>
         {
+            if (m_bPlayAfterLoadAdmobVideoAd)
+            {
+                m_bPlayAfterLoadAdmobVideoAd = false;
+                if (MovieAdCallback != null)
+                {
+                    MovieAdCallback(-1);
+                }
+                MovieAdCallback = null;
+            }
         };
         RewardBasedVideoAd.Instance.OnAdOpening += (object sender, System.EventArgs args) =>
         {
