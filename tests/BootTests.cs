@@ -56,6 +56,24 @@ public class BootTests
 		Assert.Contains("[interstitial] shown", Game.Do("tap AdManager.ShowFad"));
 	}
 
+	// J01: a screen taller than every resource resolution takes the highest one
+	[Fact]
+	public void TallScreenTakesTheHighestResolution()
+	{
+		Screen.SetResolution(1440, 2560, true);
+		try
+		{
+			Game.Start();
+			Game.WaitFor(() => UILogin.current != null);
+		}
+		finally
+		{
+			Screen.SetResolution(450, 800, true);
+		}
+
+		Assert.Equal(2, App.appValue.nResFileType);
+	}
+
 	// J03: a returning user is logged in again by itself
 	[Fact]
 	public void ReturningUserLogsInByItself()

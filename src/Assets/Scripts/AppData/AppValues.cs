@@ -426,9 +426,9 @@ public class AppValues {
                 }
             }
 
-            // 결정못했으면 기본값
+            // 결정못했으면(모든 해상도보다 큰 화면) 가장 높은 해상도
             if(nResFileType < 0) {
-                nResFileType = 0;
+                nResFileType = nResFileResolution.Length - 1;
             }
 
             // 결정값을 저장
