@@ -10,7 +10,7 @@ public class AppValues {
     /// <summary>
     ///RENLETO 기본 주소. 
     /// </summary>
-    public const string RenletoApiUrl = "http://api.vn-platform.example/api/common/platform_api.php";
+    public const string RenletoApiUrl = "https://api.vn-platform.example/api/common/platform_api.php";
     #endregion
 
     #region Values from DB
