@@ -746,6 +746,10 @@ public class AppManager : MonoBehaviour
 		else
 		{
 			SuperView.current.HidePopupLoading();
+			if (m_cbLogin != null)
+			{
+				m_cbLogin(false);
+			}
 		}
 	}
 
@@ -930,7 +934,7 @@ public class AppManager : MonoBehaviour
 	{
 		bool bCalled = false;
 
-		if (a_nIndex >= 1 && a_nIndex <= 5)
+		if (a_nIndex >= 1 && a_nIndex <= 4)
 		{
 			m_bFreeChargeLoading = true;
 			SuperView.current.ShowPopupLoading(true);

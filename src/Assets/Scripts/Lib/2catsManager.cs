@@ -276,7 +276,7 @@ public class Common2catManager : MonoBehaviour {
 
 					if( DataManager.bIsIOS ) {
 
-						if(int.Parse(strActiveIos) == 1)
+						if(HString.ToAtoi(strActiveIos) == 1)
 						{
 							ret.Add (new FAdvertise () {
 								ImgUrl = strImgUrl,
@@ -286,7 +286,7 @@ public class Common2catManager : MonoBehaviour {
 						}
 
 					} else {
-						if( int.Parse(strActiveAnd) == 1)
+						if( HString.ToAtoi(strActiveAnd) == 1)
 						{
 							ret.Add (new FAdvertise () {
 								ImgUrl = strImgUrl,
