@@ -26,6 +26,54 @@ public class BootTests
 		Game.WaitFor(() => DataManager.GetString("PUSH_KEY_NEW", string.Empty) == "test-push-key");
 	}
 
+	// J07: a bundle whose download fails leaves the other bundles' assets loadable
+	[Fact]
+	public void FailedBundleDownloadKeepsTheOtherBundlesLoadable()
+	{
+		Game.Server.SetFailingBundle("sound");
+		try
+		{
+			Game.ToMain();
+		}
+		finally
+		{
+			Game.Server.SetFailingBundle(null);
+		}
+
+		Assert.Contains("views: UIMain", Game.Do("look"));
+		Assert.NotNull(ResManager.shared().LoadText("p-1"));
+	}
+
+	// J08: an interstitial turned on after the ads were set up without it is shown
+	[Fact]
+	public void InterstitialTurnedOnLaterIsShown()
+	{
+		Game.Start();
+		Game.WaitFor(() => AdManager.current != null);
+		AdManager.current.InitAds(false, false, string.Empty, "ca-app-pub-3940256099942544/1033173712");
+		AdManager.current.SetFadOn(true);
+
+		Assert.Contains("[interstitial] shown", Game.Do("tap AdManager.ShowFad"));
+	}
+
+	// J01: a screen taller than every resource resolution takes the highest one
+	[Fact]
+	public void TallScreenTakesTheHighestResolution()
+	{
+		Screen.SetResolution(1440, 2560, true);
+		try
+		{
+			Game.Start();
+			Game.WaitFor(() => UILogin.current != null);
+		}
+		finally
+		{
+			Screen.SetResolution(450, 800, true);
+		}
+
+		Assert.Equal(2, App.appValue.nResFileType);
+	}
+
 	// J03: a returning user is logged in again by itself
 	[Fact]
 	public void ReturningUserLogsInByItself()
