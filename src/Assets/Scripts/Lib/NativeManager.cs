@@ -527,24 +527,24 @@ public class NativeManager : MonoBehaviour
 
     static CallbackFuncString m_cbGetDeviceID = null;
 
-    static void CallNative(string a_strClassName)
+    static void CallNative(string a_strFuncName)
     {
         
 	    if (DataManager.bIsAndroid == true && CallExternFunc == true) {
 			using (AndroidJavaClass cls = new AndroidJavaClass ("com.common.appdata.AppDataManager")) {
-				cls.CallStatic (a_strClassName);
+				cls.CallStatic (a_strFuncName);
 			}
 		}
 	}
 
 
-    static void CallNative(string a_strClassName, string a_strArgument)
+    static void CallNative(string a_strFuncName, string a_strArgument)
     {
         if (DataManager.bIsAndroid == true && CallExternFunc == true)
         {
             using (AndroidJavaClass cls = new AndroidJavaClass("com.common.appdata.AppDataManager"))
             {
-                cls.CallStatic(a_strClassName, a_strArgument);
+                cls.CallStatic(a_strFuncName, a_strArgument);
             }
         }
     }
