@@ -948,8 +948,7 @@ public class ResManager : MonoBehaviour {
 		{
 			if (m_ltAudioClipCache[i].strResourceName.CompareTo(a_strResourceName) == 0)
 			{
-				LoadAudioClipItem ret = m_ltAudioClipCache[i];
-				return ret;
+				return m_ltAudioClipCache[i];
 			}
 		}
 
@@ -1479,8 +1478,7 @@ public class ResManager : MonoBehaviour {
 		{
 			item = (LoadAudioClipItem)OnDownloadLoadItem(item);
 
-			byte[] data = item.bytes;
-			AddCustomWebServerSendItem(item.strResourceName.Substring(item.strResourceName.LastIndexOf('/') + 1), data, true);
+			AddCustomWebServerSendItem(item.strResourceName.Substring(item.strResourceName.LastIndexOf('/') + 1), item.bytes, true);
 		}
 
 		HProcManager.RunOnMainThread(OnLoadAudioClipOnMainThread, item);
@@ -1539,9 +1537,9 @@ public class ResManager : MonoBehaviour {
 		string data_text = new StreamReader(request.InputStream, request.ContentEncoding).ReadToEnd();
 		String[] pairStrings = data_text.Split('&');
 
-		for (int i = 0; i < (int)pairStrings.Length; i++)
+		for (int i = 0; i < pairStrings.Length; i++)
 		{
-			String[] pair = (pairStrings[i].Split('='));
+			String[] pair = pairStrings[i].Split('=');
 			if (pair[0].CompareTo("name") == 0 && pair.Length == 2 && pair[1].Length > 0)
 			{
 				lock (m_ltCustomWebServerSendItems)
