@@ -737,8 +737,7 @@ public class AppManager : MonoBehaviour
 		int nRcode = HString.ParsingXml(a_strResult, "rc").ToAtoi(0);
 		if (nRcode == 1)
 		{
-			string strUserId = HString.ParsingXml(a_strResult, "email").ToString();
-			string strSnsUserId = strUserId;
+			string strSnsUserId = HString.ParsingXml(a_strResult, "email").ToString();
 			int nLoginType = (int)E_LOGIN_TYPE.GOOGLE;
 			SuperView.current.ShowPopupLoading(true);
 			m_appData.server.Login(strSnsUserId, nLoginType, OnUserLoginResult);
@@ -768,8 +767,7 @@ public class AppManager : MonoBehaviour
 			int nRcode = HString.ParsingXml(a_strResult, "rc").ToAtoi(0);
 			if (nRcode == 1)
 			{
-				string strUserId = HString.ParsingXml(a_strResult, "userid").ToString();
-				string strSnsUserId = strUserId;
+				string strSnsUserId = HString.ParsingXml(a_strResult, "userid").ToString();
 				int nLoginType = (int)E_LOGIN_TYPE.FACEBOOK;
 				SuperView.current.ShowPopupLoading(true);
 				m_appData.server.Login(strSnsUserId, nLoginType, OnUserLoginResult);
