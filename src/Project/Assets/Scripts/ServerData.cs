@@ -122,7 +122,7 @@ public class ServerData
 				HURLRequest request = new HURLRequest(strApiUrl);
 				request.AddArgument("f", "getAppData");
 				request.AddArgument("pn", Language.GetString("APP_PACKAGE_NAME"));
-				request.AddArgument("apiver", 2);
+				request.AddArgument("apiver", AppManager.ApiVer);
 				
 				if (DEBUG_MODE)
 					Debug.Log("InitRenleto => " + request.ToArgumentsString());
@@ -282,7 +282,7 @@ public class ServerData
 				request.AddArgument("ld", strLaunchData);
 				request.AddArgument("aver", m_appData.appValue.strAppVer);
 				request.AddArgument("pt", DataManager.nSystemType);
-				request.AddArgument("apiver", 2);
+				request.AddArgument("apiver", AppManager.ApiVer);
 				
 				if (DEBUG_MODE)
 					Debug.Log("AppLaunch => " + request.ToArgumentsString());
@@ -401,7 +401,7 @@ public class ServerData
 			request.AddArgument("dvid", m_appData.device.strDeviceID);
 			request.AddArgument("dvif", m_appData.device.strDeviceInfo);
 			request.AddArgument("pt", DataManager.nSystemType);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("Login => " + request.ToArgumentsString());
@@ -513,7 +513,7 @@ public class ServerData
 			request.AddArgument("f", "writeLog");
 			request.AddArgument("tag", tag);
 			request.AddArgument("text", a_strLogData);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("WriteServerLog => " + request.ToArgumentsString());
@@ -564,7 +564,7 @@ public class ServerData
 			request.AddArgument("f", "getUserInfo");
 			request.AddArgument("uno", m_appData.user.nUserNo);
 			request.AddArgument("pn", m_appData.appValue.strAppPackageName);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("UpdateUserInfo => " + request.ToArgumentsString());
@@ -627,7 +627,7 @@ public class ServerData
 			request.AddArgument("uno", m_appData.user.nUserNo);
 			request.AddArgument("memo", a_strMemo);
 			request.AddArgument("pt", DataManager.nSystemType);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("CheckCoupon => " + request.ToArgumentsString());
@@ -756,7 +756,7 @@ public class ServerData
 			request.AddArgument("dvif", m_appData.device.strDeviceInfo);
 			request.AddArgument("clicked", a_bClicked ? 1 : 0);
 			request.AddArgument("pt", DataManager.nSystemType);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("MovieAdReward => " + request.ToArgumentsString());
@@ -820,7 +820,7 @@ public class ServerData
 			request.AddArgument("ulk", m_appData.user.strUserLoginKey);
 			request.AddArgument("dvif", m_appData.device.strDeviceInfo);
 			request.AddArgument("pt", DataManager.nSystemType);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("EventReward => " + request.ToArgumentsString());
@@ -993,7 +993,7 @@ public class ServerData
 			request.AddArgument("dvif", m_appData.device.strDeviceInfo);
 			request.AddArgument("data", a_strData);
 			request.AddArgument("st", DataManager.nSystemType);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("ProcFreeCharge => " + request.ToArgumentsString());
@@ -1078,7 +1078,7 @@ public class ServerData
 			request.AddArgument("ptp", nSystemType);
 			request.AddArgument("ptkn", a_strPushToken);
 			request.AddArgument("pyn", a_nPushYn);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("UpdatePushInfo => " + request.ToArgumentsString());
@@ -1132,7 +1132,7 @@ public class ServerData
 			request.AddArgument("rn", a_strReportName);
 			request.AddArgument("tp", a_strType.Length > 0 ? a_strType : HString.ToItoa(DataManager.nSystemType));
 			request.AddArgument("ia", a_nIncCount);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("ReportStatistics => " + request.ToArgumentsString());
@@ -1172,7 +1172,7 @@ public class ServerData
 			request.AddArgument("n", a_strReportName);
 			request.AddArgument("t", a_strType.Length > 0 ? a_strType : HString.ToItoa(DataManager.nSystemType));
 			request.AddArgument("ia", a_nIncCount);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("ReportRenletoStatistics => " + request.ToArgumentsString());
@@ -1291,7 +1291,7 @@ public class ServerData
 			request.AddArgument("pn", m_appData.appValue.strAppPackageName);
 			request.AddArgument("dn", a_strDirName);
 			request.AddArgument("fc", a_ltFiles.Count);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			for (int i = 0; i < a_ltFiles.Count; i++)
 			{
@@ -1354,7 +1354,7 @@ public class ServerData
 			request.AddArgument("uno", a_userNo);
 			request.AddArgument("data", m_appData.game.ToDataString());
 			request.AddArgument("version",++m_appData.user.saveVersion);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log("ReportGameData => " + request.ToArgumentsString());
@@ -1415,7 +1415,7 @@ public class ServerData
 			request.AddArgument("pn", m_appData.appValue.strAppPackageName);
 			request.AddArgument("uno", a_userNo);
 			request.AddArgument("pt", DataManager.nSystemType);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 		
 			if (DEBUG_MODE)
 				Debug.Log("ReportGameData => " + request.ToArgumentsString());
@@ -1485,7 +1485,7 @@ public class ServerData
 			        request.AddArgument("f", "getUserGiftList");
 			        request.AddArgument("pn", m_appData.appValue.strAppPackageName);
 			        request.AddArgument("UserNo", m_appData.user.nUserNo);
-			        request.AddArgument("apiver", 2);
+			        request.AddArgument("apiver", AppManager.ApiVer);
 			        if (DEBUG_MODE)
 			            Debug.Log ("GetGiftList => " + request.ToArgumentsString ());
 					
@@ -1566,7 +1566,7 @@ public class ServerData
 			request.AddArgument("UserGiftNo", a_giftId);
 			request.AddArgument("dvif", m_appData.device.strDeviceInfo);
 			request.AddArgument("pt", DataManager.nSystemType);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log ("RecvGift => " + request.ToArgumentsString ());
@@ -1640,7 +1640,7 @@ public class ServerData
 			request.AddArgument("dvif", m_appData.device.strDeviceInfo);
 			request.AddArgument("pt", DataManager.nSystemType);
 			request.AddArgument("UserNo", m_appData.user.nUserNo);
-			request.AddArgument("apiver", 2);
+			request.AddArgument("apiver", AppManager.ApiVer);
 			
 			if (DEBUG_MODE)
 				Debug.Log ("RecvGiftAll => " + request.ToArgumentsString ());
