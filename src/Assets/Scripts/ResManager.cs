@@ -1779,8 +1779,8 @@ public class ResManager : MonoBehaviour {
 			bytes = a_fileItem.bytes;
 		}
 
-		string strResDirNameAppInfo = HUtil.MD5("AppInfo" + a_fileItem.strDownloadURL + new System.Random().Next(0, 10000)) + ".bytes";
-		DataManager.SetString("APP_INFO_DB_NAME_CUR", strResDirNameAppInfo);
+		string strAppInfoDBName = HUtil.MD5("AppInfo" + a_fileItem.strDownloadURL + new System.Random().Next(0, 10000)) + ".bytes";
+		DataManager.SetString("APP_INFO_DB_NAME_CUR", strAppInfoDBName);
 		
 		if (m_dbAppInfo != null)
 		{
@@ -1788,7 +1788,7 @@ public class ResManager : MonoBehaviour {
 		}
 		
 		m_dbAppInfo = new AppInfoDBItem();
-		m_dbAppInfo.Init(strResDirNameAppInfo, bytes);
+		m_dbAppInfo.Init(strAppInfoDBName, bytes);
 		
 		if (m_dbAppInfo.GetPosDataItemCount() > 0)
 		{
