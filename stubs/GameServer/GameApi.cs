@@ -1,4 +1,4 @@
-// Stand-in for the game's server, CDN and 2Cats house-ad API: the game API, answering by the form field f (data.md §1) from its own state (users, balances, owned items, events, saves, gifts),
+// Stand-in for the game's server, CDN and 2Cats house-ad API: the game API, answering by the form field f from its own state (users, balances, owned items, events, saves, gifts),
 // kept in memory, and in a state file when one is given (GAME_SERVER_STATE) so that it lasts from run to run.
 using System;
 using System.Collections.Generic;
@@ -205,7 +205,7 @@ namespace GameServer
 				}
 			}
 
-			// 가격이 있는 res-info 항목들 (data.md §2.4의 필드 위치)
+			// 가격이 있는 res-info 항목들
 			foreach (string[] ar in Items(a_strResInfo, "substory"))
 			{
 				m_dicPrices[ToInt(Field(ar, 0))] = ToInt(Field(ar, 5));
