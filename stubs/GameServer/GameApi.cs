@@ -438,7 +438,7 @@ namespace GameServer
 			{
 				sb.Append("<Result>0</Result>");
 			}
-			return sb.Append(Usdt(user)).ToString();
+			return sb.Append(UserDataXml(user)).ToString();
 		}
 
 		private string GetGameData(Dictionary<string, string> a_dicArgs)
@@ -448,7 +448,7 @@ namespace GameServer
 			{
 				return "<rc>0</rc>";
 			}
-			return "<rc>1</rc>" + Usdt(user) + "<version>" + user.nSaveVersion + "</version><data>" + user.strSaveData + "</data>";
+			return "<rc>1</rc>" + UserDataXml(user) + "<version>" + user.nSaveVersion + "</version><data>" + user.strSaveData + "</data>";
 		}
 
 		private string ReportGameData(Dictionary<string, string> a_dicArgs)
@@ -483,7 +483,7 @@ namespace GameServer
 			}
 			if (user.ltItems.Contains(nItemNo))
 			{
-				return "<rc>102</rc><sino>" + nItemNo + "</sino>" + Usdt(user);
+				return "<rc>102</rc><sino>" + nItemNo + "</sino>" + UserDataXml(user);
 			}
 			if (Balance(user, nCurrency) < nPrice)
 			{
@@ -492,7 +492,7 @@ namespace GameServer
 
 			Credit(user, nCurrency, -nPrice);
 			user.ltItems.Add(nItemNo);
-			return "<rc>1</rc><sino>" + nItemNo + "</sino>" + Usdt(user);
+			return "<rc>1</rc><sino>" + nItemNo + "</sino>" + UserDataXml(user);
 		}
 
 		private string EventReward(Dictionary<string, string> a_dicArgs)
@@ -526,7 +526,7 @@ namespace GameServer
 			{
 				user.ltEvents.Add(ev.nEventNo);
 			}
-			return "<rc>1</rc><ag>" + ev.nRewardGold + "</ag>" + Usdt(user);
+			return "<rc>1</rc><ag>" + ev.nRewardGold + "</ag>" + UserDataXml(user);
 		}
 
 		private string MovieAdReward(Dictionary<string, string> a_dicArgs)
@@ -549,7 +549,7 @@ namespace GameServer
 
 			user.nMovieAdCount++;
 			user.nGold += MOVIE_AD_REWARD;
-			return "<rc>1</rc><ag>" + MOVIE_AD_REWARD + "</ag>" + Usdt(user);
+			return "<rc>1</rc><ag>" + MOVIE_AD_REWARD + "</ag>" + UserDataXml(user);
 		}
 
 		private string CheckCoupon(Dictionary<string, string> a_dicArgs)
@@ -578,7 +578,7 @@ namespace GameServer
 			{
 				Credit(user, 10, nItemNo);
 			}
-			return "<rc>1</rc><giftcnt>0</giftcnt><ag>" + nGold + "</ag>" + Usdt(user);
+			return "<rc>1</rc><giftcnt>0</giftcnt><ag>" + nGold + "</ag>" + UserDataXml(user);
 		}
 
 		private string GetUserGiftList(Dictionary<string, string> a_dicArgs)
@@ -606,12 +606,12 @@ namespace GameServer
 			Gift gift = user.ltGifts.Find(item => item.nGiftNo == ToInt(Arg(a_dicArgs, "UserGiftNo")));
 			if (gift == null)
 			{
-				return "<Result>102</Result><UserData>" + Usdt(user) + "</UserData>";	// 이미 받음
+				return "<Result>102</Result><UserData>" + UserDataXml(user) + "</UserData>";	// 이미 받음
 			}
 
 			Credit(user, gift.nRewardType, gift.nAmount);
 			user.ltGifts.Remove(gift);
-			return "<Result>1</Result><RewardExtra>" + RewardText(gift.nRewardType, gift.nAmount) + "</RewardExtra><UserData>" + Usdt(user) + "</UserData>";
+			return "<Result>1</Result><RewardExtra>" + RewardText(gift.nRewardType, gift.nAmount) + "</RewardExtra><UserData>" + UserDataXml(user) + "</UserData>";
 		}
 
 		private string RecvGiftAll(Dictionary<string, string> a_dicArgs)
@@ -628,7 +628,7 @@ namespace GameServer
 				sb.Append("<item><RewardExtra>" + RewardText(gift.nRewardType, gift.nAmount) + "</RewardExtra></item>");
 			}
 			user.ltGifts.Clear();
-			return sb.Append("<UserData>" + Usdt(user) + "</UserData>").ToString();
+			return sb.Append("<UserData>" + UserDataXml(user) + "</UserData>").ToString();
 		}
 
 		// 서명이 구매 데이터의 서명과 맞고, 데이터가 아는 상품을 가리키면 구매 기록으로 남김
@@ -678,7 +678,7 @@ namespace GameServer
 					user.ltItems.Add(nItemNo);
 				}
 			}
-			return "<rc>1</rc><agamt>" + iab.nGold + "</agamt>" + Usdt(user);
+			return "<rc>1</rc><agamt>" + iab.nGold + "</agamt>" + UserDataXml(user);
 		}
 
 		private string UpdatePushInfo(Dictionary<string, string> a_dicArgs)
@@ -776,7 +776,7 @@ namespace GameServer
 			return a_nType == 0 ? "레몬 " + a_nAmount + "개" : a_nType == 1 ? "캐시 " + a_nAmount : a_nType == 2 ? "골드 " + a_nAmount + "개" : "아이템";
 		}
 
-		private string Usdt(User a_user)
+		private string UserDataXml(User a_user)
 		{
 			return "<usdt><ug>" + a_user.nLemon + "</ug><ug2>" + a_user.nCash + "</ug2><ug3>" + a_user.nGold + "</ug3><bo>" + (a_user.bBannerOff ? 1 : 0) + "</bo><gc>" + a_user.ltGifts.Count
 				+ "</gc><uis>" + string.Join("`", a_user.ltItems) + "</uis><ues>" + string.Join("`", a_user.ltEvents) + "</ues><uaps></uaps></usdt>";
