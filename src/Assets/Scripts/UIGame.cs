@@ -404,11 +404,11 @@ public class UIGame : HView
 
             for (int i = 0; i < aItems.Length; ++i)
             {
-                if ((int)aItems[i].nHeroNo == (int)nHeroItemIndex)
+                if (aItems[i].nHeroNo == nHeroItemIndex)
                 {
                     if (aItems[i].nEpisodeTextItemNo == (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene))
                     {
-                        if ((int)aItems[i].nType == 1)
+                        if (aItems[i].nType == 1)
                         {
                             if (aItems[i].strText.Contains(":"))
                             {
@@ -648,8 +648,8 @@ public class UIGame : HView
             CheckEndingItem[] aCheckEndingItems = ResManager.shared().CheckEndingItems;
             for (int i = 0; i < aCheckEndingItems.Length; ++i)
             {
-                if ((int)aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && (int)aCheckEndingItems[i].nScene == item.nScene &&
-                    (int)aCheckEndingItems[i].nLineCheckEnding == item.nLineNum)
+                if (aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && aCheckEndingItems[i].nScene == item.nScene &&
+                    aCheckEndingItems[i].nLineCheckEnding == item.nLineNum)
                 {
                     bSkippable = true;
                     break;
@@ -893,7 +893,7 @@ public class UIGame : HView
                     {
                         for (int i = 0; i < 4; ++i)
                         {
-                            GameObject item = Instantiate(SelectItem) as GameObject;
+                            GameObject item = Instantiate(SelectItem);
                             item.transform.SetParent(SelectObj.transform);
                             item.transform.localScale = Vector3.one;
                             m_ltAllocSelectItems.Add(item);
@@ -908,7 +908,7 @@ public class UIGame : HView
                     {
                         // 버텍스 레이아웃 레이어 강제 갱신하면서 캐릭터 원위치 전갱신시키는 문제 우회
                         SelectObj.transform.GetComponent<VerticalLayoutGroup>().enabled = false;
-                        m_objSelectIllustItems = Instantiate(IllustObj) as GameObject;
+                        m_objSelectIllustItems = Instantiate(IllustObj);
                         m_objSelectIllustItems.transform.SetParent(SelectObj.transform);
                         m_objSelectIllustItems.transform.localScale = Vector3.one;
                         m_objSelectIllustItems.transform.localPosition = new Vector2(455, -152);
@@ -1661,24 +1661,24 @@ public class UIGame : HView
                     CheckEndingItem[] aCheckEndingItems = ResManager.shared().CheckEndingItems;
                     for (int i = 0; i < aCheckEndingItems.Length; ++i)
                     {
-                        if ((int)aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && (int)aCheckEndingItems[i].nScene == heroInfo.nScene &&
-                            (int)aCheckEndingItems[i].nLineCheckEnding == tempFirstLine.nLineNum)
+                        if (aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && aCheckEndingItems[i].nScene == heroInfo.nScene &&
+                            aCheckEndingItems[i].nLineCheckEnding == tempFirstLine.nLineNum)
                         {
                             bNextSceneSkipFlag = true;
 
                             HeroInfoItem heroInfoItem = ResManager.shared().HeroInfoItems[gameData.nHeroIndex - 1];
                             if (gameData.GetLovePoint(gameData.nHeroIndex, true) < heroInfoItem.nSadEndPoint)
                             {
-                                tempFirstLine = (StorydataItem)m_curScene.Get((int)aCheckEndingItems[gameData.nHeroIndex - 1].nLineNormalEnding);
+                                tempFirstLine = (StorydataItem)m_curScene.Get(aCheckEndingItems[gameData.nHeroIndex - 1].nLineNormalEnding);
                             }
                             else if (gameData.GetLovePoint(gameData.nHeroIndex, true) >= heroInfoItem.nSadEndPoint &&
                                 gameData.GetLovePoint(gameData.nHeroIndex, true) < heroInfoItem.nHappyEndPoint)
                             {
-                                tempFirstLine = (StorydataItem)m_curScene.Get((int)aCheckEndingItems[gameData.nHeroIndex - 1].nLineBadEnding);
+                                tempFirstLine = (StorydataItem)m_curScene.Get(aCheckEndingItems[gameData.nHeroIndex - 1].nLineBadEnding);
                             }
                             else
                             {
-                                tempFirstLine = (StorydataItem)m_curScene.Get((int)aCheckEndingItems[gameData.nHeroIndex - 1].nLineHappyEnding);
+                                tempFirstLine = (StorydataItem)m_curScene.Get(aCheckEndingItems[gameData.nHeroIndex - 1].nLineHappyEnding);
                             }
                         }
                     }
@@ -2322,7 +2322,7 @@ public class UIGame : HView
 
     public IEnumerator SetBacklog()
     {
-        GameObject backLogObj = Instantiate(BackLogPopup) as GameObject;
+        GameObject backLogObj = Instantiate(BackLogPopup);
         backLogObj.transform.SetParent(GameObject.Find("Canvas").transform);
         backLogObj.transform.localScale = Vector3.one;
         backLogObj.transform.localPosition = Vector3.zero;
@@ -2358,7 +2358,7 @@ public class UIGame : HView
                         //가장 마지막 선택일경우
                         if (int.Parse(isSelestNums[isSelestNums.Count - 1].Split(',')[1]) == i)
                         {
-                            GameObject item = Instantiate(BackLogSelectItem) as GameObject;
+                            GameObject item = Instantiate(BackLogSelectItem);
                             item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                             item.transform.localScale = Vector3.one;
                             item.transform.localPosition = Vector3.zero;
@@ -2442,7 +2442,7 @@ public class UIGame : HView
                         GameObject item;
                         if (isSelect)
                         {
-                            item = Instantiate(BackLogSelectItem) as GameObject;
+                            item = Instantiate(BackLogSelectItem);
                             item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                             item.transform.localScale = Vector3.one;
                             item.transform.localPosition = Vector3.zero;
@@ -2460,7 +2460,7 @@ public class UIGame : HView
                         }
                         else
                         {
-                            item = Instantiate(BackLogItem) as GameObject;
+                            item = Instantiate(BackLogItem);
                             item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                             item.transform.localScale = Vector3.one;
                             item.transform.localPosition = Vector3.zero;
@@ -2545,7 +2545,7 @@ public class UIGame : HView
                     GameObject item;
                     if (isSelect)
                     {
-                        item = Instantiate(BackLogSelectItem) as GameObject;
+                        item = Instantiate(BackLogSelectItem);
                         item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                         item.transform.localScale = Vector3.one;
                         item.transform.localPosition = Vector3.zero;
@@ -2563,7 +2563,7 @@ public class UIGame : HView
                     }
                     else
                     {
-                        item = Instantiate(BackLogItem) as GameObject;
+                        item = Instantiate(BackLogItem);
                         item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                         item.transform.localScale = Vector3.one;
                         item.transform.localPosition = Vector3.zero;
@@ -3132,7 +3132,7 @@ public class UIGame : HView
     {
         SoundManager.current.PlayLovePoint10Effect();
 
-        GameObject LoveObj = Instantiate(PlusEffect) as GameObject;
+        GameObject LoveObj = Instantiate(PlusEffect);
         LoveObj.transform.localPosition = Vector2.zero;
         LoveObj.transform.localScale = new Vector3(0.2f, 0.2f, 1);
     }
