@@ -723,8 +723,7 @@ public class UIGame : HView
 
     public void ShowDialog(int a_index)
     {
-        StorydataItem a = (StorydataItem)m_curScene.Get(a_index);
-        ShowDialog( a );
+        ShowDialog( (StorydataItem)m_curScene.Get(a_index) );
     }
 
     public void ShowDialog(StorydataItem a_storyItem)
@@ -778,7 +777,6 @@ public class UIGame : HView
             SkipBtn.GetComponent<Button>().interactable = IsSkipScene();
             View.transform.localPosition = Vector3.zero;
             HintBtn.SetActive(m_curLineItem.nTalkType == 0 ? false : true);
-            string IDstr = (char)('a' + m_curLineItem.nActor[0]) + string.Empty;
             BGText.text = string.Empty;
             BGText.gameObject.SetActive(false);
 
