@@ -112,7 +112,7 @@ public class UIGame : HView
 
     //로그
     private List<string> scraps = new List<string>();
-    private List<string> isSelestNums = new List<string>();
+    private List<string> selectedAnswers = new List<string>();
 
     public GameObject BackLogPopup;             //  로그 팝업
     public GameObject BackLogItem;              //  로그 아이템
@@ -1784,13 +1784,13 @@ public class UIGame : HView
         }
 
         if(!m_appData.game.isReplay)
-        isSelestNums.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[i]);
+        selectedAnswers.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[i]);
 
         string AddString = string.Empty;
-        for(int j = 0; j < isSelestNums.Count; ++j)
+        for(int j = 0; j < selectedAnswers.Count; ++j)
         {
-            AddString += isSelestNums[j];
-            if(j < isSelestNums.Count - 1)
+            AddString += selectedAnswers[j];
+            if(j < selectedAnswers.Count - 1)
             {
                 AddString += "/";
             }
@@ -1837,7 +1837,7 @@ public class UIGame : HView
             {
                 SetSkip();
             }
-            isSelestNums.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
+            selectedAnswers.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
             ShowDialog(m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
         }
     }
@@ -2340,21 +2340,21 @@ public class UIGame : HView
                 if (backLog.nTalkType != 0)
                 {
                     //지금 선택한게 어떤건지 체크
-                    for (int j = 0; j < isSelestNums.Count; ++j)
+                    for (int j = 0; j < selectedAnswers.Count; ++j)
                     {
-                        if (int.Parse(isSelestNums[j].Split(',')[0]) == i)
+                        if (int.Parse(selectedAnswers[j].Split(',')[0]) == i)
                         {
                             //선택한거로 넘김 다음 대사를 본인이 원하는대로 강제
-                            i = int.Parse(isSelestNums[j].Split(',')[1]);
+                            i = int.Parse(selectedAnswers[j].Split(',')[1]);
                             backLog = (StorydataItem)m_curScene.Get(i);
                             break;
                         }
                     }
 
-                    if (isSelestNums.Count > 0)
+                    if (selectedAnswers.Count > 0)
                     {
                         //가장 마지막 선택일경우
-                        if (int.Parse(isSelestNums[isSelestNums.Count - 1].Split(',')[1]) == i)
+                        if (int.Parse(selectedAnswers[selectedAnswers.Count - 1].Split(',')[1]) == i)
                         {
                             GameObject item = Instantiate(BackLogSelectItem);
                             item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
@@ -2429,9 +2429,9 @@ public class UIGame : HView
                     else // 선택한 게 없고 이동도 없는 경우 
                     {
                         bool isSelect = false;
-                        for (int j = 0; j < isSelestNums.Count; ++j)
+                        for (int j = 0; j < selectedAnswers.Count; ++j)
                         {
-                            if (int.Parse(isSelestNums[j].Split(',')[1]) == i)
+                            if (int.Parse(selectedAnswers[j].Split(',')[1]) == i)
                             {
                                 isSelect = true;
                             }
@@ -2532,9 +2532,9 @@ public class UIGame : HView
                 else
                 {
                     bool isSelect = false;
-                    for (int j = 0; j < isSelestNums.Count; ++j)
+                    for (int j = 0; j < selectedAnswers.Count; ++j)
                     {
-                        if (int.Parse(isSelestNums[j].Split(',')[1]) == i)
+                        if (int.Parse(selectedAnswers[j].Split(',')[1]) == i)
                         {
                             isSelect = true;
                         }
