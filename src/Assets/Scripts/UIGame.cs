@@ -2282,11 +2282,11 @@ public class UIGame : HView
         return bRet;
     }
 
-    IEnumerator Typing(StorydataItem a_str)
+    IEnumerator Typing(StorydataItem a_item)
     {
         SetAutoPlayFlag("Typing", true);
 
-        string[] comand = a_str.strDevComment.Split('/');
+        string[] comand = a_item.strDevComment.Split('/');
         if (comand.Length > 1)
         {
             BGText.fontSize = int.Parse(comand[1]);
@@ -2297,9 +2297,9 @@ public class UIGame : HView
             BGText.color = new Color(int.Parse(comand[2].Split(',')[0]), int.Parse(comand[2].Split(',')[1]), int.Parse(comand[2].Split(',')[2]));
         }
 
-        for (int i = 0; i < a_str.strDialog.Length; ++i)
+        for (int i = 0; i < a_item.strDialog.Length; ++i)
         {
-            BGText.text += a_str.strDialog[i];
+            BGText.text += a_item.strDialog[i];
             yield return new WaitForSeconds(0.1f);
         }
 
@@ -2677,18 +2677,18 @@ public class UIGame : HView
         }
     }
 
-    IEnumerator ExtreTyping(StorydataItem a_str, int a_num)
+    IEnumerator ExtreTyping(StorydataItem a_item, int a_num)
     {
         SetAutoPlayFlag("ExtreTyping", true);
         ExtraDialog[a_num].SetActive(true);
 
-        string[] comand = a_str.strDevComment.Split('/');
+        string[] comand = a_item.strDevComment.Split('/');
         ExtraDialog[a_num].GetComponentInChildren<Text>().fontSize = int.Parse(comand[1]);
         ExtraDialog[a_num].GetComponentInChildren<Text>().color = new Color(int.Parse(comand[2].Split(',')[0]), int.Parse(comand[2].Split(',')[1]), int.Parse(comand[2].Split(',')[2]));
 
-        for (int i = 0; i < a_str.strDialog.Length; ++i)
+        for (int i = 0; i < a_item.strDialog.Length; ++i)
         {
-            ExtraDialog[a_num].GetComponentInChildren<Text>().text += a_str.strDialog[i];
+            ExtraDialog[a_num].GetComponentInChildren<Text>().text += a_item.strDialog[i];
             yield return new WaitForSeconds(0.1f);
         }
 
@@ -2750,10 +2750,10 @@ public class UIGame : HView
     }
     #endregion
 
-    IEnumerator DIalogTyping(StorydataItem a_str)
+    IEnumerator DIalogTyping(StorydataItem a_item)
     {
         SetAutoPlayFlag("DIalogTyping", true);
-        string[] comand = a_str.strDevComment.Split('/');
+        string[] comand = a_item.strDevComment.Split('/');
         string normalText = m_curLineItem.strDialog.Replace("주인공이름", gameData.strPlayerName);
 
         DialogText.text = string.Empty;
