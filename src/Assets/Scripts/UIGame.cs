@@ -920,17 +920,17 @@ public class UIGame : HView
 
                     for ( int i = 0 ; i < m_ltAllocSelectItems.Count ; i++ )
                     {
-                        int temp = i;
+                        int nAnswer = i;
 
-                        if (m_curLineItem.strSelect[temp].Length > 0)
+                        if (m_curLineItem.strSelect[nAnswer].Length > 0)
                         {
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().onClick.RemoveAllListeners();
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().image.color = Color.white;
-                            m_ltAllocSelectItems[i].transform.FindChild("Text").GetComponent<Text>().text = m_curLineItem.strSelect[temp];
+                            m_ltAllocSelectItems[i].transform.FindChild("Text").GetComponent<Text>().text = m_curLineItem.strSelect[nAnswer];
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().interactable = true;
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().onClick.AddListener(() =>
                             {
-                                SelectAnswer(temp);
+                                SelectAnswer(nAnswer);
                             });
                             m_ltAllocSelectItems[i].SetActive(true);
                         }
