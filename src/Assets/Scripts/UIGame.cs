@@ -152,7 +152,7 @@ public class UIGame : HView
     private GameObject m_objSelectIllustItems;    // 선택지에 생기는 일러 강제 아이템
 
     //호감도 임시 누적
-    private int[] m_nTmpAddLovePoint = new int[5];
+    private int[] m_nTmpAddLovePoint = new int[DataManager.HERO_COUNT];
 
     private bool bDevActionProcessed = false;   // 액션 처리 여부
 
@@ -229,7 +229,7 @@ public class UIGame : HView
     {
         if (SceneInfo != null) SceneInfo.SetActive(true);
 
-        m_nTmpAddLovePoint = new int[5];
+        m_nTmpAddLovePoint = new int[DataManager.HERO_COUNT];
         for (int i = 0; i < m_bScenePromotionChecked.Length; ++i) {
             m_bScenePromotionChecked[i] = false;
         }
