@@ -889,7 +889,7 @@ public class UIGame : HView
 
                     if (m_ltAllocSelectItems.Count < 1)
                     {
-                        for (int i = 0; i < 4; ++i)
+                        for (int i = 0; i < StoryManager.MAX_ANSWER_COUNT; ++i)
                         {
                             GameObject item = Instantiate(SelectItem);
                             item.transform.SetParent(SelectObj.transform);
