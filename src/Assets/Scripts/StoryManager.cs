@@ -107,7 +107,7 @@ public class StoryManager
 				strSelect = new string[MAX_ANSWER_COUNT],
 				nSelectPoint = new int[MAX_ANSWER_COUNT],
 				nSelectGotoLine = new int[MAX_ANSWER_COUNT],
-				nVoiceNum = strParams[XML_VOICE],
+				strVoiceResName = strParams[XML_VOICE],
 				nIilluNum = HString.ToAtoi(strParams[XML_ILLUST], -1)
 			};
 			

@@ -13,7 +13,7 @@ public class StorydataItem
 	public int		nEffectNum;
 	public int		nNextDialog;
 	public string	strDevComment = string.Empty;
-	public string	nVoiceNum = string.Empty;
+	public string	strVoiceResName = string.Empty;
 	public string[]	strSelect;
 	public int[]	nSelectPoint;
 	public int[]	nSelectGotoLine;

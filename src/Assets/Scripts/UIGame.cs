@@ -1061,13 +1061,13 @@ public class UIGame : HView
                 ResManager.shared().PlayAudioClipEffect("effect" + (m_curLineItem.nEffectNum+1));
             }
 
-            if (m_curLineItem.nVoiceNum != string.Empty && !isSkip)
+            if (m_curLineItem.strVoiceResName != string.Empty && !isSkip)
             {
                 // 보이스 유무
                 if (m_appData.user.HasVoice(m_curLineItem) || ((m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene) <= 3 || (gameData.subStoryItem != null)))
                 {
                     SetAutoPlayFlag("voice", true);
-                    ResManager.shared().PlayAudioClipVoice(m_curLineItem.nVoiceNum, 0, OnVoiceEnd);
+                    ResManager.shared().PlayAudioClipVoice(m_curLineItem.strVoiceResName, 0, OnVoiceEnd);
                 }
             }
 
@@ -2362,7 +2362,7 @@ public class UIGame : HView
                             item.transform.localPosition = Vector3.zero;
                             Destroy(item.transform.FindChild("Name").gameObject);
                             item.transform.FindChild("GameObject").FindChild("Message").GetComponent<Text>().text = backLog.strDialog.Replace("주인공이름", gameData.strPlayerName);
-                            if (backLog.nVoiceNum == string.Empty)
+                            if (backLog.strVoiceResName == string.Empty)
                             {
                                 Destroy(item.transform.FindChild("Name").GetChild(1).gameObject);
                             }
@@ -2406,7 +2406,7 @@ public class UIGame : HView
                                 });
                             }
 
-                            if (backLog.strName == string.Empty && backLog.nVoiceNum == string.Empty)
+                            if (backLog.strName == string.Empty && backLog.strVoiceResName == string.Empty)
                             {
                                 Destroy(item.transform.FindChild("Name").gameObject);
                             }
@@ -2468,7 +2468,7 @@ public class UIGame : HView
                             item.transform.FindChild("Message").GetComponent<Text>().text = backLog.strDialog.Replace("주인공이름", gameData.strPlayerName);
                         }
 
-                        if (backLog.nVoiceNum == string.Empty)
+                        if (backLog.strVoiceResName == string.Empty)
                         {
                             Destroy(item.transform.FindChild("Name").GetChild(1).gameObject);
                         }
@@ -2480,7 +2480,7 @@ public class UIGame : HView
                             });
                         }
 
-                        if (backLog.strName == string.Empty && backLog.nVoiceNum == string.Empty)
+                        if (backLog.strName == string.Empty && backLog.strVoiceResName == string.Empty)
                         {
                             Destroy(item.transform.FindChild("Name").gameObject);
                             item.transform.FindChild("Message").GetComponent<Text>().color = new Color32(50, 54, 58, 255);
@@ -2571,7 +2571,7 @@ public class UIGame : HView
                         item.transform.FindChild("Message").GetComponent<Text>().text = backLog.strDialog.Replace("주인공이름", gameData.strPlayerName);
                     }
 
-                    if (backLog.nVoiceNum == string.Empty)
+                    if (backLog.strVoiceResName == string.Empty)
                     {
                         Destroy(item.transform.FindChild("Name").GetChild(1).gameObject);
                     }
@@ -2583,7 +2583,7 @@ public class UIGame : HView
                         });
                     }
 
-                    if (backLog.strName == string.Empty && backLog.nVoiceNum == string.Empty)
+                    if (backLog.strName == string.Empty && backLog.strVoiceResName == string.Empty)
                     {
                         Destroy(item.transform.FindChild("Name").gameObject);
                         item.transform.FindChild("Message").GetComponent<Text>().color = new Color32(50, 54, 58, 255);
@@ -2657,7 +2657,7 @@ public class UIGame : HView
         if (m_appData.user.HasVoice(backLog) || ((m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene) <= 3 || (gameData.subStoryItem != null)))
         {
             SetAutoPlayFlag("voice", true);
-            ResManager.shared().PlayAudioClipVoice(backLog.nVoiceNum, 0, OnVoiceEnd);
+            ResManager.shared().PlayAudioClipVoice(backLog.strVoiceResName, 0, OnVoiceEnd);
         }
         else if (backLog.nActor[0] == (int)DataManager.VoiceHeroinIndex.LOXANNE)
         {
