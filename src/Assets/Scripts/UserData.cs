@@ -273,7 +273,7 @@ public class UserData
 					}
 				}
 				break;
-			case 15006											: 
+			case MISSION_PAGE_PEICE								: 
 			case 15007											: 
 				nNow = DataManager.GetInt("MISSON_" + MISSION_PAGE_PEICE + "_NOW", 0);
 				break;
