@@ -14,7 +14,6 @@ public class SpritePositionManager
 		
 		Dictionary<string,StandingData> data = new Dictionary<string, StandingData>();
 
-		StandingData st = new StandingData();
 		Vector2 pos = new Vector2(0f,0f);
 
 		for (int i=0; i<list.Count; i++)
