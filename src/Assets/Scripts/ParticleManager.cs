@@ -37,13 +37,13 @@ public class ParticleManager : MonoBehaviour
 				}
 		}
 
-		private void PlayParticle (int num)
+		private void PlayParticle (int a_nIndex)
 		{
-				if (num == 3 || num == 7 || num == 8) { 
-						GameObject gm = Instantiate (Particles [num], new Vector3 (Position.transform.position.x, Position.transform.position.y + 3f, Position.transform.position.z), Particles [num].transform.rotation) as GameObject;
+				if (a_nIndex == 3 || a_nIndex == 7 || a_nIndex == 8) { 
+						GameObject gm = Instantiate (Particles [a_nIndex], new Vector3 (Position.transform.position.x, Position.transform.position.y + 3f, Position.transform.position.z), Particles [a_nIndex].transform.rotation) as GameObject;
 						Destroy (gm, 4f);
 				} else {
-						GameObject gm = Instantiate (Particles [num], Position.transform.position, Particles [num].transform.rotation) as GameObject;
+						GameObject gm = Instantiate (Particles [a_nIndex], Position.transform.position, Particles [a_nIndex].transform.rotation) as GameObject;
 						Destroy (gm, 4f);
 				}
 
