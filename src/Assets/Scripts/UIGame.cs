@@ -2753,7 +2753,6 @@ public class UIGame : HView
     IEnumerator DIalogTyping(StorydataItem a_item)
     {
         SetAutoPlayFlag("DIalogTyping", true);
-        string[] comand = a_item.strDevComment.Split('/');
         string normalText = m_curLineItem.strDialog.Replace("주인공이름", gameData.strPlayerName);
 
         DialogText.text = string.Empty;
