@@ -112,7 +112,7 @@ public class UIGame : HView
 
     //로그
     private List<string> scraps = new List<string>();
-    private List<string> isSelestNums = new List<string>();
+    private List<string> selectedAnswers = new List<string>();
 
     public GameObject BackLogPopup;             //  로그 팝업
     public GameObject BackLogItem;              //  로그 아이템
@@ -152,7 +152,7 @@ public class UIGame : HView
     private GameObject m_objSelectIllustItems;    // 선택지에 생기는 일러 강제 아이템
 
     //호감도 임시 누적
-    private int[] m_nTmpAddLovePoint = new int[5];
+    private int[] m_nTmpAddLovePoint = new int[DataManager.HERO_COUNT];
 
     private bool bDevActionProcessed = false;   // 액션 처리 여부
 
@@ -229,7 +229,7 @@ public class UIGame : HView
     {
         if (SceneInfo != null) SceneInfo.SetActive(true);
 
-        m_nTmpAddLovePoint = new int[5];
+        m_nTmpAddLovePoint = new int[DataManager.HERO_COUNT];
         for (int i = 0; i < m_bScenePromotionChecked.Length; ++i) {
             m_bScenePromotionChecked[i] = false;
         }
@@ -404,11 +404,11 @@ public class UIGame : HView
 
             for (int i = 0; i < aItems.Length; ++i)
             {
-                if ((int)aItems[i].nHeroNo == (int)nHeroItemIndex)
+                if (aItems[i].nHeroNo == nHeroItemIndex)
                 {
                     if (aItems[i].nEpisodeTextItemNo == (m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene))
                     {
-                        if ((int)aItems[i].nType == 1)
+                        if (aItems[i].nType == 1)
                         {
                             if (aItems[i].strText.Contains(":"))
                             {
@@ -648,8 +648,8 @@ public class UIGame : HView
             CheckEndingItem[] aCheckEndingItems = ResManager.shared().CheckEndingItems;
             for (int i = 0; i < aCheckEndingItems.Length; ++i)
             {
-                if ((int)aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && (int)aCheckEndingItems[i].nScene == item.nScene &&
-                    (int)aCheckEndingItems[i].nLineCheckEnding == item.nLineNum)
+                if (aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && aCheckEndingItems[i].nScene == item.nScene &&
+                    aCheckEndingItems[i].nLineCheckEnding == item.nLineNum)
                 {
                     bSkippable = true;
                     break;
@@ -723,8 +723,7 @@ public class UIGame : HView
 
     public void ShowDialog(int a_index)
     {
-        StorydataItem a = (StorydataItem)m_curScene.Get(a_index);
-        ShowDialog( a );
+        ShowDialog( (StorydataItem)m_curScene.Get(a_index) );
     }
 
     public void ShowDialog(StorydataItem a_storyItem)
@@ -778,7 +777,6 @@ public class UIGame : HView
             SkipBtn.GetComponent<Button>().interactable = IsSkipScene();
             View.transform.localPosition = Vector3.zero;
             HintBtn.SetActive(m_curLineItem.nTalkType == 0 ? false : true);
-            string IDstr = (char)('a' + m_curLineItem.nActor[0]) + string.Empty;
             BGText.text = string.Empty;
             BGText.gameObject.SetActive(false);
 
@@ -891,9 +889,9 @@ public class UIGame : HView
 
                     if (m_ltAllocSelectItems.Count < 1)
                     {
-                        for (int i = 0; i < 4; ++i)
+                        for (int i = 0; i < StoryManager.MAX_ANSWER_COUNT; ++i)
                         {
-                            GameObject item = Instantiate(SelectItem) as GameObject;
+                            GameObject item = Instantiate(SelectItem);
                             item.transform.SetParent(SelectObj.transform);
                             item.transform.localScale = Vector3.one;
                             m_ltAllocSelectItems.Add(item);
@@ -908,7 +906,7 @@ public class UIGame : HView
                     {
                         // 버텍스 레이아웃 레이어 강제 갱신하면서 캐릭터 원위치 전갱신시키는 문제 우회
                         SelectObj.transform.GetComponent<VerticalLayoutGroup>().enabled = false;
-                        m_objSelectIllustItems = Instantiate(IllustObj) as GameObject;
+                        m_objSelectIllustItems = Instantiate(IllustObj);
                         m_objSelectIllustItems.transform.SetParent(SelectObj.transform);
                         m_objSelectIllustItems.transform.localScale = Vector3.one;
                         m_objSelectIllustItems.transform.localPosition = new Vector2(455, -152);
@@ -922,17 +920,17 @@ public class UIGame : HView
 
                     for ( int i = 0 ; i < m_ltAllocSelectItems.Count ; i++ )
                     {
-                        int temp = i;
+                        int nAnswer = i;
 
-                        if (m_curLineItem.strSelect[temp].Length > 0)
+                        if (m_curLineItem.strSelect[nAnswer].Length > 0)
                         {
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().onClick.RemoveAllListeners();
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().image.color = Color.white;
-                            m_ltAllocSelectItems[i].transform.FindChild("Text").GetComponent<Text>().text = m_curLineItem.strSelect[temp];
+                            m_ltAllocSelectItems[i].transform.FindChild("Text").GetComponent<Text>().text = m_curLineItem.strSelect[nAnswer];
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().interactable = true;
                             m_ltAllocSelectItems[i].transform.GetComponent<Button>().onClick.AddListener(() =>
                             {
-                                SelectAnswer(temp);
+                                SelectAnswer(nAnswer);
                             });
                             m_ltAllocSelectItems[i].SetActive(true);
                         }
@@ -1063,13 +1061,13 @@ public class UIGame : HView
                 ResManager.shared().PlayAudioClipEffect("effect" + (m_curLineItem.nEffectNum+1));
             }
 
-            if (m_curLineItem.nVoiceNum != string.Empty && !isSkip)
+            if (m_curLineItem.strVoiceResName != string.Empty && !isSkip)
             {
                 // 보이스 유무
                 if (m_appData.user.HasVoice(m_curLineItem) || ((m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene) <= 3 || (gameData.subStoryItem != null)))
                 {
                     SetAutoPlayFlag("voice", true);
-                    ResManager.shared().PlayAudioClipVoice(m_curLineItem.nVoiceNum, 0, OnVoiceEnd);
+                    ResManager.shared().PlayAudioClipVoice(m_curLineItem.strVoiceResName, 0, OnVoiceEnd);
                 }
             }
 
@@ -1661,24 +1659,24 @@ public class UIGame : HView
                     CheckEndingItem[] aCheckEndingItems = ResManager.shared().CheckEndingItems;
                     for (int i = 0; i < aCheckEndingItems.Length; ++i)
                     {
-                        if ((int)aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && (int)aCheckEndingItems[i].nScene == heroInfo.nScene &&
-                            (int)aCheckEndingItems[i].nLineCheckEnding == tempFirstLine.nLineNum)
+                        if (aCheckEndingItems[i].nHeroNo == gameData.nHeroIndex && aCheckEndingItems[i].nScene == heroInfo.nScene &&
+                            aCheckEndingItems[i].nLineCheckEnding == tempFirstLine.nLineNum)
                         {
                             bNextSceneSkipFlag = true;
 
                             HeroInfoItem heroInfoItem = ResManager.shared().HeroInfoItems[gameData.nHeroIndex - 1];
                             if (gameData.GetLovePoint(gameData.nHeroIndex, true) < heroInfoItem.nSadEndPoint)
                             {
-                                tempFirstLine = (StorydataItem)m_curScene.Get((int)aCheckEndingItems[gameData.nHeroIndex - 1].nLineNormalEnding);
+                                tempFirstLine = (StorydataItem)m_curScene.Get(aCheckEndingItems[gameData.nHeroIndex - 1].nLineNormalEnding);
                             }
                             else if (gameData.GetLovePoint(gameData.nHeroIndex, true) >= heroInfoItem.nSadEndPoint &&
                                 gameData.GetLovePoint(gameData.nHeroIndex, true) < heroInfoItem.nHappyEndPoint)
                             {
-                                tempFirstLine = (StorydataItem)m_curScene.Get((int)aCheckEndingItems[gameData.nHeroIndex - 1].nLineBadEnding);
+                                tempFirstLine = (StorydataItem)m_curScene.Get(aCheckEndingItems[gameData.nHeroIndex - 1].nLineBadEnding);
                             }
                             else
                             {
-                                tempFirstLine = (StorydataItem)m_curScene.Get((int)aCheckEndingItems[gameData.nHeroIndex - 1].nLineHappyEnding);
+                                tempFirstLine = (StorydataItem)m_curScene.Get(aCheckEndingItems[gameData.nHeroIndex - 1].nLineHappyEnding);
                             }
                         }
                     }
@@ -1786,13 +1784,13 @@ public class UIGame : HView
         }
 
         if(!m_appData.game.isReplay)
-        isSelestNums.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[i]);
+        selectedAnswers.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[i]);
 
         string AddString = string.Empty;
-        for(int j = 0; j < isSelestNums.Count; ++j)
+        for(int j = 0; j < selectedAnswers.Count; ++j)
         {
-            AddString += isSelestNums[j];
-            if(j < isSelestNums.Count - 1)
+            AddString += selectedAnswers[j];
+            if(j < selectedAnswers.Count - 1)
             {
                 AddString += "/";
             }
@@ -1839,7 +1837,7 @@ public class UIGame : HView
             {
                 SetSkip();
             }
-            isSelestNums.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
+            selectedAnswers.Add(m_curLineItem.nLineNum + "," + m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
             ShowDialog(m_curLineItem.nSelectGotoLine[illu.nAnswerIndex]);
         }
     }
@@ -2284,11 +2282,11 @@ public class UIGame : HView
         return bRet;
     }
 
-    IEnumerator Typing(StorydataItem a_str)
+    IEnumerator Typing(StorydataItem a_item)
     {
         SetAutoPlayFlag("Typing", true);
 
-        string[] comand = a_str.strDevComment.Split('/');
+        string[] comand = a_item.strDevComment.Split('/');
         if (comand.Length > 1)
         {
             BGText.fontSize = int.Parse(comand[1]);
@@ -2299,9 +2297,9 @@ public class UIGame : HView
             BGText.color = new Color(int.Parse(comand[2].Split(',')[0]), int.Parse(comand[2].Split(',')[1]), int.Parse(comand[2].Split(',')[2]));
         }
 
-        for (int i = 0; i < a_str.strDialog.Length; ++i)
+        for (int i = 0; i < a_item.strDialog.Length; ++i)
         {
-            BGText.text += a_str.strDialog[i];
+            BGText.text += a_item.strDialog[i];
             yield return new WaitForSeconds(0.1f);
         }
 
@@ -2322,7 +2320,7 @@ public class UIGame : HView
 
     public IEnumerator SetBacklog()
     {
-        GameObject backLogObj = Instantiate(BackLogPopup) as GameObject;
+        GameObject backLogObj = Instantiate(BackLogPopup);
         backLogObj.transform.SetParent(GameObject.Find("Canvas").transform);
         backLogObj.transform.localScale = Vector3.one;
         backLogObj.transform.localPosition = Vector3.zero;
@@ -2342,29 +2340,29 @@ public class UIGame : HView
                 if (backLog.nTalkType != 0)
                 {
                     //지금 선택한게 어떤건지 체크
-                    for (int j = 0; j < isSelestNums.Count; ++j)
+                    for (int j = 0; j < selectedAnswers.Count; ++j)
                     {
-                        if (int.Parse(isSelestNums[j].Split(',')[0]) == i)
+                        if (int.Parse(selectedAnswers[j].Split(',')[0]) == i)
                         {
                             //선택한거로 넘김 다음 대사를 본인이 원하는대로 강제
-                            i = int.Parse(isSelestNums[j].Split(',')[1]);
+                            i = int.Parse(selectedAnswers[j].Split(',')[1]);
                             backLog = (StorydataItem)m_curScene.Get(i);
                             break;
                         }
                     }
 
-                    if (isSelestNums.Count > 0)
+                    if (selectedAnswers.Count > 0)
                     {
                         //가장 마지막 선택일경우
-                        if (int.Parse(isSelestNums[isSelestNums.Count - 1].Split(',')[1]) == i)
+                        if (int.Parse(selectedAnswers[selectedAnswers.Count - 1].Split(',')[1]) == i)
                         {
-                            GameObject item = Instantiate(BackLogSelectItem) as GameObject;
+                            GameObject item = Instantiate(BackLogSelectItem);
                             item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                             item.transform.localScale = Vector3.one;
                             item.transform.localPosition = Vector3.zero;
                             Destroy(item.transform.FindChild("Name").gameObject);
                             item.transform.FindChild("GameObject").FindChild("Message").GetComponent<Text>().text = backLog.strDialog.Replace("주인공이름", gameData.strPlayerName);
-                            if (backLog.nVoiceNum == string.Empty)
+                            if (backLog.strVoiceResName == string.Empty)
                             {
                                 Destroy(item.transform.FindChild("Name").GetChild(1).gameObject);
                             }
@@ -2408,7 +2406,7 @@ public class UIGame : HView
                                 });
                             }
 
-                            if (backLog.strName == string.Empty && backLog.nVoiceNum == string.Empty)
+                            if (backLog.strName == string.Empty && backLog.strVoiceResName == string.Empty)
                             {
                                 Destroy(item.transform.FindChild("Name").gameObject);
                             }
@@ -2431,9 +2429,9 @@ public class UIGame : HView
                     else // 선택한 게 없고 이동도 없는 경우 
                     {
                         bool isSelect = false;
-                        for (int j = 0; j < isSelestNums.Count; ++j)
+                        for (int j = 0; j < selectedAnswers.Count; ++j)
                         {
-                            if (int.Parse(isSelestNums[j].Split(',')[1]) == i)
+                            if (int.Parse(selectedAnswers[j].Split(',')[1]) == i)
                             {
                                 isSelect = true;
                             }
@@ -2442,7 +2440,7 @@ public class UIGame : HView
                         GameObject item;
                         if (isSelect)
                         {
-                            item = Instantiate(BackLogSelectItem) as GameObject;
+                            item = Instantiate(BackLogSelectItem);
                             item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                             item.transform.localScale = Vector3.one;
                             item.transform.localPosition = Vector3.zero;
@@ -2460,7 +2458,7 @@ public class UIGame : HView
                         }
                         else
                         {
-                            item = Instantiate(BackLogItem) as GameObject;
+                            item = Instantiate(BackLogItem);
                             item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                             item.transform.localScale = Vector3.one;
                             item.transform.localPosition = Vector3.zero;
@@ -2470,7 +2468,7 @@ public class UIGame : HView
                             item.transform.FindChild("Message").GetComponent<Text>().text = backLog.strDialog.Replace("주인공이름", gameData.strPlayerName);
                         }
 
-                        if (backLog.nVoiceNum == string.Empty)
+                        if (backLog.strVoiceResName == string.Empty)
                         {
                             Destroy(item.transform.FindChild("Name").GetChild(1).gameObject);
                         }
@@ -2482,7 +2480,7 @@ public class UIGame : HView
                             });
                         }
 
-                        if (backLog.strName == string.Empty && backLog.nVoiceNum == string.Empty)
+                        if (backLog.strName == string.Empty && backLog.strVoiceResName == string.Empty)
                         {
                             Destroy(item.transform.FindChild("Name").gameObject);
                             item.transform.FindChild("Message").GetComponent<Text>().color = new Color32(50, 54, 58, 255);
@@ -2534,9 +2532,9 @@ public class UIGame : HView
                 else
                 {
                     bool isSelect = false;
-                    for (int j = 0; j < isSelestNums.Count; ++j)
+                    for (int j = 0; j < selectedAnswers.Count; ++j)
                     {
-                        if (int.Parse(isSelestNums[j].Split(',')[1]) == i)
+                        if (int.Parse(selectedAnswers[j].Split(',')[1]) == i)
                         {
                             isSelect = true;
                         }
@@ -2545,7 +2543,7 @@ public class UIGame : HView
                     GameObject item;
                     if (isSelect)
                     {
-                        item = Instantiate(BackLogSelectItem) as GameObject;
+                        item = Instantiate(BackLogSelectItem);
                         item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                         item.transform.localScale = Vector3.one;
                         item.transform.localPosition = Vector3.zero;
@@ -2563,7 +2561,7 @@ public class UIGame : HView
                     }
                     else
                     {
-                        item = Instantiate(BackLogItem) as GameObject;
+                        item = Instantiate(BackLogItem);
                         item.transform.SetParent(backLogObj.transform.FindChild("Scroll View").GetChild(0).GetChild(0));
                         item.transform.localScale = Vector3.one;
                         item.transform.localPosition = Vector3.zero;
@@ -2573,7 +2571,7 @@ public class UIGame : HView
                         item.transform.FindChild("Message").GetComponent<Text>().text = backLog.strDialog.Replace("주인공이름", gameData.strPlayerName);
                     }
 
-                    if (backLog.nVoiceNum == string.Empty)
+                    if (backLog.strVoiceResName == string.Empty)
                     {
                         Destroy(item.transform.FindChild("Name").GetChild(1).gameObject);
                     }
@@ -2585,7 +2583,7 @@ public class UIGame : HView
                         });
                     }
 
-                    if (backLog.strName == string.Empty && backLog.nVoiceNum == string.Empty)
+                    if (backLog.strName == string.Empty && backLog.strVoiceResName == string.Empty)
                     {
                         Destroy(item.transform.FindChild("Name").gameObject);
                         item.transform.FindChild("Message").GetComponent<Text>().color = new Color32(50, 54, 58, 255);
@@ -2659,7 +2657,7 @@ public class UIGame : HView
         if (m_appData.user.HasVoice(backLog) || ((m_appData.game.isReplay ? m_appData.game.nReplay : heroInfo.nScene) <= 3 || (gameData.subStoryItem != null)))
         {
             SetAutoPlayFlag("voice", true);
-            ResManager.shared().PlayAudioClipVoice(backLog.nVoiceNum, 0, OnVoiceEnd);
+            ResManager.shared().PlayAudioClipVoice(backLog.strVoiceResName, 0, OnVoiceEnd);
         }
         else if (backLog.nActor[0] == (int)DataManager.VoiceHeroinIndex.LOXANNE)
         {
@@ -2679,18 +2677,18 @@ public class UIGame : HView
         }
     }
 
-    IEnumerator ExtreTyping(StorydataItem a_str, int a_num)
+    IEnumerator ExtreTyping(StorydataItem a_item, int a_num)
     {
         SetAutoPlayFlag("ExtreTyping", true);
         ExtraDialog[a_num].SetActive(true);
 
-        string[] comand = a_str.strDevComment.Split('/');
+        string[] comand = a_item.strDevComment.Split('/');
         ExtraDialog[a_num].GetComponentInChildren<Text>().fontSize = int.Parse(comand[1]);
         ExtraDialog[a_num].GetComponentInChildren<Text>().color = new Color(int.Parse(comand[2].Split(',')[0]), int.Parse(comand[2].Split(',')[1]), int.Parse(comand[2].Split(',')[2]));
 
-        for (int i = 0; i < a_str.strDialog.Length; ++i)
+        for (int i = 0; i < a_item.strDialog.Length; ++i)
         {
-            ExtraDialog[a_num].GetComponentInChildren<Text>().text += a_str.strDialog[i];
+            ExtraDialog[a_num].GetComponentInChildren<Text>().text += a_item.strDialog[i];
             yield return new WaitForSeconds(0.1f);
         }
 
@@ -2752,10 +2750,9 @@ public class UIGame : HView
     }
     #endregion
 
-    IEnumerator DIalogTyping(StorydataItem a_str)
+    IEnumerator DIalogTyping(StorydataItem a_item)
     {
         SetAutoPlayFlag("DIalogTyping", true);
-        string[] comand = a_str.strDevComment.Split('/');
         string normalText = m_curLineItem.strDialog.Replace("주인공이름", gameData.strPlayerName);
 
         DialogText.text = string.Empty;
@@ -3132,7 +3129,7 @@ public class UIGame : HView
     {
         SoundManager.current.PlayLovePoint10Effect();
 
-        GameObject LoveObj = Instantiate(PlusEffect) as GameObject;
+        GameObject LoveObj = Instantiate(PlusEffect);
         LoveObj.transform.localPosition = Vector2.zero;
         LoveObj.transform.localScale = new Vector3(0.2f, 0.2f, 1);
     }
