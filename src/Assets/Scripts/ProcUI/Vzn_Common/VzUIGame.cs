@@ -392,7 +392,7 @@ public class VzUIGame : HView
 					m_bVzActorVisible[nActorIndex] = true;
 
 					if(m_VzActors[nActorIndex] == null) {
-						m_VzActors[nActorIndex] = (VzActor)GameObject.Instantiate(m_objVzActor);
+						m_VzActors[nActorIndex] = GameObject.Instantiate(m_objVzActor);
 						m_VzActors[nActorIndex].name = "VzActor" + nActorIndex;
 						m_VzActors[nActorIndex].actorItem = m_playingStoryData.ACTOR[nActorIndex];
 						m_VzActors[nActorIndex].gameObject.SetActive(false);
@@ -444,7 +444,7 @@ public class VzUIGame : HView
 					m_bExtraVisible[nExtraIndex] = true;
 
 					if(m_Extras[nExtraIndex] == null) {
-						m_Extras[nExtraIndex] = (VzActor)Instantiate(m_objVzActor);
+						m_Extras[nExtraIndex] = Instantiate(m_objVzActor);
 						m_Extras[nExtraIndex].name = "Extra" + nExtraIndex;
 						m_Extras[nExtraIndex].gameObject.SetActive(false);
 						m_Extras[nExtraIndex].transform.SetParent(m_transVzActors);
@@ -742,7 +742,7 @@ public class VzUIGame : HView
 		PlayerPrefs.SetInt("NOVEL_LINE_CUR_" + novelSerialItem.nNovelNo + "_" + novelSerialItem.nSerialSeqNo, 0);
 		if(novelSerialItem.nSerialSeqNo == 4) {
 			if(PlayerPrefs.GetInt("REVIEW_POPUP", 0) == 0) {//1회만 appReview 호출
-				PlayerPrefs.SetInt("REVIEW_POPUP", (int)1);
+				PlayerPrefs.SetInt("REVIEW_POPUP", 1);
 				SuperView.current.PushReviewView();
 			}
 		}else {			
