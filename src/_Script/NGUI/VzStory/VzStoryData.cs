@@ -121,30 +121,30 @@ public class VzStoryData {
 						if(hstr.Length > 0) {
 							string[] array3 = hstr.Split(',');
 							if(array3.Length >= 3) {
-								GAME_UI_TEXT_COLOR[0] = new Color((float)HString.ToAtof(array3[0])/255f, (float)HString.ToAtof(array3[1])/255f, (float)HString.ToAtof(array3[2])/255f);
+								GAME_UI_TEXT_COLOR[0] = new Color(HString.ToAtof(array3[0])/255f, HString.ToAtof(array3[1])/255f, HString.ToAtof(array3[2])/255f);
 							}
 							if(array3.Length >= 6) {
-								GAME_UI_TEXT_COLOR_OUTLINE[0] = new Color((float)HString.ToAtof(array3[3])/255f, (float)HString.ToAtof(array3[4])/255f, (float)HString.ToAtof(array3[5])/255f);
+								GAME_UI_TEXT_COLOR_OUTLINE[0] = new Color(HString.ToAtof(array3[3])/255f, HString.ToAtof(array3[4])/255f, HString.ToAtof(array3[5])/255f);
 							}
 						}
 						hstr = HString.ParsingXml(item.strData, "talkcolor").ToString();
 						if(hstr.Length > 0) {
 							string[] array4 = hstr.Split(',');
 							if(array4.Length >= 3) {
-								GAME_UI_TEXT_COLOR[1] = new Color((float)HString.ToAtof(array4[0])/255f, (float)HString.ToAtof(array4[1])/255f, (float)HString.ToAtof(array4[2])/255f);
+								GAME_UI_TEXT_COLOR[1] = new Color(HString.ToAtof(array4[0])/255f, HString.ToAtof(array4[1])/255f, HString.ToAtof(array4[2])/255f);
 							}
 							if(array4.Length >= 6) {
-								GAME_UI_TEXT_COLOR_OUTLINE[1] = new Color((float)HString.ToAtof(array4[3])/255f, (float)HString.ToAtof(array4[4])/255f, (float)HString.ToAtof(array4[5])/255f);
+								GAME_UI_TEXT_COLOR_OUTLINE[1] = new Color(HString.ToAtof(array4[3])/255f, HString.ToAtof(array4[4])/255f, HString.ToAtof(array4[5])/255f);
 							}
 						}
 						hstr = HString.ParsingXml(item.strData, "selectcolor").ToString();
 						if(hstr.Length > 0) {
 							string[] array5 = hstr.Split(',');
 							if(array5.Length >= 3) {
-								GAME_UI_TEXT_COLOR[2] = new Color((float)HString.ToAtof(array5[0])/255f, (float)HString.ToAtof(array5[1])/255f, (float)HString.ToAtof(array5[2])/255f);
+								GAME_UI_TEXT_COLOR[2] = new Color(HString.ToAtof(array5[0])/255f, HString.ToAtof(array5[1])/255f, HString.ToAtof(array5[2])/255f);
 							}
 							if(array5.Length >= 6) {
-								GAME_UI_TEXT_COLOR_OUTLINE[2] = new Color((float)HString.ToAtof(array5[3])/255f, (float)HString.ToAtof(array5[4])/255f, (float)HString.ToAtof(array5[5])/255f);
+								GAME_UI_TEXT_COLOR_OUTLINE[2] = new Color(HString.ToAtof(array5[3])/255f, HString.ToAtof(array5[4])/255f, HString.ToAtof(array5[5])/255f);
 							}
 						}
 					}
