@@ -88,26 +88,26 @@ public class VzStoryData {
 					GAME_DEFAULT_NICKNAME = item.strData;
 					break;
 				case 3:			//소설 해피엔딩 데이터
-					string[] array = item.strData.Split(',');
-					if(item.strData.Length < 1 || array == null || array.Length < 1) {
+					string[] arEndings = item.strData.Split(',');
+					if(item.strData.Length < 1 || arEndings == null || arEndings.Length < 1) {
 						ENDING_HAPPY_NEED_POINT = new int[1];
 						ENDING_HAPPY_GOTO_LINE = new int[1];
 						ENDING_SAD_GOTO_LINE = new int[1];
 						ENDING_ILLUST_URL = new VzPreDataItem[1];
 					} else {
-						ENDING_HAPPY_NEED_POINT = new int[array.Length];
-						ENDING_HAPPY_GOTO_LINE = new int[array.Length];
-						ENDING_SAD_GOTO_LINE = new int[array.Length];
-						ENDING_ILLUST_URL = new VzPreDataItem[array.Length];
+						ENDING_HAPPY_NEED_POINT = new int[arEndings.Length];
+						ENDING_HAPPY_GOTO_LINE = new int[arEndings.Length];
+						ENDING_SAD_GOTO_LINE = new int[arEndings.Length];
+						ENDING_ILLUST_URL = new VzPreDataItem[arEndings.Length];
 
-						for(int j=0; j<array.Length; j++) {
-							string[] array2 = array[j].Split('-');
-							if(array2.Length == 4) {
-								ENDING_HAPPY_NEED_POINT[j] = HString.ToAtoi(array2[0]);
-								ENDING_HAPPY_GOTO_LINE[j] = HString.ToAtoi(array2[1]);
-								ENDING_SAD_GOTO_LINE[j] = HString.ToAtoi(array2[2]);
+						for(int j=0; j<arEndings.Length; j++) {
+							string[] arEnding = arEndings[j].Split('-');
+							if(arEnding.Length == 4) {
+								ENDING_HAPPY_NEED_POINT[j] = HString.ToAtoi(arEnding[0]);
+								ENDING_HAPPY_GOTO_LINE[j] = HString.ToAtoi(arEnding[1]);
+								ENDING_SAD_GOTO_LINE[j] = HString.ToAtoi(arEnding[2]);
 								ENDING_ILLUST_URL[j] = new VzPreDataItem();
-								ENDING_ILLUST_URL[j].strResName = array2[3];
+								ENDING_ILLUST_URL[j].strResName = arEnding[3];
 							}
 						}
 					}
@@ -117,34 +117,34 @@ public class VzStoryData {
 					if(GAME_UI_USE) {
 						GAME_UI_TEXT_COLOR = new Color[3];
 						GAME_UI_TEXT_COLOR_OUTLINE = new Color[3];
-						string hstr = HString.ParsingXml(item.strData, "namecolor").ToString();
-						if(hstr.Length > 0) {
-							string[] array3 = hstr.Split(',');
-							if(array3.Length >= 3) {
-								GAME_UI_TEXT_COLOR[0] = new Color(HString.ToAtof(array3[0])/255f, HString.ToAtof(array3[1])/255f, HString.ToAtof(array3[2])/255f);
+						string strColor = HString.ParsingXml(item.strData, "namecolor").ToString();
+						if(strColor.Length > 0) {
+							string[] arNameColor = strColor.Split(',');
+							if(arNameColor.Length >= 3) {
+								GAME_UI_TEXT_COLOR[0] = new Color(HString.ToAtof(arNameColor[0])/255f, HString.ToAtof(arNameColor[1])/255f, HString.ToAtof(arNameColor[2])/255f);
 							}
-							if(array3.Length >= 6) {
-								GAME_UI_TEXT_COLOR_OUTLINE[0] = new Color(HString.ToAtof(array3[3])/255f, HString.ToAtof(array3[4])/255f, HString.ToAtof(array3[5])/255f);
-							}
-						}
-						hstr = HString.ParsingXml(item.strData, "talkcolor").ToString();
-						if(hstr.Length > 0) {
-							string[] array4 = hstr.Split(',');
-							if(array4.Length >= 3) {
-								GAME_UI_TEXT_COLOR[1] = new Color(HString.ToAtof(array4[0])/255f, HString.ToAtof(array4[1])/255f, HString.ToAtof(array4[2])/255f);
-							}
-							if(array4.Length >= 6) {
-								GAME_UI_TEXT_COLOR_OUTLINE[1] = new Color(HString.ToAtof(array4[3])/255f, HString.ToAtof(array4[4])/255f, HString.ToAtof(array4[5])/255f);
+							if(arNameColor.Length >= 6) {
+								GAME_UI_TEXT_COLOR_OUTLINE[0] = new Color(HString.ToAtof(arNameColor[3])/255f, HString.ToAtof(arNameColor[4])/255f, HString.ToAtof(arNameColor[5])/255f);
 							}
 						}
-						hstr = HString.ParsingXml(item.strData, "selectcolor").ToString();
-						if(hstr.Length > 0) {
-							string[] array5 = hstr.Split(',');
-							if(array5.Length >= 3) {
-								GAME_UI_TEXT_COLOR[2] = new Color(HString.ToAtof(array5[0])/255f, HString.ToAtof(array5[1])/255f, HString.ToAtof(array5[2])/255f);
+						strColor = HString.ParsingXml(item.strData, "talkcolor").ToString();
+						if(strColor.Length > 0) {
+							string[] arTalkColor = strColor.Split(',');
+							if(arTalkColor.Length >= 3) {
+								GAME_UI_TEXT_COLOR[1] = new Color(HString.ToAtof(arTalkColor[0])/255f, HString.ToAtof(arTalkColor[1])/255f, HString.ToAtof(arTalkColor[2])/255f);
 							}
-							if(array5.Length >= 6) {
-								GAME_UI_TEXT_COLOR_OUTLINE[2] = new Color(HString.ToAtof(array5[3])/255f, HString.ToAtof(array5[4])/255f, HString.ToAtof(array5[5])/255f);
+							if(arTalkColor.Length >= 6) {
+								GAME_UI_TEXT_COLOR_OUTLINE[1] = new Color(HString.ToAtof(arTalkColor[3])/255f, HString.ToAtof(arTalkColor[4])/255f, HString.ToAtof(arTalkColor[5])/255f);
+							}
+						}
+						strColor = HString.ParsingXml(item.strData, "selectcolor").ToString();
+						if(strColor.Length > 0) {
+							string[] arSelectColor = strColor.Split(',');
+							if(arSelectColor.Length >= 3) {
+								GAME_UI_TEXT_COLOR[2] = new Color(HString.ToAtof(arSelectColor[0])/255f, HString.ToAtof(arSelectColor[1])/255f, HString.ToAtof(arSelectColor[2])/255f);
+							}
+							if(arSelectColor.Length >= 6) {
+								GAME_UI_TEXT_COLOR_OUTLINE[2] = new Color(HString.ToAtof(arSelectColor[3])/255f, HString.ToAtof(arSelectColor[4])/255f, HString.ToAtof(arSelectColor[5])/255f);
 							}
 						}
 					}
@@ -325,8 +325,8 @@ public class VzStoryData {
 	public void OnPrepareSpriteRes(ResManager.LoadSpriteItem a_sprite, ResManager.LoadSpriteItem.LoadSpriteItemCallback a_cbInfo) {
 		m_nPreDownloadCur++;
 		if(a_sprite != null && a_sprite.sprite != null && a_cbInfo.objArg != null) {
-			VzPreDataItem sprite = (VzPreDataItem)a_cbInfo.objArg;
-			sprite.spriteData = a_sprite.sprite;
+			VzPreDataItem item = (VzPreDataItem)a_cbInfo.objArg;
+			item.spriteData = a_sprite.sprite;
 		}
 		if(DEBUG_MODE) Debug.Log("Cur Preload Resource Count = " + m_nPreDownloadCur + " / " + m_nPreDownloadCount);
 		lock(this) {
