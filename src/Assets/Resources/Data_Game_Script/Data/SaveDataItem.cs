@@ -152,9 +152,7 @@ public class SaveDataItem
 	
 	public int GetLovePoint(int a_nHeroNo, bool a_bIncludeDressPoint=true)
 	{
-		int nLovePoint = HeroInfos[a_nHeroNo].nLovePoint;
-		
-		return nLovePoint;
+		return HeroInfos[a_nHeroNo].nLovePoint;
 	}
 	
 	public void AddLovePoint(int a_nHeroNo, int a_nLovePoint)
@@ -169,9 +167,7 @@ public class SaveDataItem
 
 	public int GetAtrractionPoint(bool a_bIncludeDressPoint=true)
 	{
-		int nAP = this.nAttractionPoint;
-		
-		return nAP;
+		return nAttractionPoint;
 	}
 
 	public void SetAtrractionPoint (int a_nAttractionPoint)
