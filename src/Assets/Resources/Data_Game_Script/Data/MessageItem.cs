@@ -4,7 +4,7 @@ using System.Collections.Generic;
 public class MessageItem
 {
 	public int msgNo;
-	public int msgsEnder;
+	public int msgSender;
 	public string msgName;
 	public string msgCond;
 	public int msgVer;
