@@ -1,4 +1,4 @@
-// The start: what the scene held for the shop, reward, ad and quit popups (jobs J46-J60), beyond what their fields name:
+// The start: what the scene held for the shop, reward, ad and quit popups, beyond what their fields name:
 // the buttons their prefabs wired to the popups' handlers, the share popup's two avatars (sprite parts, the face's
 // frame animation) and the touch particle.
 using UnityEngine;
