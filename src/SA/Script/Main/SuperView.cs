@@ -433,10 +433,10 @@ public class SuperView : HSuperView
 		PushPopup(objViewBuyGold);		
 	}
 	
-	public void PushEndingPopup(IllustItem a_strResName)
+	public void PushEndingPopup(IllustItem a_illustItem)
 	{
 		UIPopupEnding objViewEnding = Instantiate(m_objViewPopupEnding) as UIPopupEnding;
-		objViewEnding.EndingResName = a_strResName;
+		objViewEnding.EndingResName = a_illustItem;
 
 		PushPopup(objViewEnding);
 	}

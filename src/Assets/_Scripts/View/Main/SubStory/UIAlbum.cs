@@ -136,9 +136,9 @@ public class UIAlbum : HView
 		}
 	}
 
-	void ShowImage(IllustItem a_imageNum)
+	void ShowImage(IllustItem a_illustItem)
 	{
-		SuperView.current.PushEndingPopup(a_imageNum);
+		SuperView.current.PushEndingPopup(a_illustItem);
 	}
 
 	public void OnBackBtn()
