@@ -554,8 +554,8 @@ public class SuperView : HSuperView
 
 	public void PushGiftPopup()
 	{
-		UIGiftPopup objMission = Instantiate(m_objGift) as UIGiftPopup;
-		PushPopup(objMission);
+		UIGiftPopup objGift = Instantiate(m_objGift) as UIGiftPopup;
+		PushPopup(objGift);
 	}	
 	
 	public void PushPopupEnding(VzNovelSerialItem a_novelSerialItem, int a_nEndingIndex, VzUIPopupEnding.CallbackFunc a_cb)
