@@ -475,7 +475,7 @@ public class UILobby : HView {
             
         }
 
-        ((MissionIcon.GetComponentInChildren<Text>(true) as Text)).text = nMissionCompleteCount.ToString();
+        MissionIcon.GetComponentInChildren<Text>(true).text = nMissionCompleteCount.ToString();
         MissionIcon.SetActive(nMissionCompleteCount > 0);
     }
 }

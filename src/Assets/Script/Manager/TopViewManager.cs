@@ -12,7 +12,7 @@ public class TopViewManager : HView {
 
         if (GoldText != null)
         {
-            GoldText.text = HString.ToItoa((int)m_appData.user.nUserGold);
+            GoldText.text = HString.ToItoa(m_appData.user.nUserGold);
         }
     }
 
@@ -46,7 +46,7 @@ public class TopViewManager : HView {
 
         if (GoldText != null)
         {
-            GoldText.text = HString.ToItoa((int)m_appData.user.nUserGold);
+            GoldText.text = HString.ToItoa(m_appData.user.nUserGold);
         }
     }
 }

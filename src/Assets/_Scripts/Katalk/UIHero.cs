@@ -218,7 +218,7 @@ public class UIHero : HView
 		{		
 			ItemLayer.transform.GetComponent<SpriteRenderer>().sprite = spriteItem.sprite;
 			ItemLayer.transform.localScale = new Vector3(m_appData.appValue.fSprRenScaleActor, m_appData.appValue.fSprRenScaleActor, m_appData.appValue.fSprRenScaleActor);
-			ItemLayer.transform.localPosition = new Vector2((float)spriteItem.rcPos.x / 100, (float)spriteItem.rcPos.y / 100);
+			ItemLayer.transform.localPosition = new Vector2(spriteItem.rcPos.x / 100, spriteItem.rcPos.y / 100);
 		}
 	}
 	public void UnPreviewItem ()

@@ -142,7 +142,7 @@ public class UIDate : HView
 				originalItem[i] = ResManager.shared().LoadSprite(Previews[i].GetComponent<SpriteRenderer>().sprite.name, 0);
 				Previews[i].transform.GetComponent<SpriteRenderer>().sprite = re.sprite;
 				Previews[i].transform.localScale = new Vector3(m_appData.appValue.fSprRenScaleActor, m_appData.appValue.fSprRenScaleActor, m_appData.appValue.fSprRenScaleActor);
-				Previews[i].transform.localPosition = new Vector2((float)(re.rcPos.x) / 100, (float)(re.rcPos.y) / 100);
+				Previews[i].transform.localPosition = new Vector2(re.rcPos.x / 100, re.rcPos.y / 100);
 			}
 		}
 	}
@@ -152,7 +152,7 @@ public class UIDate : HView
 		for (int i = 0; i < Previews.Length; i++)
 		{
 			Previews[i].transform.GetComponentInChildren<SpriteRenderer>().sprite = originalItem[i].sprite;
-			Previews[i].transform.localPosition = new Vector2((float)(originalItem[i].rcPos.x) / 100, (float)(originalItem[i].rcPos.y) / 100);
+			Previews[i].transform.localPosition = new Vector2(originalItem[i].rcPos.x / 100, originalItem[i].rcPos.y / 100);
 		}
 	}
 
