@@ -26,10 +26,10 @@ public class UIShop : MonoBehaviour, IDragHandler, IEndDragHandler
     // Update is called once per frame
     void Update()
     {
-        int index = (int)((Scroll.GetComponent<RectTransform>().localPosition.x - ItemLenght / 2) / 220);
+        int index = (int)((Scroll.GetComponent<RectTransform>().localPosition.x - ItemLenght / 2) / ItemLenght);
         if (Scroll.GetComponent<RectTransform>().localPosition.x > 0)
         {
-            index = (int)((Scroll.GetComponent<RectTransform>().localPosition.x + ItemLenght / 2) / 220);
+            index = (int)((Scroll.GetComponent<RectTransform>().localPosition.x + ItemLenght / 2) / ItemLenght);
         }
         index = index * -1;
         if (index != currentIndex)
@@ -94,7 +94,7 @@ public class UIShop : MonoBehaviour, IDragHandler, IEndDragHandler
         }
 
         GameObject.Find("UILobby(Clone)").GetComponent<UILobby>().SetItem(num);
-        Scroll.transform.localPosition = new Vector2(-currentIndex * 220, 0);
+        Scroll.transform.localPosition = new Vector2(-currentIndex * ItemLenght, 0);
     }
 
     int maxObject = 5;
