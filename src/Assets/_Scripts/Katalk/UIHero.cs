@@ -94,8 +94,8 @@ public class UIHero : HView
 		}
 		Actor.GetComponent<PreviewActor>().SetAvatar (n_selectHero + 1, 4, true);
 
-		string strN = string.Format ("HERO{0}_PROFILE", n_selectHero + 1);
-		string[] strSplit = Language.GetString (strN).Split ('/');
+		string strKey = string.Format ("HERO{0}_PROFILE", n_selectHero + 1);
+		string[] strSplit = Language.GetString (strKey).Split ('/');
 		NameText.text = strSplit [0];
 		AgeText.text = strSplit [1];
 		AnswerText.text = strSplit [2];
@@ -186,31 +186,30 @@ public class UIHero : HView
 	{
 		ItemLayer.GetComponent<SpriteRenderer>().sprite = null;
 		ItemLayer.SetActive(true);
-		char c = (char)('a' + (n_selectHero + 1));
-		string N = c.ToString();
-		ResManager.LoadSpriteItem spriteItem = ResManager.shared().LoadSprite(N + "_objet" + a_num, 0);
+		string prefix = ((char)('a' + (n_selectHero + 1))).ToString();
+		ResManager.LoadSpriteItem spriteItem = ResManager.shared().LoadSprite(prefix + "_objet" + a_num, 0);
 		if (n_selectHero == 4 && a_num == 2)
 		{
 			if (m_appData.game.HeroInfos[n_selectHero].nHeroItem[0] == 1)
 			{
 				if (m_appData.game.HeroInfos[n_selectHero].nHeroclothe == 0)
 				{
-					spriteItem = ResManager.shared().LoadSprite(N + "_objet2_2", 1);
+					spriteItem = ResManager.shared().LoadSprite(prefix + "_objet2_2", 1);
 				}
 				else
 				{
-					spriteItem = ResManager.shared().LoadSprite(N + "_objet2_4", 1);
+					spriteItem = ResManager.shared().LoadSprite(prefix + "_objet2_4", 1);
 				}
 			}
 			else if (m_appData.game.HeroInfos[n_selectHero].nHeroItem[0] == 0)
 			{
 				if (m_appData.game.HeroInfos[n_selectHero].nHeroclothe == 0)
 				{
-					spriteItem = ResManager.shared().LoadSprite(N + "_objet2_1", 1);
+					spriteItem = ResManager.shared().LoadSprite(prefix + "_objet2_1", 1);
 				}
 				else
 				{
-					spriteItem = ResManager.shared().LoadSprite(N + "_objet2_3", 1);
+					spriteItem = ResManager.shared().LoadSprite(prefix + "_objet2_3", 1);
 				}
 			}
 		}

@@ -32,15 +32,15 @@ public class PrologProfileManager : MonoBehaviour
 		m_appData = DataManager.shared().appData;
 		this.BG.sprite = ResManager.shared().LoadSprite("ph" + a_num + "_bg").sprite;
 		this.Profile.sprite = Profiles[a_num - 1];
-		string arg = ((char)('a' + a_num)).ToString();
+		string prefix = ((char)('a' + a_num)).ToString();
 		ResManager.LoadSpriteItem m_Body = null;
-		m_Body = ResManager.shared().LoadSprite(arg + "_body0");
+		m_Body = ResManager.shared().LoadSprite(prefix + "_body0");
 
-		ResManager.LoadSpriteItem m_Face = ResManager.shared().LoadSprite(arg + "4_1");
+		ResManager.LoadSpriteItem m_Face = ResManager.shared().LoadSprite(prefix + "4_1");
 		ResManager.LoadSpriteItem m_Head = null;
 		if (a_num == 5)
 		{
-			m_Head = ResManager.shared().LoadSprite(arg + "_head0");
+			m_Head = ResManager.shared().LoadSprite(prefix + "_head0");
 		}
 		if (gameObject.activeSelf == true)
 		{
@@ -70,9 +70,9 @@ public class PrologProfileManager : MonoBehaviour
 				Face.transform.localScale = new Vector3(m_appData.appValue.fSprRenScaleActor, m_appData.appValue.fSprRenScaleActor, m_appData.appValue.fSprRenScaleActor);
 				Face.GetComponent<HFrameAnimation>().SpriteImages = new Sprite[50];
 				Sprite[] faceImage = new Sprite[3];
-				faceImage[0] = ResManager.shared().LoadSprite(arg + "4_1").sprite;
-				faceImage[1] = ResManager.shared().LoadSprite(arg + "4_2").sprite;
-				faceImage[2] = ResManager.shared().LoadSprite(arg + "4_3").sprite;
+				faceImage[0] = ResManager.shared().LoadSprite(prefix + "4_1").sprite;
+				faceImage[1] = ResManager.shared().LoadSprite(prefix + "4_2").sprite;
+				faceImage[2] = ResManager.shared().LoadSprite(prefix + "4_3").sprite;
 				for (int i = 0; i < 50; i++)
 				{
 					if (i == 1 || i == 4)

@@ -134,9 +134,9 @@ public class UIDate : HView
 	{
 		for (int i = 0; i < Previews.Length; i++)
 		{
-			string temp = ((char)('a' + (n_selectHero + 1))).ToString();
+			string prefix = ((char)('a' + (n_selectHero + 1))).ToString();
 
-			ResManager.LoadSpriteItem re = (i == 0) ? ResManager.shared().LoadSprite("a_body" + (4 + n_selectHero), 0) : ResManager.shared().LoadSprite(temp + "_body1", 0);
+			ResManager.LoadSpriteItem re = (i == 0) ? ResManager.shared().LoadSprite("a_body" + (4 + n_selectHero), 0) : ResManager.shared().LoadSprite(prefix + "_body1", 0);
 			if (re != null)
 			{
 				originalItem[i] = ResManager.shared().LoadSprite(Previews[i].GetComponent<SpriteRenderer>().sprite.name, 0);
