@@ -82,12 +82,12 @@ public class UISelectHero : HView {
                 Btns[i].image.color = Color.gray;
             }
         }
-        var dd = ResManager.shared().EpisodeTextItems;
-        for (int i = 0; i < dd.Length; i++)
+        var episodeTextItems = ResManager.shared().EpisodeTextItems;
+        for (int i = 0; i < episodeTextItems.Length; i++)
         {
-            if (dd[i].nHeroNo == n_selectNum + 1 && dd[i].nEpisodeTextItemNo == heroInfo.nScene )
+            if (episodeTextItems[i].nHeroNo == n_selectNum + 1 && episodeTextItems[i].nEpisodeTextItemNo == heroInfo.nScene )
             {
-                if(dd[i].nType ==1){
+                if(episodeTextItems[i].nType ==1){
                     TitleTxt.text = ResManager.shared().EpisodeTextItems[i].strText;
                 }
                 break;
