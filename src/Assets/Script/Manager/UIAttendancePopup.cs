@@ -13,7 +13,7 @@ public class UIAttendancePopup : HPopup
 
     public GameObject ImgToastItem;
 
-    List<AttendanceItem> a_attList;
+    List<AttendanceItem> m_attList;
 
     DataManager.AppData m_appData;
 
@@ -39,7 +39,7 @@ public class UIAttendancePopup : HPopup
 	}
     void SetList(List<AttendanceItem> a_attList)
     {
-        this.a_attList = a_attList;
+        this.m_attList = a_attList;
         for (int i = 0; i < Rewards.Length; i++)
         {
             Rewards[i].transform.FindChild("Mark").GetComponent<Image>().color = new Color(1f, 1f, 1f, 0f);
@@ -128,7 +128,7 @@ public class UIAttendancePopup : HPopup
         toast.transform.SetParent(transform.FindChild("UI").FindChild("Canvas"));
         toast.transform.localScale = Vector2.one;
         toast.transform.localPosition = new Vector2(0, 200);
-        toast.SendMessage("SetMSG", a_attList[a_attList.Count - 1]);
+        toast.SendMessage("SetMSG", m_attList[m_attList.Count - 1]);
     }
 
     public void OkBtn()
