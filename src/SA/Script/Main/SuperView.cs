@@ -433,10 +433,10 @@ public class SuperView : HSuperView
 		PushPopup(objViewBuyGold);		
 	}
 	
-	public void PushEndingPopup(IllustItem a_strResName)
+	public void PushEndingPopup(IllustItem a_illustItem)
 	{
 		UIPopupEnding objViewEnding = Instantiate(m_objViewPopupEnding) as UIPopupEnding;
-		objViewEnding.EndingResName = a_strResName;
+		objViewEnding.EndingResName = a_illustItem;
 
 		PushPopup(objViewEnding);
 	}
@@ -554,8 +554,8 @@ public class SuperView : HSuperView
 
 	public void PushGiftPopup()
 	{
-		UIGiftPopup objMission = Instantiate(m_objGift) as UIGiftPopup;
-		PushPopup(objMission);
+		UIGiftPopup objGift = Instantiate(m_objGift) as UIGiftPopup;
+		PushPopup(objGift);
 	}	
 	
 	public void PushPopupEnding(VzNovelSerialItem a_novelSerialItem, int a_nEndingIndex, VzUIPopupEnding.CallbackFunc a_cb)
