@@ -410,7 +410,7 @@ public class HScrollList : MonoBehaviour
             {
                 if (nVisIndex == tempItemList[j].nItemIndex)
                 {
-                    updateItemList[i] = (HScrollListItem)tempItemList[j];
+                    updateItemList[i] = tempItemList[j];
                     tempItemList.RemoveAt(j);
                     break;
                 }
@@ -494,7 +494,7 @@ public class HScrollList : MonoBehaviour
             m_bLockItemShift = true;
             m_nVisibleItemTopIndex--;
             m_nVisibleItemBottomIndex--;
-            HScrollListItem lastItem = (HScrollListItem)itemList[itemList.Length - 1];
+            HScrollListItem lastItem = itemList[itemList.Length - 1];
             lastItem.gameObject.SetActive(true);
             lastItem.transform.SetAsFirstSibling();
             lastItem.gameObject.name = "ListItem" + m_nVisibleItemTopIndex;
@@ -518,7 +518,7 @@ public class HScrollList : MonoBehaviour
             m_bLockItemShift = true;
             m_nVisibleItemTopIndex++;
             m_nVisibleItemBottomIndex++;
-            HScrollListItem topItem = (HScrollListItem)itemList[0];
+            HScrollListItem topItem = itemList[0];
             topItem.gameObject.SetActive(true);
             topItem.transform.SetAsLastSibling();
             topItem.gameObject.name = "ListItem" + m_nVisibleItemBottomIndex;

@@ -291,7 +291,7 @@ public class HUObject : MonoBehaviour
             yield return www;
 
             if (string.IsNullOrEmpty(www.error))
-                SetSprite(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+                SetSprite(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
             www.Dispose();
         }
     }
@@ -305,7 +305,7 @@ public class HUObject : MonoBehaviour
             yield return www;
 
             if (string.IsNullOrEmpty(www.error))
-                SetSpriteNormal(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+                SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
             www.Dispose();
         }
     }
@@ -319,7 +319,7 @@ public class HUObject : MonoBehaviour
             yield return www;
 
             if (string.IsNullOrEmpty(www.error))
-                SetSpriteActive(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+                SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
             www.Dispose();
         }
     }
@@ -333,7 +333,7 @@ public class HUObject : MonoBehaviour
             yield return www;
 
             if (string.IsNullOrEmpty(www.error))
-                SetSpriteNormal(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+                SetSpriteNormal(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
             www.Dispose();
         }
         if (a_strURLActive != null && a_strURLActive.Length > 0)
@@ -343,7 +343,7 @@ public class HUObject : MonoBehaviour
             yield return www;
 
             if (string.IsNullOrEmpty(www.error))
-                SetSpriteActive(Sprite.Create(((Texture2D)www.texture), new Rect(0, 0, ((Texture2D)www.texture).width, ((Texture2D)www.texture).height), new Vector2(0.5f, 0.5f)));
+                SetSpriteActive(Sprite.Create(www.texture, new Rect(0, 0, www.texture.width, www.texture.height), new Vector2(0.5f, 0.5f)));
             www.Dispose();
         }
     }
