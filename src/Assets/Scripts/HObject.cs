@@ -67,10 +67,10 @@ public class HObject : MonoBehaviour
 		gameObject.SetActive(a_bVisible);
 		if(a_bVisible == true)
 		{
-			SpriteRenderer obj = gameObject.GetComponent<SpriteRenderer>();
-			if(obj != null)
+			SpriteRenderer spriteRenderer = gameObject.GetComponent<SpriteRenderer>();
+			if(spriteRenderer != null)
 			{
-				obj.color = new Color(1, 1, 1, 1);
+				spriteRenderer.color = new Color(1, 1, 1, 1);
 			}
 		}
 	}
