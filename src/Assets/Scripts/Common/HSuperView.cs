@@ -503,13 +503,13 @@ public class HSuperView : HView
 	}
 	public void PushPopupInputText(string a_strMessage, UIPopupInputText.CallbackFuncInputText a_cb = null, string a_strTextOK = "확인", string a_strTextCancel = "취소")
 	{
-		UIPopupInputText objViewPopupAlert = null;
-		objViewPopupAlert = (UIPopupInputText)Instantiate(m_objViewPopupInputText);
-		objViewPopupAlert.AlertMessage = a_strMessage;
-		objViewPopupAlert.Callback = a_cb;
-		objViewPopupAlert.ButtonTextOK = a_strTextOK;
-		objViewPopupAlert.ButtonTextCancel = a_strTextCancel;
-		PushPopup(objViewPopupAlert);
+		UIPopupInputText objViewPopupInputText = null;
+		objViewPopupInputText = (UIPopupInputText)Instantiate(m_objViewPopupInputText);
+		objViewPopupInputText.AlertMessage = a_strMessage;
+		objViewPopupInputText.Callback = a_cb;
+		objViewPopupInputText.ButtonTextOK = a_strTextOK;
+		objViewPopupInputText.ButtonTextCancel = a_strTextCancel;
+		PushPopup(objViewPopupInputText);
 	}
 	public void PushPopupPicker(string a_strMessage, List<PopupPickerItem> a_ltPickerItems, bool a_bAllowMultiSelect = false, UIPopupPicker.CallbackFuncPicker a_cb = null)
 	{
