@@ -11,9 +11,16 @@ public class LobbyTests
 	}
 
 	// the device's save as the game writes it: every hero's scene (the prologue's end leaves them at 2) and love points
-	private static void ToLobby(int[] a_nScenes, int[] a_nLovePoints, bool a_bCloseAttendance = true)
+	// a_nAttendedDays: the server's user has attended that many days, the last one yesterday, and the game is launched again
+	private static void ToLobby(int[] a_nScenes, int[] a_nLovePoints, bool a_bCloseAttendance = true, int a_nAttendedDays = 0)
 	{
 		Game.ToMain();
+		if (a_nAttendedDays > 0)
+		{
+			Game.Server.SetAttendance(App.user.nUserNo, a_nAttendedDays, System.DateTime.Now.AddDays(-1).ToString("yyyyMMdd"));
+			Game.Start(EngineHost.PersistentDataPath);
+			Game.WaitForScreen("m_textGold");
+		}
 		SaveDataItem save = new SaveDataItem();
 		for (int i = 0; i < save.HeroInfos.Length; i++)
 		{
@@ -123,6 +130,18 @@ public class LobbyTests
 		Game.WaitForScreen("views: UILobby");
 		Game.Do("wait 0.2");
 		Assert.DoesNotContain("UIAttendancePopup", Game.Do("look"));
+	}
+
+	// the 10th day's stamp counts for the 10-day attendance mission, not for the free charge
+	[Fact]
+	public void J24_TheTenthDayCountsForTheTenDayAttendanceMission()
+	{
+		ToLobby(new int[] { 2, 2, 2, 2, 2 }, new int[5], false, 9);
+
+		UIAttendancePopup popup = GameObject.Find("UIPopupAttendance(Clone)").GetComponent<UIAttendancePopup>();
+		Assert.Equal(1f, popup.Rewards[9].transform.FindChild("Mark").GetComponent<Image>().color.a);
+		Assert.Equal(1, App.user.GetMissionCount(UserData.MISSION_ATT_10_DAY));
+		Assert.Equal(0, App.user.GetMissionCount(UserData.MISSION_FREE_CHARGE));
 	}
 
 	[Fact]

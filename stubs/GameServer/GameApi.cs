@@ -132,6 +132,19 @@ namespace GameServer
 			}
 		}
 
+		public void SetAttendance(int a_nUserNo, int a_nDays, string a_strDate)
+		{
+			lock (m_objLock)
+			{
+				User user = FindUser(a_nUserNo);
+				if (user != null)
+				{
+					user.nAttendDays = a_nDays;
+					user.strAttendDate = a_strDate;
+				}
+			}
+		}
+
 		public string Call(string a_strF, Dictionary<string, string> a_dicArgs)
 		{
 			string strResult;

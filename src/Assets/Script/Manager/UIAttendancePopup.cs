@@ -116,7 +116,7 @@ public class UIAttendancePopup : HPopup
     IEnumerator GetReward()
     {
         if (nowDay == 10)
-            DataManager.shared().appData.user.PlusMissionCount(15001);
+            DataManager.shared().appData.user.PlusMissionCount(UserData.MISSION_ATT_10_DAY);
         
         Transform mark = Rewards[nowDay - 1].transform.FindChild("Mark");
         mark.GetComponent<Image>().color = new Color(1f, 1f, 1f, 1f);
